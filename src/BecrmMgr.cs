@@ -32,18 +32,6 @@ namespace RaldeFen.CRM {
             }
 		}
 
-        private static bool IsSafeOrderBy(string OrderBy) {
-            if(OrderBy==null){
-                return true;
-            }
-            foreach(char ch in OrderBy){
-                if(!char.IsLetterOrDigit(ch) && ch!='_' && ch!=' ' && ch!=',' && ch!='.' && ch!='[' && ch!=']'){
-                    return false;
-                }
-            }
-            return true;
-        }
-
         public Product GetProductFromDataReader(SqlDataReader dr) {
 			try {
 				Product obj = new Product();

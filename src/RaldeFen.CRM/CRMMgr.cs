@@ -895,18 +895,6 @@ namespace RaldeFen.CRM
 				return false;
 			}
 		}
-
-		private static bool IsSafeOrderBy(string OrderBy)
-		{
-			if (OrderBy==null || OrderBy=="")
-				return false;
-			foreach (char ch in OrderBy)
-			{
-				if (!char.IsLetterOrDigit(ch) && ch!='_' && ch!='.')
-					return false;
-			}
-			return true;
-		}
 	}
 
 }

@@ -1,0 +1,65 @@
+using System;
+using System.Configuration;
+using System.Data.SqlClient;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace RaldeFen.CRM.Tests
+{
+	/// <summary>
+	/// Plain SQL for the rows no job of the library writes, and the log the library writes to.
+	/// </summary>
+	public static class Db
+	{
+		public static int Exec(string sql, params object[] values)
+		{
+			using (SqlConnection conn = new SqlConnection(ConfigurationManager.AppSettings["connstr"]))
+			{
+				conn.Open();
+				SqlCommand cmd = new SqlCommand(sql, conn);
+				for (int i = 0; i < values.Length; i++)
+				{
+					cmd.Parameters.AddWithValue("@p" + i, values[i]);
+				}
+				return cmd.ExecuteNonQuery();
+			}
+		}
+
+		public static object Scalar(string sql)
+		{
+			using (SqlConnection conn = new SqlConnection(ConfigurationManager.AppSettings["connstr"]))
+			{
+				conn.Open();
+				return new SqlCommand(sql, conn).ExecuteScalar();
+			}
+		}
+
+		/// <summary>A name no other test uses.</summary>
+		public static string Unique(string prefix)
+		{
+			return prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
+		}
+
+		static string LogPath
+		{
+			get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RaldeFen.CRM.log"); }
+		}
+
+		public static long LogLength()
+		{
+			return File.Exists(LogPath) ? new FileInfo(LogPath).Length : 0;
+		}
+
+		/// <summary>What the library logged since LogLength() gave start.</summary>
+		public static string LogSince(long start)
+		{
+			using (FileStream fs = new FileStream(LogPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+			{
+				fs.Seek(start, SeekOrigin.Begin);
+				return new StreamReader(fs).ReadToEnd();
+			}
+		}
+	}
+}
