@@ -25,11 +25,11 @@ psql_su() { su postgres -c "psql -p $pgport -tAc \"$1\""; }
 [ "$(psql_su "select 1 from pg_database where datname='crm'")" = 1 ] || psql_su "create database crm owner crm"
 
 # builds
-dotnet build -nologo -v q stubs/SqlServer/SqlServer.csproj -c Release
+dotnet build -nologo -v q -clp:ErrorsOnly stubs/SqlServer/SqlServer.csproj -c Release
 if [ "$what" = example ]; then
-	dotnet build -nologo -v q example/RaldeFen.CRM.Example.csproj
+	dotnet build -nologo -v q -clp:ErrorsOnly example/RaldeFen.CRM.Example.csproj
 else
-	dotnet build -nologo -v q tests/RaldeFen.CRM.Tests.csproj
+	dotnet build -nologo -v q -clp:ErrorsOnly tests/RaldeFen.CRM.Tests.csproj
 fi
 
 # the stand-in, until this script ends

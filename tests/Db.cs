@@ -27,13 +27,31 @@ namespace RaldeFen.CRM.Tests
 			}
 		}
 
-		public static object Scalar(string sql)
+		public static object Scalar(string sql, params object[] values)
 		{
 			using (SqlConnection conn = new SqlConnection(ConfigurationManager.AppSettings["connstr"]))
 			{
 				conn.Open();
-				return new SqlCommand(sql, conn).ExecuteScalar();
+				SqlCommand cmd = new SqlCommand(sql, conn);
+				for (int i = 0; i < values.Length; i++)
+				{
+					cmd.Parameters.AddWithValue("@p" + i, values[i]);
+				}
+				return cmd.ExecuteScalar();
 			}
+		}
+
+		/// <summary>An id or a count(*).</summary>
+		public static int Int(string sql, params object[] values)
+		{
+			return Convert.ToInt32(Scalar(sql, values));
+		}
+
+		/// <summary>An employee of the wider RaldeFen system, as it would have the row.</summary>
+		public static void Employee(string emplID, string securityID, string managerID = null)
+		{
+			Exec("insert into Employees (EmplID, EmplNameL, EmplNameF, SecurityID, ManagerID) values (@p0, @p1, @p2, @p3, @p4)",
+				emplID, "L" + emplID, "F" + emplID, securityID, (object)managerID ?? DBNull.Value);
 		}
 
 		/// <summary>A name no other test uses.</summary>

@@ -252,12 +252,12 @@ namespace RaldeFen.CRM
 					sql=sql
 						+ " and a.OpportunityID="
 						+OpportunityID
-						+") order by a.ActivityTitle";
+						+") order by ActivityTitle";
 				else
 					sql=sql
 						+ " and a.OpportunityID="
 						+OpportunityID
-						+") order by a."+ OrderBy;
+						+") order by "+ OrderBy;
 				if(OrderDesc>0) sql=sql+" desc";
 				
 				SqlCommand command = new SqlCommand(sql, con);
@@ -318,7 +318,7 @@ namespace RaldeFen.CRM
 				SqlConnection con = new SqlConnection(connstr);
 				con.Open();
 
-				string sql = "update ActivityContact set  where ActivityID=@ActivityID and ContactID=@ContactID";
+				string sql = "update ActivityContact set ActivityID=@ActivityID, ContactID=@ContactID where ActivityID=@ActivityID and ContactID=@ContactID";
 				SqlCommand command = new SqlCommand(sql, con);
 				command.Parameters.Add("@ActivityID", theActivityContact.ActivityID);
 				command.Parameters.Add("@ContactID", theActivityContact.ContactID);
@@ -866,7 +866,7 @@ namespace RaldeFen.CRM
 		}
 		public bool DelContact(int ContactID)
 		{
-			string sql="delete from permissions where ObjectID in (select objectid from orders where orderid in (select orderid from Contacts where ContactID="+ContactID+"))";
+			string sql="delete from permissions where ObjectID in (select objectid from orders where ContactID="+ContactID+")";
 
 			BECommand cmd=new BECommand(sql,"","");
 			cmd.SetTransaction();

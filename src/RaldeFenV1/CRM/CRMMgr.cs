@@ -108,7 +108,7 @@ namespace RaldeFen.CRM {
 				System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(connstr);
 				conn.Open();
 
-				string sSQL = "update OpportunityContact set  where OpportunityID=@OpportunityID and ContactID=@ContactID";
+				string sSQL = "update OpportunityContact set OpportunityID=@OpportunityID, ContactID=@ContactID where OpportunityID=@OpportunityID and ContactID=@ContactID";
 
 				System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand(sSQL, conn);
 				cmd.Parameters.Add("@OpportunityID", theOpportunityContact.OpportunityID);
