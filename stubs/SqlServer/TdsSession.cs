@@ -396,6 +396,7 @@ namespace SqlServerStandIn
 			}
 		}
 
+		/// <summary>Strings go untyped, so PostgreSQL converts them where they are used, as SQL Server converts nvarchar.</summary>
 		static NpgsqlParameter ToPg(object value)
 		{
 			NpgsqlParameter p = new NpgsqlParameter();
@@ -407,7 +408,7 @@ namespace SqlServerStandIn
 				case double _: p.NpgsqlDbType = NpgsqlDbType.Double; break;
 				case float _: p.NpgsqlDbType = NpgsqlDbType.Real; break;
 				case DateTime _: p.NpgsqlDbType = NpgsqlDbType.Timestamp; break;
-				default: p.NpgsqlDbType = NpgsqlDbType.Text; break;
+				default: p.NpgsqlDbType = NpgsqlDbType.Unknown; break;
 			}
 			return p;
 		}
