@@ -2,7 +2,7 @@
 # RaldeFen CRM: builds the library and runs its tests (bash run.sh test) or its example
 # (bash run.sh example [account name]) against stubs/SqlServer, the stand-in for Microsoft SQL Server
 # over PostgreSQL. Installs mono and PostgreSQL where missing, starts PostgreSQL and the stand-in
-# (loaded with sql/crm.sql, on 127.0.0.1,1433) and stops the stand-in when done.
+# (loaded with sql/crm.sql, on 127.0.0.1,1433), and stops what it started when done.
 set -e
 cd "$(dirname "$0")"
 what=${1:-test}
@@ -19,7 +19,17 @@ if [ -z "$(pg_lsclusters -h)" ]; then
 	pg_createcluster "$(ls /usr/lib/postgresql | sort -n | tail -1)" main
 fi
 read -r pgver pgname pgport pgrest <<< "$(pg_lsclusters -h | head -1)"
-pg_ctlcluster "$pgver" "$pgname" status >/dev/null 2>&1 || pg_ctlcluster "$pgver" "$pgname" start
+standin=
+pgstarted=
+cleanup() {
+	[ -z "$standin" ] || kill $standin 2>/dev/null || true
+	[ -z "$pgstarted" ] || pg_ctlcluster "$pgver" "$pgname" stop
+}
+trap cleanup EXIT
+if ! pg_ctlcluster "$pgver" "$pgname" status >/dev/null 2>&1; then
+	pg_ctlcluster "$pgver" "$pgname" start
+	pgstarted=1
+fi
 psql_su() { su postgres -c "psql -p $pgport -tAc \"$1\""; }
 [ "$(psql_su "select 1 from pg_roles where rolname='crm'")" = 1 ] || psql_su "create role crm login password 'crm'"
 [ "$(psql_su "select 1 from pg_database where datname='crm'")" = 1 ] || psql_su "create database crm owner crm"
@@ -36,7 +46,6 @@ fi
 dotnet stubs/SqlServer/bin/Release/net10.0/SqlServer.dll sql/crm.sql 1433 \
 	"Host=127.0.0.1;Port=$pgport;Username=crm;Password=crm;Database=crm" > stubs/SqlServer/standin.log 2>&1 &
 standin=$!
-trap 'kill $standin 2>/dev/null || true' EXIT
 for i in $(seq 60); do
 	grep -q listening stubs/SqlServer/standin.log && break
 	kill -0 $standin 2>/dev/null || { cat stubs/SqlServer/standin.log; exit 1; }
