@@ -56,7 +56,12 @@ namespace SqlServerStandIn
 					Send();
 				}
 			}
-			catch (IOException) { }
+			catch (Exception ex)
+			{
+				// the client went away, or its session failed: end this connection only
+				if (!(ex is IOException))
+					Console.Error.WriteLine(ex.Message);
+			}
 			finally
 			{
 				if (m_Pg != null)
