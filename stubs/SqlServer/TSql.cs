@@ -12,13 +12,6 @@ namespace SqlServerStandIn
 		public List<string> ParamNames = new List<string>();
 	}
 
-	/// <summary>A procedure kept from CREATE PROCEDURE, run by name.</summary>
-	public class Procedure
-	{
-		public string Body;
-		public List<string> ParamNames = new List<string>();
-	}
-
 	public static class TSql
 	{
 		/// <summary>
@@ -34,12 +27,12 @@ namespace SqlServerStandIn
 
 		static readonly Regex ProcRegex = new Regex(@"^(?:\s*--[^\n]*)*\s*create\s+proc(?:edure)?\s+(\w+)(.*?)\bas\b(.*)$",
 			RegexOptions.IgnoreCase | RegexOptions.Singleline);
-		static readonly Regex ProcParam = new Regex(@"@\w+");
 		static readonly Regex Identity = new Regex(@"\G\s*\(\s*\d+\s*,\s*\d+\s*\)");
 		static readonly Regex DateDiffDay = new Regex(@"\G\s*\(\s*day\s*,", RegexOptions.IgnoreCase);
 
-		public static readonly Dictionary<string, Procedure> Procedures =
-			new Dictionary<string, Procedure>(StringComparer.OrdinalIgnoreCase);
+		/// <summary>The bodies of the procedures kept from CREATE PROCEDURE, by name; run with the caller's named parameters.</summary>
+		public static readonly Dictionary<string, string> Procedures =
+			new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
 		/// <summary>Keeps a CREATE PROCEDURE batch; false when the batch is something else.</summary>
 		public static bool KeepProcedure(string batch)
@@ -47,10 +40,7 @@ namespace SqlServerStandIn
 			Match m = ProcRegex.Match(batch);
 			if (!m.Success)
 				return false;
-			Procedure p = new Procedure { Body = m.Groups[3].Value.Trim() };
-			foreach (Match n in ProcParam.Matches(m.Groups[2].Value))
-				p.ParamNames.Add(n.Value);
-			Procedures[m.Groups[1].Value] = p;
+			Procedures[m.Groups[1].Value] = m.Groups[3].Value.Trim();
 			return true;
 		}
 

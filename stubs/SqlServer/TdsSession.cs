@@ -51,7 +51,7 @@ namespace SqlServerStandIn
 						case 0x03: Rpc(msg); break;
 						case 0x0E: TransactionRequest(msg); break;
 						case 0x06: Done(0xFD, 0x0020, 0, 0); break;
-						default: Error("unsupported TDS message " + type); Done(0xFD, 0x0002, 0, 0); break;
+						default: Fail("unsupported TDS message " + type, 0xFD); break;
 					}
 					Send();
 				}
@@ -144,6 +144,7 @@ namespace SqlServerStandIn
 			B(token); U16(status); U16(curCmd); U64(count);
 		}
 
+		/// <summary>ENVCHANGE with B_VARBYTE values (collation, transaction descriptors).</summary>
 		void EnvChange(int type, byte[] newValue, byte[] oldValue)
 		{
 			B(0xE3); U16(3 + newValue.Length + oldValue.Length); B(type);
@@ -151,14 +152,18 @@ namespace SqlServerStandIn
 			B(oldValue.Length); Bytes(oldValue);
 		}
 
-		static byte[] BVarCharBytes(string s)
+		/// <summary>ENVCHANGE with B_VARCHAR values (database, packet size).</summary>
+		void EnvChange(int type, string newValue, string oldValue)
 		{
-			// B_VARCHAR without its length byte, which EnvChange writes
-			return Encoding.Unicode.GetBytes(s);
+			B(0xE3); U16(3 + 2 * (newValue.Length + oldValue.Length)); B(type);
+			BVarChar(newValue);
+			BVarChar(oldValue);
 		}
 
-		void Error(string message)
+		/// <summary>Replaces the reply with an ERROR token (class 16, so SqlClient raises SqlException) and a DONE with its error bit.</summary>
+		void Fail(string message, int doneToken)
 		{
+			m_Out = new MemoryStream();
 			byte[] msg = Encoding.Unicode.GetBytes(message);
 			byte[] server = Encoding.Unicode.GetBytes("standin");
 			B(0xAA); U16(4 + 1 + 1 + 2 + msg.Length + 1 + server.Length + 1 + 4);
@@ -167,6 +172,7 @@ namespace SqlServerStandIn
 			B(7); Bytes(server);
 			B(0);
 			U32(1);
+			Done(doneToken, 0x0002, 0, 0);
 		}
 
 		// ---- login ----
@@ -186,10 +192,9 @@ namespace SqlServerStandIn
 		{
 			m_Pg = new NpgsqlConnection(m_PgConnStr);
 			m_Pg.Open();
-			byte[] db = BVarCharBytes("crm");
-			B(0xE3); U16(3 + 2 * 3 + 2 * 6); B(1); B(3); Bytes(db); B(6); Bytes(BVarCharBytes("master"));
+			EnvChange(1, "crm", "master");
 			EnvChange(7, Collation, new byte[0]);
-			B(0xE3); U16(3 + 2 * 4 + 2 * 4); B(4); B(4); Bytes(BVarCharBytes("4096")); B(4); Bytes(BVarCharBytes("4096"));
+			EnvChange(4, PacketSize.ToString(), PacketSize.ToString());
 			byte[] prog = Encoding.Unicode.GetBytes("Microsoft SQL Server");
 			B(0xAD); U16(1 + 4 + 1 + prog.Length + 4);
 			B(1); Bytes(new byte[] { 0x74, 0x00, 0x00, 0x04 });
@@ -230,9 +235,7 @@ namespace SqlServerStandIn
 			}
 			catch (Exception ex)
 			{
-				m_Out = new MemoryStream();
-				Error(ex.Message);
-				Done(0xFD, 0x0002, 0, 0);
+				Fail(ex.Message, 0xFD);
 			}
 		}
 
@@ -257,37 +260,30 @@ namespace SqlServerStandIn
 				pos += nameLen * 2;
 			}
 			pos += 2;       // option flags
-			List<object> unnamed = new List<object>();
+			string sql = null;
 			Dictionary<string, object> named = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 			try
 			{
-				while (pos < msg.Length)
+				for (int index = 0; pos < msg.Length; index++)
 				{
 					int len = msg[pos++];
 					string name = Encoding.Unicode.GetString(msg, pos, len * 2);
 					pos += len * 2 + 1;  // name, status
 					object value = ReadValue(msg, ref pos);
-					if (name == "" || (procName == null && unnamed.Count < 2 && (name == "@stmt" || name == "@params")))
-						unnamed.Add(value);
-					else
+					if (procName != null || index >= 2)
 						named[name] = value;
+					else if (index == 0)
+						sql = (string)value;  // sp_executesql: the statement, then the declarations
 				}
 			}
 			catch (Exception ex)
 			{
-				Error(ex.Message);
-				Done(0xFE, 0x0002, 0, 0);
+				Fail(ex.Message, 0xFE);
 				return;
 			}
-			string sql;
-			if (procName == null)
-				sql = (string)unnamed[0];
-			else if (TSql.Procedures.TryGetValue(procName, out Procedure proc))
-				sql = proc.Body;
-			else
+			if (procName != null && !TSql.Procedures.TryGetValue(procName, out sql))
 			{
-				Error("Could not find stored procedure '" + procName + "'.");
-				Done(0xFE, 0x0002, 0, 0);
+				Fail("Could not find stored procedure '" + procName + "'.", 0xFE);
 				return;
 			}
 			Execute(sql, named, true);
@@ -389,9 +385,7 @@ namespace SqlServerStandIn
 			}
 			catch (Exception ex)
 			{
-				m_Out = new MemoryStream();
-				Error(ex.Message);
-				Done(rpc ? 0xFE : 0xFD, 0x0002, 0, 0);
+				Fail(ex.Message, rpc ? 0xFE : 0xFD);
 				return;
 			}
 			if (rpc)
