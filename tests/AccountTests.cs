@@ -148,11 +148,12 @@ namespace RaldeFen.CRM.Tests
 		[Fact]
 		public void RefusedStatementReturnsFalseAndLogs()
 		{
-			long start = Db.LogLength();
 			Account account = new Account();
 			account.AccountName = new string('x', 60);
-			Assert.False(new CRMMgr().AddAccount(account));
-			Assert.Contains("AddAccount(Account theAccount)", Db.LogSince(start));
+			bool added = true;
+			string log = Db.Logged(() => added = new CRMMgr().AddAccount(account));
+			Assert.False(added);
+			Assert.Contains("AddAccount(Account theAccount)", log);
 		}
 	}
 }

@@ -65,14 +65,11 @@ namespace RaldeFen.CRM.Tests
 			get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RaldeFen.CRM.log"); }
 		}
 
-		public static long LogLength()
+		/// <summary>What the library logged during the call.</summary>
+		public static string Logged(Action call)
 		{
-			return File.Exists(LogPath) ? new FileInfo(LogPath).Length : 0;
-		}
-
-		/// <summary>What the library logged since LogLength() gave start.</summary>
-		public static string LogSince(long start)
-		{
+			long start = File.Exists(LogPath) ? new FileInfo(LogPath).Length : 0;
+			call();
 			using (FileStream fs = new FileStream(LogPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
 			{
 				fs.Seek(start, SeekOrigin.Begin);

@@ -9,19 +9,12 @@ namespace RaldeFen.CRM.Tests
 	/// </summary>
 	public class ErrorTests
 	{
-		static string Logged(Action call)
-		{
-			long start = Db.LogLength();
-			call();
-			return Db.LogSince(start);
-		}
-
 		[Fact]
 		public void SearchAnswersNull()
 		{
 			// a name that matches no account builds "in ()", which the database refuses
 			ArrayList result = new ArrayList();
-			string log = Logged(() => result = new CRMMgr().FindActivities(Db.Unique("None"), "", 0, 0, ""));
+			string log = Db.Logged(() => result = new CRMMgr().FindActivities(Db.Unique("None"), "", 0, 0, ""));
 			Assert.Null(result);
 			Assert.Contains("FindActivities(int AccountID,int OpportunityID,int ActivityStateID,int ActivityTypeID,string ActivityTitle)", log);
 		}
@@ -30,7 +23,7 @@ namespace RaldeFen.CRM.Tests
 		public void CheckAnswersTrue()
 		{
 			bool used = false;
-			string log = Logged(() => used = new CRMMgr().IsTypeUsed("NoSuchTable", "TypeID", 1));
+			string log = Db.Logged(() => used = new CRMMgr().IsTypeUsed("NoSuchTable", "TypeID", 1));
 			Assert.True(used);
 			Assert.Contains("IsTypeUsed (string TableName,string FieldName,int TypeID)", log);
 		}
@@ -40,10 +33,10 @@ namespace RaldeFen.CRM.Tests
 		{
 			int max = -1;
 			string id = null;
-			string log = Logged(() => max = new CRM_Else().GetAccountMaxID("NoSuchColumn", "Accounts"));
+			string log = Db.Logged(() => max = new CRM_Else().GetAccountMaxID("NoSuchColumn", "Accounts"));
 			Assert.Equal(0, max);
 			Assert.Contains("GetAccountMaxID(string FieldName,string TableName)", log);
-			log = Logged(() => id = new CRM_Else().GetSecurityID("e1", 3));
+			log = Db.Logged(() => id = new CRM_Else().GetSecurityID("e1", 3));
 			Assert.Equal("", id);
 			Assert.Contains("GetSecurityID(string theID,int type)", log);
 		}
@@ -52,7 +45,7 @@ namespace RaldeFen.CRM.Tests
 		public void FailedTransactionRollsBackAndAnswersFalse()
 		{
 			bool deleted = true;
-			string log = Logged(() => deleted = new CRM_GroupMgr().DelCRM_Group(int.MaxValue));
+			string log = Db.Logged(() => deleted = new CRM_GroupMgr().DelCRM_Group(int.MaxValue));
 			Assert.False(deleted);
 			Assert.Contains("DelCRM_Group(int GroupID)", log);
 		}

@@ -14,22 +14,7 @@ namespace RaldeFen.CRM.Tests
 
 		int Group(string name, int parent)
 		{
-			CRM_Group g = new CRM_Group();
-			g.Name = n + name;
-			g.ParentID = parent;
-			g.Creator = "e1";
-			g.ObjectID = n + name + "-obj";
-			Assert.True(groups.AddCRM_Group(g));
-			return groups.GetCRM_Group(n + name + "-obj").GroupID;
-		}
-
-		void Link(int group, int account, int root)
-		{
-			CRM_GroupAccount link = new CRM_GroupAccount();
-			link.GroupID = group;
-			link.AccountID = account;
-			link.RootID = root;
-			Assert.True(links.AddCRM_GroupAccount(link));
+			return Make.Group(n + name, parent, n + name + "-obj");
 		}
 
 		int[] Accounts(ArrayList list)
@@ -66,9 +51,9 @@ namespace RaldeFen.CRM.Tests
 			Assert.Equal(root, groups.GetRootID(root));
 
 			int a = Make.Account(n + "-a"), b = Make.Account(n + "-b"), c = Make.Account(n + "-c"), free = Make.Account(n + "-free");
-			Link(root, a, root);
-			Link(child, b, root);
-			Link(grandchild, c, 0);
+			Make.GroupAccount(root, a, root);
+			Make.GroupAccount(child, b, root);
+			Make.GroupAccount(grandchild, c, 0);
 			CRM_GroupAccount lc = links.GetCRM_GroupAccount(grandchild, c);
 			lc.RootID = root;
 			Assert.True(links.UpdateCRM_GroupAccount(lc));

@@ -59,5 +59,24 @@ namespace RaldeFen.CRM.Tests
 			Assert.True(new CRMMgr().AddOrder(o));
 			return Db.Int("select OrderID from Orders where OrderTitle=@p0", title);
 		}
+
+		public static int Group(string name, int parentID, string objectID)
+		{
+			CRM_Group g = new CRM_Group();
+			g.Name = name;
+			g.ParentID = parentID;
+			g.ObjectID = objectID;
+			Assert.True(new CRM_GroupMgr().AddCRM_Group(g));
+			return new CRM_GroupMgr().GetCRM_Group(objectID).GroupID;
+		}
+
+		public static void GroupAccount(int groupID, int accountID, int rootID)
+		{
+			CRM_GroupAccount link = new CRM_GroupAccount();
+			link.GroupID = groupID;
+			link.AccountID = accountID;
+			link.RootID = rootID;
+			Assert.True(new CRM_GroupAccountMgr().AddCRM_GroupAccount(link));
+		}
 	}
 }

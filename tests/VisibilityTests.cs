@@ -29,16 +29,8 @@ namespace RaldeFen.CRM.Tests
 			none = Make.Account(n + "-d", n + "-acc-d");
 			Assert.True(sec.SetPermission(n + "-acc-a", security, 1));
 			Assert.True(sec.SetPermission(n + "-acc-c", security, 0));
-			CRM_Group g = new CRM_Group();
-			g.Name = n + "-g";
-			g.ObjectID = n + "-grp";
-			Assert.True(new CRM_GroupMgr().AddCRM_Group(g));
-			group = new CRM_GroupMgr().GetCRM_Group(n + "-grp").GroupID;
-			CRM_GroupAccount link = new CRM_GroupAccount();
-			link.GroupID = group;
-			link.AccountID = viaGroup;
-			link.RootID = group;
-			Assert.True(new CRM_GroupAccountMgr().AddCRM_GroupAccount(link));
+			group = Make.Group(n + "-g", 0, n + "-grp");
+			Make.GroupAccount(group, viaGroup, group);
 			Assert.True(sec.SetPermission(n + "-grp", security, 2));
 		}
 
