@@ -17,6 +17,11 @@ namespace RaldeFen.CRM.Tests
 				f.EmplID = empl;
 				Assert.True(mgr.AddAccountFavorite(f));
 			}
+			// a null is sent as a parameter without a value, which SQL Server refuses
+			AccountFavorite nobody = new AccountFavorite();
+			nobody.AccountID = 11;
+			nobody.EmplID = null;
+			Assert.False(mgr.AddAccountFavorite(nobody));
 			AccountFavorite[] mine = mgr.GetAccountFavoriteByEmpl(empl).Cast<AccountFavorite>().OrderBy(f => f.AccountID).ToArray();
 			Assert.Equal(new[] { 11, 12 }, mine.Select(f => f.AccountID));
 			mine[0].AccountID = 13;

@@ -134,8 +134,9 @@ namespace RaldeFen.CRM.Tests
 			}
 			Make.Order(0, ordered, 0, n + "-order");
 
+			// most days first; no activity (NULL) last, as SQL Server sorts NULL in a descending order
 			Opportunity[] found = mgr.FindOpportunitiesWithLastActivityDays().Cast<Opportunity>()
-				.Where(o => o.OpportunityTitle.StartsWith(n)).OrderBy(o => o.OpportunityID).ToArray();
+				.Where(o => o.OpportunityTitle.StartsWith(n)).ToArray();
 			Assert.Equal(new[] { active, quiet }, found.Select(o => o.OpportunityID));
 			Assert.Equal(new[] { 3, -9999 }, found.Select(o => o.LastActivityDays));
 		}

@@ -56,7 +56,8 @@ namespace RaldeFen.CRM.Tests
 		{
 			int a = Product("-a-pump", "-X1", 61), b = Product("-b-pump", "-Y1", 62), c = Product("-c-valve", "-X2", 61);
 			Assert.Equal(new[] { a, c }, Ids(mgr.FindProducts("", "", 61)).OrderBy(i => i));
-			Assert.Equal(new[] { a, b }, Ids(mgr.FindProducts("pump", "", 0)).OrderBy(i => i));
+			// the search ignores case, as SQL Server's default collation does
+			Assert.Equal(new[] { a, b }, Ids(mgr.FindProducts("PUMP", "", 0)).OrderBy(i => i));
 			Assert.Equal(new[] { a, c }, Ids(mgr.FindProducts("", "-X", 0)).OrderBy(i => i));
 			Assert.Equal(new[] { a }, Ids(mgr.FindProducts("pump", "-X", 61)));
 			Assert.Equal(new[] { c, b, a }, Ids(mgr.FindProducts("ProductName", 1)));

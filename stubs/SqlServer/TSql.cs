@@ -15,10 +15,12 @@ namespace SqlServerStandIn
 	public static class TSql
 	{
 		/// <summary>
-		/// Helpers made in PostgreSQL at the start: string + string, Year(), Month(), GETDATE()
+		/// Helpers made in PostgreSQL at the start: the collation ci, which ignores case as SQL Server's
+		/// default SQL_Latin1_General_CP1_CI_AS does, string + string, Year(), Month(), GETDATE()
 		/// and DATEDIFF(day, ...) (as datediff_day).
 		/// </summary>
 		public const string Helpers =
+			"create collation ci (provider = icu, locale = 'und-u-ks-level2', deterministic = false);" +
 			"create operator + (leftarg = text, rightarg = text, function = textcat);" +
 			"create function year(timestamp) returns int language sql immutable as 'select extract(year from $1)::int';" +
 			"create function month(timestamp) returns int language sql immutable as 'select extract(month from $1)::int';" +
@@ -27,6 +29,7 @@ namespace SqlServerStandIn
 
 		static readonly Regex ProcRegex = new Regex(@"^(?:\s*--[^\n]*)*\s*create\s+proc(?:edure)?\s+(\w+)(.*?)\bas\b(.*)$",
 			RegexOptions.IgnoreCase | RegexOptions.Singleline);
+		static readonly Regex Length = new Regex(@"\G\s*(\(\s*\d+\s*\))?");
 		static readonly Regex Identity = new Regex(@"\G\s*\(\s*\d+\s*,\s*\d+\s*\)");
 		static readonly Regex DateDiffDay = new Regex(@"\G\s*\(\s*day\s*,", RegexOptions.IgnoreCase);
 
@@ -46,7 +49,8 @@ namespace SqlServerStandIn
 
 		/// <summary>
 		/// Rewrites one statement: [names] become quoted lower-case names, @names become $n,
-		/// nvarchar/datetime/IDENTITY(1,1) become varchar/timestamp/identity, DATEDIFF(day, a, b) datediff_day(a, b).
+		/// nvarchar(n)/datetime/IDENTITY(1,1) become varchar(n) collate ci/timestamp/identity, DATEDIFF(day, a, b) datediff_day(a, b),
+		/// LIKE a case-blind ILIKE (PostgreSQL refuses LIKE under ci) and DESC sorts NULL last, as SQL Server does.
 		/// Strings, quoted names and comments are left as they are.
 		/// </summary>
 		public static Translated Translate(string sql)
@@ -109,7 +113,13 @@ namespace SqlServerStandIn
 					Match m;
 					switch (word.ToLowerInvariant())
 					{
-						case "nvarchar": sb.Append("varchar"); break;
+						case "nvarchar":
+							m = Length.Match(sql, i);
+							i += m.Length;
+							sb.Append("varchar").Append(m.Value).Append(" collate ci");
+							break;
+						case "like": sb.Append("collate \"default\" ilike"); break;
+						case "desc": sb.Append(word).Append(" nulls last"); break;
 						case "datetime": sb.Append("timestamp"); break;
 						case "identity":
 							m = Identity.Match(sql, i);

@@ -268,8 +268,13 @@ namespace SqlServerStandIn
 				{
 					int len = msg[pos++];
 					string name = Encoding.Unicode.GetString(msg, pos, len * 2);
-					pos += len * 2 + 1;  // name, status
+					pos += len * 2;
+					byte flags = msg[pos++];
 					object value = ReadValue(msg, ref pos);
+					if ((flags & 0x02) != 0)  // fDefaultValue: a null sent as no value, which SQL Server refuses
+						throw new InvalidOperationException(procName != null
+							? "Procedure or function '" + procName + "' expects parameter '" + name + "', which was not supplied."
+							: "The parameterized query '" + sql + "' expects the parameter '" + name + "', which was not supplied.");
 					if (procName != null || index >= 2)
 						named[name] = value;
 					else if (index == 0)
