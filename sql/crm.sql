@@ -82,7 +82,8 @@ GO
 
 CREATE TABLE ActivityContact (
 	ActivityID int,
-	ContactID int
+	ContactID int,
+	PRIMARY KEY (ActivityID, ContactID)
 )
 GO
 
@@ -140,7 +141,8 @@ GO
 
 CREATE TABLE OpportunityContact (
 	OpportunityID int,
-	ContactID int
+	ContactID int,
+	PRIMARY KEY (OpportunityID, ContactID)
 )
 GO
 
@@ -265,7 +267,8 @@ GO
 CREATE TABLE CRM_GroupAccounts (
 	GroupID int,
 	AccountID int,
-	RootID int
+	RootID int,
+	PRIMARY KEY (GroupID, AccountID)
 )
 GO
 

@@ -80,6 +80,9 @@ namespace RaldeFen.CRM.Tests
 			link.ActivityID = id;
 			link.ContactID = 77;
 			Assert.True(m.AddActivityContact(link));
+			// the pair is the key: a second add is refused
+			Assert.False(m.AddActivityContact(link));
+			Assert.Equal(1, Db.Int("select count(*) from ActivityContact where ActivityID=@p0", id));
 			Assert.True(m.UpdateActivityContact(link));
 			Assert.Equal(77, m.GetActivityContact(id, 77).ContactID);
 			Assert.Contains(m.FindActivityContact().Cast<ActivityContact>(), l => l.ActivityID == id);
