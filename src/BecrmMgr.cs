@@ -26,6 +26,8 @@ namespace RaldeFen.CRM {
                 return true;
             }
             catch (Exception e) {
+                cmdDELTERMS.Rollback();
+                cmdDELTERMS.Close();
                 LogService.Write("DelProduct(int ProductID)");
                 LogService.Write(e.Message);
                 return false;
@@ -78,12 +80,13 @@ namespace RaldeFen.CRM {
 
 		public Product GetProduct(int ProductID)
 		{
+			SqlConnection conn = null;
 			try
 			{ 
 				Product obj = null;
 
 				// Create a connection
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				conn.Open();
     
 				// Create and execute a command
@@ -106,6 +109,7 @@ namespace RaldeFen.CRM {
 			}
 			catch (Exception e)
 			{
+				if(conn!=null) conn.Dispose();
 				LogService.Write("GetProduct(int ProductID)");
                 LogService.Write(e.Message);
 				return null;
@@ -113,11 +117,12 @@ namespace RaldeFen.CRM {
 		}
 
         public ArrayList FindProducts(string OrderBy,int OrderDesc) {
+			SqlConnection conn = null;
 			try {
 				ArrayList relarr = new ArrayList();
 	
 				// Create a connection
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				
 				conn.Open();
 				string sql;
@@ -147,6 +152,7 @@ namespace RaldeFen.CRM {
 			}
 			catch (Exception e)
 			{
+				if(conn!=null) conn.Dispose();
 				LogService.Write("FindProducts()");
                 LogService.Write(e.Message);
 				return null;
@@ -154,11 +160,12 @@ namespace RaldeFen.CRM {
 		}
  
         public ArrayList FindProducts(string ProductName, string ProductCode,int ProductTypeID) {
+			SqlConnection conn = null;
 			try {
 				ArrayList relarr = new ArrayList();
 	
 				// Create a connection
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				
 				conn.Open();
 				string sql;
@@ -210,6 +217,7 @@ namespace RaldeFen.CRM {
 			}
 			catch (Exception e)
 			{
+				if(conn!=null) conn.Dispose();
 				LogService.Write("FindProducts(string ProductName, string ProductCode,int ProductTypeID)");
                 LogService.Write(e.Message);
 				return null;
@@ -217,6 +225,7 @@ namespace RaldeFen.CRM {
 		}
 
         public ArrayList FindProducts(string OrderBy,int OrderDesc,int OrderID) {
+			SqlConnection conn = null;
 			try {
 				int ProductID=0;
 				Order theOrder = GetOrder(OrderID);
@@ -227,7 +236,7 @@ namespace RaldeFen.CRM {
 				ArrayList relarr = new ArrayList();
 	
 				// Create a connection
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				
 
 				conn.Open();
@@ -261,6 +270,7 @@ namespace RaldeFen.CRM {
 			}
 			catch (Exception e)
 			{
+				if(conn!=null) conn.Dispose();
 				LogService.Write("FindProducts(string OrderBy, int OrderDesc,int OrderID)");
                 LogService.Write(e.Message);
 				return null;
@@ -268,9 +278,10 @@ namespace RaldeFen.CRM {
 		}
  
         public bool AddProductType(ProductType theProductType) {
+			SqlConnection conn = null;
 			try {
 				// Create a connection
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				conn.Open();
     
 				// Create and execute a command
@@ -287,6 +298,7 @@ namespace RaldeFen.CRM {
 			}
 			catch (Exception e)
 			{
+				if(conn!=null) conn.Dispose();
 				LogService.Write("AddProductType(ProductType theProductType)");
                 LogService.Write(e.Message);
 				return false;
@@ -294,9 +306,10 @@ namespace RaldeFen.CRM {
 		}
 
 		public bool UpdateProductType(ProductType theProductType) {
+			SqlConnection conn = null;
 			try {
 				// Create a connection
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				conn.Open();
     
 				// Create and execute a command
@@ -313,6 +326,7 @@ namespace RaldeFen.CRM {
 			}
 			catch (Exception e)
 			{
+				if(conn!=null) conn.Dispose();
 				LogService.Write("UpdateProductType(ProductType theProductType)");
                 LogService.Write(e.Message);
 				return false;
@@ -320,9 +334,10 @@ namespace RaldeFen.CRM {
 		}
  
         public bool DelProductType(int ProductTypeID) {
+			SqlConnection conn = null;
 			try {
 				// Create a connection
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				conn.Open();
     
 				// Create and execute a command
@@ -338,6 +353,7 @@ namespace RaldeFen.CRM {
 			}
 			catch (Exception e)
 			{
+				if(conn!=null) conn.Dispose();
 				LogService.Write("DelProductType(int ProductTypeID)");
                 LogService.Write(e.Message);
 				return false;
@@ -370,12 +386,13 @@ namespace RaldeFen.CRM {
 
 		public ProductType GetProductType(int ProductTypeID)
 		{
+			SqlConnection conn = null;
 			try
 			{ 
 				ProductType obj = null;
 
 				// Create a connection
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				conn.Open();
     
 				// Create and execute a command
@@ -398,6 +415,7 @@ namespace RaldeFen.CRM {
 			}
 			catch (Exception e)
 			{
+				if(conn!=null) conn.Dispose();
 				LogService.Write("GetProductType(int ProductTypeID)");
                 LogService.Write(e.Message);
 				return null;
@@ -405,11 +423,12 @@ namespace RaldeFen.CRM {
 		}
 
         public ArrayList FindProductType() {
+			SqlConnection conn = null;
 			try {
 				ArrayList relarr = new ArrayList();
 	
 				// Create a connection
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				
 				conn.Open();
 				string sql;
@@ -434,6 +453,7 @@ namespace RaldeFen.CRM {
 			}
 			catch (Exception e)
 			{
+				if(conn!=null) conn.Dispose();
 				LogService.Write("FindProductType()");
                 LogService.Write(e.Message);
 				return null;
@@ -441,9 +461,10 @@ namespace RaldeFen.CRM {
 		}
 
         public bool AddReceivable(Receivable theReceivable) {
+			SqlConnection conn = null;
 			try {
 				// Create a connection
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				conn.Open();
     
 				// Create and execute a command
@@ -469,6 +490,7 @@ namespace RaldeFen.CRM {
 			}
 			catch (Exception e)
 			{
+				if(conn!=null) conn.Dispose();
 				LogService.Write("AddReceivable(Receivable theReceivable)");
                 LogService.Write(e.Message);
 				return false;
@@ -476,9 +498,10 @@ namespace RaldeFen.CRM {
 		}
 
 		public bool UpdateReceivable(Receivable theReceivable) {
+			SqlConnection conn = null;
 			try {
 				// Create a connection
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				conn.Open();
     
 				// Create and execute a command
@@ -504,6 +527,7 @@ namespace RaldeFen.CRM {
 			}
 			catch (Exception e)
 			{
+				if(conn!=null) conn.Dispose();
 				LogService.Write("UpdateReceivable(Receivable theReceivable)");
                 LogService.Write(e.Message);
 				return false;
@@ -511,9 +535,10 @@ namespace RaldeFen.CRM {
 		}
  
         public bool DelReceivable(int ReceivableID) {
+			SqlConnection conn = null;
 			try {
 				// Create a connection
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				conn.Open();
     
 				// Create and execute a command
@@ -529,6 +554,7 @@ namespace RaldeFen.CRM {
 			}
 			catch (Exception e)
 			{
+				if(conn!=null) conn.Dispose();
 				LogService.Write("DelReceivable(int ReceivableID)");
                 LogService.Write(e.Message);
 				return false;
@@ -597,12 +623,13 @@ namespace RaldeFen.CRM {
 
 		public Receivable GetReceivable(int ReceivableID)
 		{
+			SqlConnection conn = null;
 			try
 			{ 
 				Receivable obj = null;
 
 				// Create a connection
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				conn.Open();
     
 				// Create and execute a command
@@ -625,6 +652,7 @@ namespace RaldeFen.CRM {
 			}
 			catch (Exception e)
 			{
+				if(conn!=null) conn.Dispose();
 				LogService.Write("GetReceivable(int ReceivableID)");
                 LogService.Write(e.Message);
 				return null;
@@ -632,11 +660,12 @@ namespace RaldeFen.CRM {
 		}
 
         public ArrayList FindReceivables() {
+			SqlConnection conn = null;
 			try {
 				ArrayList relarr = new ArrayList();
 	
 				// Create a connection
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				
 				conn.Open();
 				string sql;
@@ -661,6 +690,7 @@ namespace RaldeFen.CRM {
 			}
 			catch (Exception e)
 			{
+				if(conn!=null) conn.Dispose();
 				LogService.Write("FindReceivables()");
                 LogService.Write(e.Message);
 				return null;
@@ -668,9 +698,10 @@ namespace RaldeFen.CRM {
 		}
 
         public bool AddTask(Task theTask) {
+			SqlConnection conn = null;
 			try {
 				// Create a connection
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				conn.Open();
     
 				// Create and execute a command
@@ -694,6 +725,7 @@ namespace RaldeFen.CRM {
 			}
 			catch (Exception e)
 			{
+				if(conn!=null) conn.Dispose();
 				LogService.Write("AddTask(Task theTask)");
                 LogService.Write(e.Message);
 				return false;
@@ -701,9 +733,10 @@ namespace RaldeFen.CRM {
 		}
 
 		public bool UpdateTask(Task theTask) {
+			SqlConnection conn = null;
 			try {
 				// Create a connection
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				conn.Open();
     
 				// Create and execute a command
@@ -728,6 +761,7 @@ namespace RaldeFen.CRM {
 			}
 			catch (Exception e)
 			{
+				if(conn!=null) conn.Dispose();
 				LogService.Write("UpdateTask(Task theTask)");
                 LogService.Write(e.Message);
 				return false;
@@ -735,9 +769,10 @@ namespace RaldeFen.CRM {
 		}
  
         public bool DelTask(int TaskID) {
+			SqlConnection conn = null;
 			try {
 				// Create a connection
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				conn.Open();
     
 				// Create and execute a command
@@ -753,6 +788,7 @@ namespace RaldeFen.CRM {
 			}
 			catch (Exception e)
 			{
+				if(conn!=null) conn.Dispose();
 				LogService.Write("DelTask(int TaskID)");
                 LogService.Write(e.Message);
 				return false;
@@ -817,12 +853,13 @@ namespace RaldeFen.CRM {
 
 		public Task GetTask(int TaskID)
 		{
+			SqlConnection conn = null;
 			try
 			{ 
 				Task obj = null;
 
 				// Create a connection
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				conn.Open();
     
 				// Create and execute a command
@@ -845,6 +882,7 @@ namespace RaldeFen.CRM {
 			}
 			catch (Exception e)
 			{
+				if(conn!=null) conn.Dispose();
 				LogService.Write("GetTask(int TaskID)");
                 LogService.Write(e.Message);
 				return null;
@@ -852,11 +890,12 @@ namespace RaldeFen.CRM {
 		}
 
         public ArrayList FindTasks() {
+			SqlConnection conn = null;
 			try {
 				ArrayList relarr = new ArrayList();
 	
 				// Create a connection
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				
 				conn.Open();
 				string sql;
@@ -881,6 +920,7 @@ namespace RaldeFen.CRM {
 			}
 			catch (Exception e)
 			{
+				if(conn!=null) conn.Dispose();
 				LogService.Write("FindTasks()");
                 LogService.Write(e.Message);
 				return null;
@@ -888,9 +928,10 @@ namespace RaldeFen.CRM {
 		}
 
         public bool AddTaskState(TaskState theTaskState) {
+			SqlConnection conn = null;
 			try {
 				// Create a connection
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				conn.Open();
     
 				// Create and execute a command
@@ -907,6 +948,7 @@ namespace RaldeFen.CRM {
 			}
 			catch (Exception e)
 			{
+				if(conn!=null) conn.Dispose();
 				LogService.Write("AddTaskState(TaskState theTaskState)");
                 LogService.Write(e.Message);
 				return false;
@@ -914,9 +956,10 @@ namespace RaldeFen.CRM {
 		}
 
 		public bool UpdateTaskState(TaskState theTaskState) {
+			SqlConnection conn = null;
 			try {
 				// Create a connection
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				conn.Open();
     
 				// Create and execute a command
@@ -933,6 +976,7 @@ namespace RaldeFen.CRM {
 			}
 			catch (Exception e)
 			{
+				if(conn!=null) conn.Dispose();
 				LogService.Write("UpdateTaskState(TaskState theTaskState)");
                 LogService.Write(e.Message);
 				return false;

@@ -58,6 +58,7 @@ namespace RaldeFen.CRM.Tests
 
 			Assert.Equal(new[] { a, b }, Sorted(mgr.FindActivities(n + "-acc", "", 0, 0, "")));
 			Assert.Equal(new[] { a, c }, Sorted(mgr.FindActivities("", n + "-deal", 0, 0, "")));
+			Assert.Empty(mgr.FindActivities(n + "-none", n + "-none", 0, 0, ""));
 			Assert.Equal(new[] { b }, Ids(mgr.FindActivities("", "", 3, 0, n)));
 			Assert.Equal(new[] { b }, Ids(mgr.FindActivities("", "", 0, 4, n)));
 			Assert.Equal(new[] { b, c }, Sorted(mgr.FindActivities("", "", 0, 0, "call")));

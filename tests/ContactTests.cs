@@ -43,6 +43,7 @@ namespace RaldeFen.CRM.Tests
 			Assert.True(mgr.UpdateContact(cb));
 
 			Assert.Equal(new[] { a, b }, Ids(mgr.FindContacts(n + "-acc", "", "")).OrderBy(i => i));
+			Assert.Empty(mgr.FindContacts(n + "-none", "", ""));
 			Assert.Equal(new[] { b }, Ids(mgr.FindContacts("", "-bAnn", "")));
 			Assert.Equal(new[] { b }, Ids(mgr.FindContacts("", "", "buyer")));
 			Assert.Equal(new[] { b }, Ids(mgr.FindContacts(n + "-acc", "Ann", "buyer")));

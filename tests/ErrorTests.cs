@@ -12,11 +12,51 @@ namespace RaldeFen.CRM.Tests
 		[Fact]
 		public void SearchAnswersNull()
 		{
-			// a name that matches no account builds "in ()", which the database refuses
+			// an order by a column the table lacks, which the database refuses
 			ArrayList result = new ArrayList();
-			string log = Db.Logged(() => result = new CRMMgr().FindActivities(Db.Unique("None"), "", 0, 0, ""));
+			string log = Db.Logged(() => result = new CRMMgr().FindOpportunities("NoSuchColumn", 0));
 			Assert.Null(result);
-			Assert.Contains("FindActivities(int AccountID,int OpportunityID,int ActivityStateID,int ActivityTypeID,string ActivityTitle)", log);
+			Assert.Contains("FindOpportunities(string OrderBy, int OrderDesc)", log);
+		}
+
+		[Fact]
+		public void FailedStatementsHandTheirConnectionBack()
+		{
+			// with a pool of one connection, the call after a failed one gets it only if the failed one gave it back
+			CRMMgr m = new CRMMgr();
+			m.connstr += ";Max Pool Size=1;Connect Timeout=2";
+			OpportunityContact oc = new OpportunityContact();
+			oc.OpportunityID = Make.Opportunity(0, Db.Unique("Pool"));
+			oc.ContactID = 1;
+			ActivityContact ac = new ActivityContact();
+			ac.ActivityID = Make.Activity(0, 0, Db.Unique("Pool"));
+			ac.ContactID = 1;
+			Assert.True(m.AddOpportunityContact(oc));
+			Assert.True(m.AddActivityContact(ac));
+			Cost cost = new Cost();
+			cost.CostMemo = null;
+			Opportunity opp = new Opportunity();
+			opp.OpportunityTitle = null;
+			Order order = new Order();
+			order.OrderTitle = null;
+			Func<object>[] failing =
+			{
+				() => m.FindAccounts(0, "NoSuchColumn", 0),
+				() => m.FindContacts("NoSuchColumn", 0),
+				() => m.AddCost(cost) ? "" : null,
+				() => m.FindOpportunities("NoSuchColumn", 0),
+				() => m.AddOpportunity(opp) ? "" : null,
+				() => m.AddActivityContact(ac) ? "" : null,
+				() => m.FindProducts("NoSuchColumn", 0),
+				() => m.FindOrders("NoSuchColumn", 0),
+				() => m.AddOrder(order) ? "" : null,
+				() => m.AddOpportunityContact(oc) ? "" : null,
+			};
+			foreach (Func<object> call in failing)
+			{
+				Assert.Null(call());
+				Assert.NotNull(m.ListAllAccounts());
+			}
 		}
 
 		[Fact]

@@ -85,6 +85,7 @@ namespace RaldeFen.CRM.Tests
 			Assert.True(mgr.UpdateOpportunity(ob));
 
 			Assert.Equal(new[] { a, b }, Sorted(mgr.FindOpportunities(n + "-acc", 0, 0, 0, "")));
+			Assert.Empty(mgr.FindOpportunities(n + "-none", 0, 0, 0, ""));
 			Assert.Equal(new[] { b }, Ids(mgr.FindOpportunities("", 5, 0, 0, n)));
 			Assert.Equal(new[] { b }, Ids(mgr.FindOpportunities("", 0, 6, 0, n)));
 			Assert.Equal(new[] { b }, Ids(mgr.FindOpportunities("", 0, 0, 7, n)));

@@ -45,6 +45,7 @@ namespace RaldeFen.CRM.Tests
 
 			Assert.Equal(new[] { a, b }, Ids(mgr.FindOrders(n + "-acc", "", 0, "", "")).OrderBy(i => i));
 			Assert.Equal(new[] { b, c }, Ids(mgr.FindOrders("", n + "-deal", 0, "", "")).OrderBy(i => i));
+			Assert.Empty(mgr.FindOrders(n + "-none", n + "-none", 0, "", ""));
 			Assert.Equal(new[] { b }, Ids(mgr.FindOrders("", "", 2, "", n)));
 			Assert.Equal(new[] { b }, Ids(mgr.FindOrders("", "", 0, "PO7", "")));
 			Assert.Equal(new[] { a, c }, Ids(mgr.FindOrders("", "", 0, "", "pumps")).OrderBy(i => i));

@@ -77,9 +77,10 @@ namespace RaldeFen.CRM.Tests
 			int conHidden = Make.Contact(direct, n + "-con2", n + "-c2");
 			int act = Make.Activity(direct, opp, n + "-act1", n + "-a1");
 			int actHidden = Make.Activity(direct, opp, n + "-act2", n + "-a2");
+			int actNoOpp = Make.Activity(direct, 0, n + "-act3", n + "-a3");
 			int ord = Make.Order(direct, opp, con, n + "-ord1", n + "-r1", 9001);
 			int ordHidden = Make.Order(direct, opp, con, n + "-ord2", n + "-r2", 9001);
-			foreach (string obj in new[] { "-o1", "-c1", "-a1", "-r1" })
+			foreach (string obj in new[] { "-o1", "-c1", "-a1", "-a3", "-r1" })
 				Assert.True(sec.SetPermission(n + obj, security, 1));
 			foreach (string obj in new[] { "-o2", "-c2", "-a2", "-r2" })
 				Assert.True(sec.SetPermission(n + obj, security, 0));
@@ -88,12 +89,19 @@ namespace RaldeFen.CRM.Tests
 			Only(mgr.FindContacts("", 0, empl), c, con, conHidden);
 			Only(mgr.FindContacts("", 0, direct, empl), c, con, conHidden);
 			Only(mgr.FindContacts(n + "-a", "", "", empl), c, con, conHidden);
+			// a name that matches no account finds nothing
+			Assert.Empty(mgr.FindContacts(n + "-none", "", "", empl));
+			Assert.Empty(mgr.FindActivities(n + "-none", "", 0, 0, "", empl));
+			Assert.Empty(mgr.FindOpportunities(n + "-none", 0, 0, 0, "", empl));
+			Assert.Empty(mgr.FindOrders(n + "-none", "", 0, "", "", empl));
 			Only(mgr.FindContactsNew("", "", "", empl, direct.ToString()), c, con, conHidden);
 
 			Func<Activity, int> a = x => x.ActivityID;
 			Only(mgr.FindActivities("", 0, empl), a, act, actHidden);
 			Only(mgr.FindActivities(n + "-a", "", 0, 0, "", empl), a, act, actHidden);
 			Only(mgr.FindActivitiesByAccount("", 0, direct, empl), a, act, actHidden);
+			// an activity of the account with no opportunity
+			Only(mgr.FindActivitiesByAccount("", 0, direct, empl), a, actNoOpp, actHidden);
 			Only(mgr.FindActivitiesByOpp("", 0, opp, empl), a, act, actHidden);
 			Only(mgr.FindActivitiesByOpp("ActivityTitle", 1, opp, empl), a, act, actHidden);
 

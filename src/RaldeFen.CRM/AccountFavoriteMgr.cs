@@ -12,10 +12,11 @@ namespace RaldeFen.CRM
 	{
 		public bool AddAccountFavorite(AccountFavorite theAccountFavorite)
 			{
+				BECommand cmd = null;
 				try
 					{
 						String strSQL = "insert into AccountFavorite (AccountID, EmplID) values (@AccountID, @EmplID)";
-						BECommand cmd =  new BECommand(strSQL,"","");
+						cmd =  new BECommand(strSQL,"","");
 						cmd.SetParameters("@AccountID",theAccountFavorite.AccountID);
 						cmd.SetParameters("@EmplID",theAccountFavorite.EmplID);
 						cmd.ExecuteNonQuery();
@@ -26,6 +27,7 @@ namespace RaldeFen.CRM
 				catch(Exception ex)
 				// Catch 
 					{
+						if(cmd!=null) cmd.Close();
 						LogService.Write("AddAccountFavorite(AccountFavorite theAccountFavorite)");
 						LogService.Write(ex.Message);
 						return false;
@@ -33,10 +35,11 @@ namespace RaldeFen.CRM
 			}
 		public bool UpdateAccountFavorite(AccountFavorite theAccountFavorite)
 			{
+				BECommand cmd = null;
 				try
 					{
 					String strSQL = "update AccountFavorite set AccountID=@AccountID, EmplID=@EmplID where FavoriteID=@FavoriteID";
-					BECommand cmd =  new BECommand(strSQL,"","");
+					cmd =  new BECommand(strSQL,"","");
 						cmd.SetParameters("@FavoriteID",theAccountFavorite.FavoriteID);
 						cmd.SetParameters("@AccountID",theAccountFavorite.AccountID);
 						cmd.SetParameters("@EmplID",theAccountFavorite.EmplID);	
@@ -48,6 +51,7 @@ namespace RaldeFen.CRM
 				catch(Exception ex)
 				// Catch 
 					{
+						if(cmd!=null) cmd.Close();
 						LogService.Write("UpdateAccountFavorite(AccountFavorite theAccountFavorite)");
 						LogService.Write(ex.Message);
 						return false;
@@ -55,10 +59,11 @@ namespace RaldeFen.CRM
 			}
 		public bool DelAccountFavorite(int FavoriteID)
 			{
+				BECommand cmd = null;
 				try
 					{
 						String strSQL = "delete from AccountFavorite where FavoriteID=@FavoriteID";
-						BECommand cmd =  new BECommand(strSQL,"","");
+						cmd =  new BECommand(strSQL,"","");
 						cmd.SetParameters("@FavoriteID",FavoriteID);
 						cmd.ExecuteNonQuery();
 						cmd.Close();
@@ -68,6 +73,7 @@ namespace RaldeFen.CRM
 				catch(Exception ex)
 				// Catch 
 					{
+						if(cmd!=null) cmd.Close();
 						LogService.Write("DelAccountFavorite(int FavoriteID)");
 						LogService.Write(ex.Message);
 						return false;
@@ -95,11 +101,12 @@ namespace RaldeFen.CRM
 		}
 		public AccountFavorite GetAccountFavorite(int FavoriteID)
 			{
+				BECommand cmd = null;
 				try
 					{
 						AccountFavorite theAccountFavorite = null;
 						String strSQL = "select * from AccountFavorite where FavoriteID=@FavoriteID";
-						BECommand cmd =  new BECommand(strSQL,"","");
+						cmd =  new BECommand(strSQL,"","");
 						cmd.SetParameters("@FavoriteID",FavoriteID);
 						BEDataReader dr = new BEDataReader();
 						dr.SetReader(cmd.ExecuteReader());
@@ -116,6 +123,7 @@ namespace RaldeFen.CRM
 				catch(Exception ex)
 					// Catch 
 					{
+						if(cmd!=null) cmd.Close();
 						LogService.Write("GetAccountFavorite(int FavoriteID)");
 						LogService.Write(ex.Message);
 						return null;
@@ -123,10 +131,11 @@ namespace RaldeFen.CRM
 			}
 		public bool DelAccountFavoriteByEmplID(string EmplID)
 		{
+			BECommand cmd = null;
 			try
 			{
 				String strSQL = "delete from AccountFavorite where EmplID=@EmplID";
-				BECommand cmd =  new BECommand(strSQL,"","");
+				cmd =  new BECommand(strSQL,"","");
 				cmd.SetParameters("@EmplID",EmplID);
 				cmd.ExecuteNonQuery();
 				cmd.Close();
@@ -136,6 +145,7 @@ namespace RaldeFen.CRM
 			catch(Exception ex)
 			// Catch 
 			{
+				if(cmd!=null) cmd.Close();
 				LogService.Write("DelAccountFavoriteByEmplID(int EmplID)");
 				LogService.Write(ex.Message);
 				return false;
@@ -143,11 +153,12 @@ namespace RaldeFen.CRM
 		}
 		public ArrayList GetAccountFavoriteByEmpl(String EmplID)
 			{
+				BECommand cmd = null;
 				try
 					{
 						ArrayList theAccountFavorites = new ArrayList();
 						String strSQL = "select * from AccountFavorite where EmplID=@EmplID";
-						BECommand cmd =  new BECommand(strSQL,"","");
+						cmd =  new BECommand(strSQL,"","");
 
 						cmd.SetParameters("@EmplID",EmplID);
 
@@ -167,6 +178,7 @@ namespace RaldeFen.CRM
 				catch(Exception ex)
 					// Catch 
 					{
+						if(cmd!=null) cmd.Close();
 						LogService.Write("GetAccountFavoriteByEmpl(string Empl)");
 						LogService.Write(ex.Message);
 						return null;

@@ -17,14 +17,16 @@ namespace RaldeFen.CRM
 		// For Account
 		public ArrayList FindAccounts(int GroupID, string OrderBy, int OrderDesc)
 		{
+			SqlConnection conn = null;
 			try
 			{
 				ArrayList alAccounts = new ArrayList();
 
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				conn.Open();
 				
 				string sql;
+				if (!IsSafeOrderBy(OrderBy)) OrderBy="";
 				if (OrderBy=="") sql = "select * from Accounts where AccountID in (select AccountID from CRM_GroupAccounts where GroupID in (select GroupID from CRM_Group where GroupID=@GroupID or parentid=@GroupID)) order by AccountName";
 				else sql = "select * from Accounts where AccountID in (select AccountID from CRM_GroupAccounts where GroupID in (select GroupID from CRM_Group where GroupID=@GroupID or parentid=@GroupID)) order by "+OrderBy;
 				if (OrderDesc==1) sql = sql + " desc";
@@ -47,6 +49,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (conn!=null) conn.Dispose();
 				LogService.Write("FindAccounts()");
 				LogService.Write( e.Message );
 				return null;
@@ -56,6 +59,7 @@ namespace RaldeFen.CRM
 		
 		public ArrayList FindAccounts(int GroupID,string OrderBy,int OrderDesc,string EmplID)
 		{
+			SqlConnection conn = null;
 			try 
 			{
 			ArrayList alAccounts = new ArrayList();
@@ -64,11 +68,12 @@ namespace RaldeFen.CRM
 			//取得securityid
 			SecurityID = GetSecurityIDByEmplID(EmplID);
 
-			SqlConnection conn = new SqlConnection(connstr);
+			conn = new SqlConnection(connstr);
 			conn.Open();
 				
 			string sql = "select * from Accounts where AccountID in (select distinct AccountID from Accounts where (accountid in  (select accountid from accounts where objectid in (select objectid from permissions where  securityid in ('"+SecurityID+"') and UserRight>0 )) or accountid in (select accountid from CRM_GroupAccounts where groupid in (select groupid from crm_group where objectid in (select objectid from permissions where  securityid in ('"+SecurityID+"') and UserRight>0))))";
 				
+			if (!IsSafeOrderBy(OrderBy)) OrderBy="";
 			if (OrderBy=="") sql = sql + " and (AccountID in (select AccountID from CRM_GroupAccounts where GroupID in (select GroupID from CRM_Group where GroupID=@GroupID or parentid=@GroupID)))) order by AccountName";
 			else sql = sql + " and (AccountID in (select AccountID from CRM_GroupAccounts where GroupID in (select GroupID from CRM_Group where GroupID=@GroupID or parentid=@GroupID)))) order by "+OrderBy;
 			if (OrderDesc==1) sql = sql + " desc";
@@ -91,6 +96,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (conn!=null) conn.Dispose();
 				LogService.Write("FindAccounts()");
 				LogService.Write( e.Message );
 				return null;
@@ -100,6 +106,7 @@ namespace RaldeFen.CRM
 		//进行精确查找 2008.07.04
 		public ArrayList FindAccounts(string AccountNO, string AccountName,int AccountTypeID,int IndustryID,string EmplID)
 		{
+			SqlConnection conn = null;
 			try
 			{
 				ArrayList alAccounts = new ArrayList();
@@ -108,7 +115,7 @@ namespace RaldeFen.CRM
 				//取得securityid
 				SecurityID = GetSecurityIDByEmplID(EmplID);
 
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				conn.Open();
 				
 				string strWhere="",sql;
@@ -161,6 +168,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (conn!=null) conn.Dispose();
 				LogService.Write("FindAccounts(string AccountNO, string AccountName,int AccountTypeID)");
 				LogService.Write( e.Message );
 				return null;
@@ -169,11 +177,12 @@ namespace RaldeFen.CRM
 
 		public ArrayList FindAccounts(string AccountNO, string AccountName,int AccountTypeID,int IndustryID)
 		{
+			SqlConnection conn = null;
 			try
 			{
 				ArrayList alAccounts = new ArrayList();
 
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				conn.Open();
 				
 				string strWhere="",sql;
@@ -218,6 +227,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (conn!=null) conn.Dispose();
 				LogService.Write("FindAccounts(string AccountNO, string AccountName,int AccountTypeID)");
 				LogService.Write( e.Message );
 				return null;
@@ -229,9 +239,10 @@ namespace RaldeFen.CRM
 		//For AccountType
 		public bool AddAccountType (AccountType theAccountType)
 		{
+			SqlConnection conn = null;
 			try
 			{
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				conn.Open();
 
 				string sql = "insert into AccountType (AccountTypeName) values (@AccountTypeName)";
@@ -248,6 +259,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (conn!=null) conn.Dispose();
 				LogService.Write("AddAccountType(AccountType theAccountType)");
 				LogService.Write( e.Message );
 				return false;
@@ -256,9 +268,10 @@ namespace RaldeFen.CRM
 
 		public bool UpdateAccountType(AccountType theAccountType)
 		{
+			SqlConnection conn = null;
 			try
 			{
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				conn.Open();
 
 				string sql = "update AccountType set AccountTypeName=@AccountTypeName where AccountTypeID=@AccountTypeID";
@@ -276,6 +289,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (conn!=null) conn.Dispose();
 				LogService.Write("UpdateAccountType(AccountType theAccountType)");
 				LogService.Write( e.Message );
 				return false;
@@ -284,9 +298,10 @@ namespace RaldeFen.CRM
 
 		public bool DelAccountType(int AccountTypeID)
 		{
+			SqlConnection conn = null;
 			try
 			{
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				conn.Open();
 
 				string sql = "delete from AccountType where AccountTypeID=@AccountTypeID";
@@ -303,6 +318,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (conn!=null) conn.Dispose();
 				LogService.Write("DelAccountType(int AccountTypeID)");
 				LogService.Write( e.Message );
 				return false;
@@ -335,11 +351,12 @@ namespace RaldeFen.CRM
 		/// </summary>
 		public AccountType GetAccountType(int AccountTypeID)
 		{
+			SqlConnection conn = null;
 			try
 			{
 				AccountType theAccountType = null;
 
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				conn.Open();
 
 				string sql = "select * from AccountType where AccountTypeID=@AccountTypeID";
@@ -361,6 +378,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (conn!=null) conn.Dispose();
 				LogService.Write("GetAccountType(int AccountTypeID)");
 				LogService.Write( e.Message );
 				return null;
@@ -369,11 +387,12 @@ namespace RaldeFen.CRM
 
 		public ArrayList FindAccountType()
 		{
+			SqlConnection conn = null;
 			try
 			{
 				ArrayList alAccountType = new ArrayList();
 
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				conn.Open();
 
 				string sql = "select * from AccountType";
@@ -394,6 +413,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (conn!=null) conn.Dispose();
 				LogService.Write("FindAccountType()");
 				LogService.Write( e.Message );
 				return null;
@@ -404,9 +424,10 @@ namespace RaldeFen.CRM
 		//For Activity
 		public bool AddActivity ( Activity theActivity )
 		{
+			SqlConnection conn = null;
 			try
 			{
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				conn.Open();
 
 				string sql = "insert into Activities (ActivityTitle, OpportunityID, ActivityStateID, ActivityDeadline, ActivityTimeBegin, ActivityTimeEnd, ActivityTypeID, ActivityEmployeeID, ActivityLocation, ActivityBudget, ActivityMemo, CreateTime,ObjectID,AccountID) values (@ActivityTitle, @OpportunityID, @ActivityStateID, @ActivityDeadline, @ActivityTimeBegin, @ActivityTimeEnd, @ActivityTypeID, @ActivityEmployeeID, @ActivityLocation, @ActivityBudget, @ActivityMemo, @CreateTime,@ObjectID,@AccountID)";
@@ -436,6 +457,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (conn!=null) conn.Dispose();
 				LogService.Write("AddActivity(Activity theActivity)");
 				LogService.Write( e.Message );
 				return false;
@@ -444,9 +466,10 @@ namespace RaldeFen.CRM
 
 		public bool UpdateActivity(Activity theActivity)
 		{
+			SqlConnection conn = null;
 			try
 			{
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				conn.Open();
 
 				string sql = "update Activities set ActivityTitle=@ActivityTitle, OpportunityID=@OpportunityID, ActivityStateID=@ActivityStateID, ActivityDeadline=@ActivityDeadline, ActivityTimeBegin=@ActivityTimeBegin, ActivityTimeEnd=@ActivityTimeEnd, ActivityTypeID=@ActivityTypeID, ActivityEmployeeID=@ActivityEmployeeID, ActivityLocation=@ActivityLocation, ActivityBudget=@ActivityBudget, ActivityMemo=@ActivityMemo, CreateTime=@CreateTime,ObjectID=@ObjectID,AccountID=@AccountID where ActivityID=@ActivityID";
@@ -477,6 +500,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (conn!=null) conn.Dispose();
 				LogService.Write("UpdateActivity(Activity theActivity)");
 				LogService.Write( e.Message );
 				return false;
@@ -515,6 +539,7 @@ namespace RaldeFen.CRM
 			catch(Exception e)
 			{
 				cmd.Rollback();
+				cmd.Close();
 			
 				LogService.Write("DelActivity(int ActivityID)");
 				LogService.Write( e.Message );
@@ -574,11 +599,12 @@ namespace RaldeFen.CRM
 		/// </summary>
 		public Activity GetActivity(int ActivityID)
 		{
+			SqlConnection conn = null;
 			try
 			{
 				Activity theActivity = null;
 
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				conn.Open();
 
 				string sql = "select * from Activities where ActivityID=@ActivityID";
@@ -600,6 +626,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (conn!=null) conn.Dispose();
 				LogService.Write("GetActivity(int ActivityID)");
 				LogService.Write( e.Message );
 				return null;
@@ -608,14 +635,16 @@ namespace RaldeFen.CRM
 
 		public ArrayList FindActivities(string OrderBy,int OrderDesc)
 		{
+			SqlConnection conn = null;
 			try
 			{
 				ArrayList alActivities = new ArrayList();
 
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				conn.Open();
 
 				string sql;
+				if (!IsSafeOrderBy(OrderBy)) OrderBy="";
 				if (OrderBy=="") sql = "select * from Activities order by ActivityTitle";
 				else sql = "select * from Activities order by "+OrderBy;
 				if (OrderDesc>0) sql+=" desc";
@@ -637,6 +666,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (conn!=null) conn.Dispose();
 				LogService.Write("FindActivities()");
 				LogService.Write( e.Message );
 				return null;
@@ -645,6 +675,7 @@ namespace RaldeFen.CRM
 
 		public ArrayList FindActivities(string OrderBy,int OrderDesc,string EmplID) //取得指定EmplID的活动
 		{
+			SqlConnection conn = null;
 			try
 			{
 				ArrayList alActivities = new ArrayList();
@@ -654,10 +685,11 @@ namespace RaldeFen.CRM
 
 				SecurityID = GetSecurityIDByEmplID(EmplID);
 
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				conn.Open();
 
 				string sql = "select * from Activities where ActivityID in (select distinct a.ActivityID from Activities a left join [Permissions] b on a.objectid=b.objectid where b.securityid in ('"+SecurityID+"') and b.UserRight>0 )";
+				if (!IsSafeOrderBy(OrderBy)) OrderBy="";
 				if (OrderBy=="") sql = sql + " order by ActivityTitle";
 				else sql = sql + " order by "+OrderBy;
 				if (OrderDesc>0) sql+=" desc";
@@ -679,6 +711,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (conn!=null) conn.Dispose();
 				LogService.Write("FindActivities()");
 				LogService.Write( e.Message );
 				return null;
@@ -690,11 +723,12 @@ namespace RaldeFen.CRM
 		/// </summary>
 		public string GetOppID(string OpportunityTitle)
 		{
+			SqlConnection conn = null;
 			try
 			{
 				string retID="";
 				string sql = "select OpportunityID from Opportunities where OpportunityTitle like @OpportunityTitle";
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				conn.Open();
 				  
 				// 执行
@@ -716,6 +750,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (conn!=null) conn.Dispose();
 				LogService.Write("FindActivities()");
 				LogService.Write( e.Message );
 				return null;
@@ -725,20 +760,23 @@ namespace RaldeFen.CRM
 
 		public ArrayList FindActivities(string AccountName, string OpportunityTitle,int ActivityStateID,int ActivityTypeID,string ActivityTitle)
 		{
+			SqlConnection conn = null;
 			try
 			{
 
 				ArrayList alActivities = new ArrayList();
 
-				SqlConnection conn = new SqlConnection(connstr);
+				conn = new SqlConnection(connstr);
 				conn.Open();
 
 				string sql,strWhere="";
 				string strAccountID = GetAccountIDStr(AccountName);
+				if (strAccountID=="") strAccountID="null";
 				if (AccountName != "")
 					strWhere += " AccountID in ("+strAccountID+") ";
 				
 				string strOppID = GetOppID(OpportunityTitle);
+				if (strOppID=="") strOppID="null";
 				if (OpportunityTitle!="")
 				{
 					if(strWhere!="")
@@ -790,6 +828,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (conn!=null) conn.Dispose();
 				LogService.Write("FindActivities(int AccountID,int OpportunityID,int ActivityStateID,int ActivityTypeID,string ActivityTitle)");
 				LogService.Write( e.Message );
 				return null;

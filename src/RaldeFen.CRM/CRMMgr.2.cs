@@ -24,9 +24,10 @@ namespace RaldeFen.CRM
 		//TaskState
 				public bool DelTaskState(int TaskStateID)
 		{
+			SqlConnection _conn=null;
 			try
 			{
-				SqlConnection _conn=new SqlConnection(connstr);
+				_conn=new SqlConnection(connstr);
 				_conn.Open();
 
 				string _sqlstr="delete from TaskState where TaskStateID=@TaskStateID";
@@ -40,6 +41,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception Ex)
 			{
+				if(_conn!=null) _conn.Dispose();
 				LogService.Write("DelTaskState(int TaskStateID)");
 				LogService.Write(Ex.Message);
 				return false;
@@ -70,10 +72,11 @@ namespace RaldeFen.CRM
 		}
 		public TaskState GetTaskState(int TaskStateID)
 		{
+			SqlConnection _conn=null;
 			try
 			{
 				TaskState _TaskState=null;
-				SqlConnection _conn=new SqlConnection(connstr);
+				_conn=new SqlConnection(connstr);
 				_conn.Open();
 
 				string _sqlstr="select * from TaskState where TaskStateID=@TaskStateID";
@@ -91,6 +94,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception Ex)
 			{
+				if(_conn!=null) _conn.Dispose();
 				LogService.Write("GetTaskState(int TaskStateID)");
 				LogService.Write(Ex.Message);
 				return null;
@@ -98,10 +102,11 @@ namespace RaldeFen.CRM
 		}
 		public ArrayList FindTaskState()
 		{
+			SqlConnection _conn=null;
 			try
 			{
 				ArrayList _list=new ArrayList();
-				SqlConnection _conn=new SqlConnection(connstr);
+				_conn=new SqlConnection(connstr);
 				_conn.Open();
 
 				string _sqlstr="select * from TaskState";
@@ -122,6 +127,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception Ex)
 			{
+				if(_conn!=null) _conn.Dispose();
 				LogService.Write("FindTaskState()");
 				LogService.Write(Ex.Message);
 				return null;
@@ -130,10 +136,11 @@ namespace RaldeFen.CRM
 
 		public ArrayList FindOpportunitiesWithLastActivityDays()
 		{
+			SqlConnection _conn=null;
 			try
 			{
 				ArrayList _list=new ArrayList();
-				SqlConnection _conn=new SqlConnection(connstr);
+				_conn=new SqlConnection(connstr);
 				_conn.Open();
 
 				string _sqlstr="SELECT LastActivityDays, OpportunityID FROM OpportunityLastActivity_noOrder " 
@@ -160,6 +167,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception Ex)
 			{
+				if(_conn!=null) _conn.Dispose();
 				LogService.Write("FindOpportunitiesWithLastActivityDays()");
 				LogService.Write(Ex.Message);
 				return null;
@@ -168,10 +176,11 @@ namespace RaldeFen.CRM
 		//AccountType
 		public ArrayList ListAllAccountType()
 		{
+			SqlConnection _conn=null;
 			try
 			{
 				ArrayList _list=new ArrayList();
-				SqlConnection _conn=new SqlConnection(connstr);
+				_conn=new SqlConnection(connstr);
 				_conn.Open();
 
 				string _sqlstr="SELECT * from AccountType ";
@@ -192,6 +201,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception Ex)
 			{
+				if(_conn!=null) _conn.Dispose();
 				LogService.Write("ListAllAccountType()");
 				LogService.Write(Ex.Message);
 				return null;
@@ -200,10 +210,11 @@ namespace RaldeFen.CRM
 		//Account
 		public bool IsAccountNameRepeat(string AccountName)
 		{
+			SqlConnection _conn=null;
 			try
 			{
 				bool flag=false;
-				SqlConnection _conn=new SqlConnection(connstr);
+				_conn=new SqlConnection(connstr);
 				_conn.Open();
 
 				string _sqlstr="SELECT * from Accounts where AccountName=@AccountName ";
@@ -221,6 +232,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception Ex)
 			{
+				if(_conn!=null) _conn.Dispose();
 				LogService.Write("IsAccountNameRepeat(string AccountName)");
 				LogService.Write(Ex.Message);
 				return false;
@@ -228,10 +240,11 @@ namespace RaldeFen.CRM
 		}
 		public ArrayList ListAllAccounts()
 		{
+			SqlConnection _conn=null;
 			try
 			{
 				ArrayList _list=new ArrayList();
-				SqlConnection _conn=new SqlConnection(connstr);
+				_conn=new SqlConnection(connstr);
 				_conn.Open();
 
 				string _sqlstr="SELECT * from Accounts ";
@@ -252,6 +265,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception Ex)
 			{
+				if(_conn!=null) _conn.Dispose();
 				LogService.Write("ListAllAccounts()");
 				LogService.Write(Ex.Message);
 				return null;
@@ -260,13 +274,14 @@ namespace RaldeFen.CRM
 
 		public ArrayList ListAllAccounts(string EmplID)
 		{
+			SqlConnection _conn=null;
 			try
 			{
 				ArrayList _list=new ArrayList();
 				string _securityid="";
 				_securityid=GetSecurityIDByEmplID(EmplID);
 				
-				SqlConnection _conn=new SqlConnection(connstr);
+				_conn=new SqlConnection(connstr);
 				_conn.Open();
 				SqlCommand _cmd=new SqlCommand();
 				_cmd.Connection=_conn;
@@ -292,6 +307,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception Ex)
 			{
+				if(_conn!=null) _conn.Dispose();
 				LogService.Write("ListAllAccounts()");
 				LogService.Write(Ex.Message);
 				return null;
@@ -300,10 +316,11 @@ namespace RaldeFen.CRM
 
 		public ArrayList ListAllContacts()
 		{
+			SqlConnection _conn=null;
 			try
 			{
 				ArrayList _list=new ArrayList();
-				SqlConnection _conn=new SqlConnection(connstr);
+				_conn=new SqlConnection(connstr);
 				_conn.Open();
 
 				string _sqlstr="SELECT * from Contacts ";
@@ -324,6 +341,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception Ex)
 			{
+				if(_conn!=null) _conn.Dispose();
 				LogService.Write("ListAllContacts()");
 				LogService.Write(Ex.Message);
 				return null;
@@ -332,10 +350,11 @@ namespace RaldeFen.CRM
 		//Opportunity
 		public ArrayList ListAllOpportunities()
 		{
+			SqlConnection _conn=null;
 			try
 			{
 				ArrayList _list=new ArrayList();
-				SqlConnection _conn=new SqlConnection(connstr);
+				_conn=new SqlConnection(connstr);
 				_conn.Open();
 
 				string _sqlstr="SELECT * from Opportunities ";
@@ -356,6 +375,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception Ex)
 			{
+				if(_conn!=null) _conn.Dispose();
 				LogService.Write("ListAllOpportunities()");
 				LogService.Write(Ex.Message);
 				return null;
@@ -364,10 +384,11 @@ namespace RaldeFen.CRM
 
 		public ArrayList ListAllOpportunities(int AccountID, string OpportunityTitle)
 		{
+			SqlConnection _conn=null;
 			try
 			{
 				ArrayList _list=new ArrayList();
-				SqlConnection _conn=new SqlConnection(connstr);
+				_conn=new SqlConnection(connstr);
 				_conn.Open();
 				String _sqlstr="";
 				String _whereCls="";
@@ -415,6 +436,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception Ex)
 			{
+				if(_conn!=null) _conn.Dispose();
 				LogService.Write("ListAllOpportunities(int AccountID,string OpportunityTitle)");
 				LogService.Write(Ex.Message);
 				return null;
@@ -424,6 +446,7 @@ namespace RaldeFen.CRM
 
 		public ArrayList ListAllOpportunities(int AccountID, string OpportunityTitle,string EmplID)
 		{
+			SqlConnection _conn=null;
 			try
 			{
 				ArrayList _list=new ArrayList();
@@ -433,7 +456,7 @@ namespace RaldeFen.CRM
 				_securityid=GetSecurityIDByEmplID(EmplID);
 				
 				
-				SqlConnection _conn=new SqlConnection(connstr);
+				_conn=new SqlConnection(connstr);
 				_conn.Open();
 				String _sqlstr="";
 				String _whereCls="";
@@ -490,6 +513,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception Ex)
 			{
+				if(_conn!=null) _conn.Dispose();
 				LogService.Write("ListAllOpportunities()");
 				LogService.Write(Ex.Message);
 				return null;
@@ -498,10 +522,11 @@ namespace RaldeFen.CRM
 		
 		public ArrayList ListOpportunitiesByAccount(int AccountID)
 		{
+			SqlConnection _conn=null;
 			try
 			{
 				ArrayList _list=new ArrayList();
-				SqlConnection _conn=new SqlConnection(connstr);
+				_conn=new SqlConnection(connstr);
 				_conn.Open();
 
 				string _sqlstr="SELECT * from Opportunities where AccountID=@AccountID";
@@ -523,6 +548,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception Ex)
 			{
+				if(_conn!=null) _conn.Dispose();
 				LogService.Write("ListOpportunitiesByAccount(int AccountID)");
 				LogService.Write(Ex.Message);
 				return null;
@@ -532,10 +558,11 @@ namespace RaldeFen.CRM
 		//Contact
 		public ArrayList ListContactByAccount(int AccountID)
 		{
+			SqlConnection _conn=null;
 			try
 			{
 				ArrayList _list=new ArrayList();
-				SqlConnection _conn=new SqlConnection(connstr);
+				_conn=new SqlConnection(connstr);
 				_conn.Open();
 
 				string _sqlstr="SELECT * from Contacts where AccountID=@AccountID";
@@ -557,6 +584,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception Ex)
 			{
+				if(_conn!=null) _conn.Dispose();
 				LogService.Write("ListContactByAccount(int AccountID)");
 				LogService.Write(Ex.Message);
 				return null;
@@ -565,10 +593,11 @@ namespace RaldeFen.CRM
 
 		public ArrayList ListAllOpportunityState()
 		{
+			SqlConnection _conn=null;
 			try
 			{
 				ArrayList _list=new ArrayList();
-				SqlConnection _conn=new SqlConnection(connstr);
+				_conn=new SqlConnection(connstr);
 				_conn.Open();
 
 				string _sqlstr="SELECT * from OpportunityState ";
@@ -589,6 +618,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception Ex)
 			{
+				if(_conn!=null) _conn.Dispose();
 				LogService.Write("ListAllOpportunityState()");
 				LogService.Write(Ex.Message);
 				return null;
@@ -597,10 +627,11 @@ namespace RaldeFen.CRM
 		//ActivityType
 		public ArrayList ListAllActivityType()
 		{
+			SqlConnection _conn=null;
 			try
 			{
 				ArrayList _list=new ArrayList();
-				SqlConnection _conn=new SqlConnection(connstr);
+				_conn=new SqlConnection(connstr);
 				_conn.Open();
 
 				string _sqlstr="SELECT * from ActivityType ";
@@ -621,6 +652,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception Ex)
 			{
+				if(_conn!=null) _conn.Dispose();
 				LogService.Write("ListAllActivityType()");
 				LogService.Write(Ex.Message);
 				return null;
@@ -629,10 +661,11 @@ namespace RaldeFen.CRM
 		//ActivityState
 		public ArrayList ListAllActivityState()
 		{
+			SqlConnection _conn=null;
 			try
 			{
 				ArrayList _list=new ArrayList();
-				SqlConnection _conn=new SqlConnection(connstr);
+				_conn=new SqlConnection(connstr);
 				_conn.Open();
 
 				string _sqlstr="SELECT * from ActivityState ";
@@ -653,6 +686,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception Ex)
 			{
+				if(_conn!=null) _conn.Dispose();
 				LogService.Write("ListAllActivityState()");
 				LogService.Write(Ex.Message);
 				return null;
@@ -661,10 +695,11 @@ namespace RaldeFen.CRM
 		//OpportunityType
 		public ArrayList ListAllOpportunityType()
 		{
+			SqlConnection _conn=null;
 			try
 			{
 				ArrayList _list=new ArrayList();
-				SqlConnection _conn=new SqlConnection(connstr);
+				_conn=new SqlConnection(connstr);
 				_conn.Open();
 
 				string _sqlstr="SELECT * from OpportunityType ";
@@ -685,6 +720,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception Ex)
 			{
+				if(_conn!=null) _conn.Dispose();
 				LogService.Write("ListAllOpportunityType()");
 				LogService.Write(Ex.Message);
 				return null;
@@ -693,10 +729,11 @@ namespace RaldeFen.CRM
 		//OpportunityRate
 		public ArrayList ListAllOpportunityRate()
 		{
+			SqlConnection _conn=null;
 			try
 			{
 				ArrayList _list=new ArrayList();
-				SqlConnection _conn=new SqlConnection(connstr);
+				_conn=new SqlConnection(connstr);
 				_conn.Open();
 
 				string _sqlstr="SELECT * from OpportunityRate ";
@@ -717,6 +754,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception Ex)
 			{
+				if(_conn!=null) _conn.Dispose();
 				LogService.Write("ListAllOpportunityRate()");
 				LogService.Write(Ex.Message);
 				return null;
@@ -725,10 +763,11 @@ namespace RaldeFen.CRM
 		//OrderStatus
 		public ArrayList ListAllOrderStatus()
 		{
+			SqlConnection _conn=null;
 			try
 			{
 				ArrayList _list=new ArrayList();
-				SqlConnection _conn=new SqlConnection(connstr);
+				_conn=new SqlConnection(connstr);
 				_conn.Open();
 
 				string _sqlstr="SELECT * from OrderStatus ";
@@ -749,6 +788,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception Ex)
 			{
+				if(_conn!=null) _conn.Dispose();
 				LogService.Write("ListAllOrderStatus()");
 				LogService.Write(Ex.Message);
 				return null;
@@ -757,10 +797,11 @@ namespace RaldeFen.CRM
 		//ProductType
 		public ArrayList ListAllProductType()
 		{
+			SqlConnection _conn=null;
 			try
 			{
 				ArrayList _list=new ArrayList();
-				SqlConnection _conn=new SqlConnection(connstr);
+				_conn=new SqlConnection(connstr);
 				_conn.Open();
 
 				string _sqlstr="SELECT * from ProductType ";
@@ -781,6 +822,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception Ex)
 			{
+				if(_conn!=null) _conn.Dispose();
 				LogService.Write("ListAllProductType()");
 				LogService.Write(Ex.Message);
 				return null;
@@ -789,10 +831,11 @@ namespace RaldeFen.CRM
 		//Product
 		public ArrayList ListAllProducts()
 		{
+			SqlConnection _conn=null;
 			try
 			{
 				ArrayList _list=new ArrayList();
-				SqlConnection _conn=new SqlConnection(connstr);
+				_conn=new SqlConnection(connstr);
 				_conn.Open();
 
 				string _sqlstr="SELECT * from Products ";
@@ -813,6 +856,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception Ex)
 			{
+				if(_conn!=null) _conn.Dispose();
 				LogService.Write("ListAllProducts()");
 				LogService.Write(Ex.Message);
 				return null;
@@ -891,10 +935,11 @@ namespace RaldeFen.CRM
 		}
 		public ArrayList ListAllActivities()
 		{
+			SqlConnection _conn=null;
 			try
 			{
 				ArrayList _list=new ArrayList();
-				SqlConnection _conn=new SqlConnection(connstr);
+				_conn=new SqlConnection(connstr);
 				_conn.Open();
 
 				string _sqlstr="SELECT * from Activities ";
@@ -915,6 +960,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception Ex)
 			{
+				if(_conn!=null) _conn.Dispose();
 				LogService.Write("ListAllActivities()");
 				LogService.Write(Ex.Message);
 				return null;
@@ -923,10 +969,11 @@ namespace RaldeFen.CRM
 		//CostType
 		public ArrayList ListAllCostType()
 		{
+			SqlConnection _conn=null;
 			try
 			{
 				ArrayList _list=new ArrayList();
-				SqlConnection _conn=new SqlConnection(connstr);
+				_conn=new SqlConnection(connstr);
 				_conn.Open();
 
 				string _sqlstr="SELECT * from CostType ";
@@ -947,6 +994,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception Ex)
 			{
+				if(_conn!=null) _conn.Dispose();
 				LogService.Write("ListAllCostType()");
 				LogService.Write(Ex.Message);
 				return null;
@@ -955,10 +1003,11 @@ namespace RaldeFen.CRM
 		//Industry
 		public ArrayList ListAllIndustry()
 		{
+			SqlConnection _conn=null;
 			try
 			{
 				ArrayList _list=new ArrayList();
-				SqlConnection _conn=new SqlConnection(connstr);
+				_conn=new SqlConnection(connstr);
 				_conn.Open();
 
 				string _sqlstr="SELECT * from Industry ";
@@ -979,6 +1028,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception Ex)
 			{
+				if(_conn!=null) _conn.Dispose();
 				LogService.Write("ListAllIndustry()");
 				LogService.Write(Ex.Message);
 				return null;
@@ -987,11 +1037,12 @@ namespace RaldeFen.CRM
 		//account和contact是否有子记录
 		public bool HaveChildAccount(int AccountID)
 		{
+			SqlConnection _conn=null;
 			try
 			{
 				bool _flag=false;
 				
-				SqlConnection _conn=new SqlConnection(connstr);
+				_conn=new SqlConnection(connstr);
 				_conn.Open();
 
 				//test contact
@@ -1036,6 +1087,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception Ex)
 			{
+				if(_conn!=null) _conn.Dispose();
 				LogService.Write("HaveChildAccount(int AccountID)");
 				LogService.Write(Ex.Message);
 				return true;
@@ -1044,10 +1096,11 @@ namespace RaldeFen.CRM
 
 		public bool HaveChildContact(int ContactID)
 		{
+			SqlConnection _conn=null;
 			try
 			{
 				bool _flag=false;
-				SqlConnection _conn=new SqlConnection(connstr);
+				_conn=new SqlConnection(connstr);
 				_conn.Open();
 
 				string _sqlstr="SELECT Count(*) from Orders where ContactID=" + ContactID;
@@ -1067,6 +1120,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception Ex)
 			{
+				if(_conn!=null) _conn.Dispose();
 				LogService.Write("HaveChildContact(int ContactID)");
 				LogService.Write(Ex.Message);
 				return true;

@@ -10,12 +10,13 @@ namespace RaldeFen.CRM
 		//Activity	
 		public ArrayList FindActivities(string AccountName ,string OpportunityTitle ,int ActivityStateID,int ActivityTypeID,string ActivityTitle,string EmplID)
 		{
+			SqlConnection con = null;
 			try
 			{
 				ArrayList a = new ArrayList();
 				string strSecurityIDs="";
 				strSecurityIDs=GetSecurityIDByEmplID(EmplID);
-				SqlConnection con = new SqlConnection(connstr);
+				con = new SqlConnection(connstr);
 				con.Open();
 				
 				string sql="select * from Activities where ActivityID in (";
@@ -27,12 +28,14 @@ namespace RaldeFen.CRM
 
 				string condition="";
 				string strAccountID=GetAccountIDStr(AccountName);
+				if (strAccountID=="") strAccountID="null";
 				if (AccountName!="")
 				{
 					condition=condition + " a.AccountID in (" + strAccountID +") ";
 				}
 				
 				string strOppID=GetOppID(OpportunityTitle);
+				if (strOppID=="") strOppID="null";
 				if (OpportunityTitle!="")
 				{
 					if (condition!="")
@@ -87,6 +90,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (con!=null) con.Dispose();
 				LogService.Write( "FindActivities(int AccountID,int OpportunityID,int ActivityStateID,int ActivityTypeID,string ActivityTitle)" ); 
 				LogService.Write( e.Message );
 				return null;
@@ -94,10 +98,11 @@ namespace RaldeFen.CRM
 		}
 		public ArrayList FindActivitiesByAccount( string OrderBy, int OrderDesc,int AccountID)
 		{
+			SqlConnection con = null;
 			try
 			{
 				ArrayList a = new ArrayList();
-				SqlConnection con = new SqlConnection(connstr);
+				con = new SqlConnection(connstr);
 				con.Open();
 
 				if (!IsSafeOrderBy(OrderBy)) OrderBy="";
@@ -132,6 +137,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (con!=null) con.Dispose();
 				LogService.Write( "FindActivities()" ); 
 				LogService.Write( e.Message );
 				return null;
@@ -139,21 +145,21 @@ namespace RaldeFen.CRM
 		}
 		public ArrayList FindActivitiesByAccount( string OrderBy, int OrderDesc,int AccountID,string EmplID)
 		{
+			SqlConnection con = null;
 			try
 			{
 				ArrayList a = new ArrayList();
 				string strSecurityIDs="";
 				strSecurityIDs=GetSecurityIDByEmplID(EmplID);
-				SqlConnection con = new SqlConnection(connstr);
+				con = new SqlConnection(connstr);
 				con.Open();
 
 				string sql="select * from Activities where ActivityID in (";
 				//get activity ids at first
 				sql=sql+" select distinct a.ActivityID from "
 					+ " Activities a left join [Permissions] b on a.objectid=b.objectid " 
-					+ " ,Opportunities c "
 					+ " where b.securityid in ('" + strSecurityIDs + "')"
-					+ " and b.UserRight>0 and c.OpportunityID=a.OpportunityID and c.AccountID="+AccountID + " )";		
+					+ " and b.UserRight>0 and a.AccountID="+AccountID + " )";		
 
 				if (!IsSafeOrderBy(OrderBy)) OrderBy="";
 				if (OrderBy=="")
@@ -180,6 +186,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (con!=null) con.Dispose();
 				LogService.Write( "FindActivities()" ); 
 				LogService.Write( e.Message );
 				return null;
@@ -187,10 +194,11 @@ namespace RaldeFen.CRM
 		}
 		public ArrayList FindActivitiesByOpp( string OrderBy, int OrderDesc,int OpportunityID)
 		{
+			SqlConnection con = null;
 			try
 			{
 				ArrayList a = new ArrayList();
-				SqlConnection con = new SqlConnection(connstr);
+				con = new SqlConnection(connstr);
 				con.Open();
 
 				if (!IsSafeOrderBy(OrderBy)) OrderBy="";
@@ -225,6 +233,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (con!=null) con.Dispose();
 				LogService.Write( "FindActivities()" ); 
 				LogService.Write( e.Message );
 				return null;
@@ -232,12 +241,13 @@ namespace RaldeFen.CRM
 		}
 		public ArrayList FindActivitiesByOpp( string OrderBy, int OrderDesc,int OpportunityID,string EmplID)
 		{
+			SqlConnection con = null;
 			try
 			{
 				ArrayList a = new ArrayList();
 				string strSecurityIDs="";
 				strSecurityIDs=GetSecurityIDByEmplID(EmplID);
-				SqlConnection con = new SqlConnection(connstr);
+				con = new SqlConnection(connstr);
 				con.Open();
 
 				string sql="select * from Activities where ActivityID in (";
@@ -278,6 +288,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (con!=null) con.Dispose();
 				LogService.Write( "FindActivities()" ); 
 				LogService.Write( e.Message );
 				return null;
@@ -285,10 +296,11 @@ namespace RaldeFen.CRM
 		}
 		public bool AddActivityContact(ActivityContact theActivityContact)
 		{
+			SqlConnection con = null;
 			try
 			{
 				bool b;
-				SqlConnection con = new SqlConnection(connstr);
+				con = new SqlConnection(connstr);
 				con.Open();
 
 				string sql = "insert into ActivityContact (ActivityID, ContactID) values (@ActivityID, @ContactID)";
@@ -305,6 +317,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (con!=null) con.Dispose();
 				LogService.Write( "AddActivityContact(ActivityContact theActivityContact)" ); 
 				LogService.Write( e.Message );
 				return false;
@@ -312,10 +325,11 @@ namespace RaldeFen.CRM
 		}
 		public bool UpdateActivityContact(ActivityContact theActivityContact)
 		{
+			SqlConnection con = null;
 			try
 			{
 				bool b;
-				SqlConnection con = new SqlConnection(connstr);
+				con = new SqlConnection(connstr);
 				con.Open();
 
 				string sql = "update ActivityContact set ActivityID=@ActivityID, ContactID=@ContactID where ActivityID=@ActivityID and ContactID=@ContactID";
@@ -332,6 +346,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (con!=null) con.Dispose();
 				LogService.Write( "UpdateActivityContact(ActivityContact theActivityContact)" ); 
 				LogService.Write( e.Message );
 				return false;
@@ -339,10 +354,11 @@ namespace RaldeFen.CRM
 		}
 		public bool DelActivityContact(int ActivityID, int ContactID)
 		{
+			SqlConnection con = null;
 			try
 			{
 				bool b;
-				SqlConnection con = new SqlConnection(connstr);
+				con = new SqlConnection(connstr);
 				con.Open();
 
 				string sql = "delete from ActivityContact where ActivityID=@ActivityID and ContactID=@ContactID";
@@ -359,6 +375,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (con!=null) con.Dispose();
 				LogService.Write( "DelActivityContact(int ActivityID, int ContactID)" ); 
 				LogService.Write( e.Message );
 				return false;;
@@ -392,10 +409,11 @@ namespace RaldeFen.CRM
 		}
 		public ActivityContact GetActivityContact(int ActivityID, int ContactID)
 		{
+			SqlConnection con = null;
 			try
 			{
 				ActivityContact theActivityContact=null;
-				SqlConnection con = new SqlConnection(connstr);
+				con = new SqlConnection(connstr);
 				con.Open();
 				
 				string sql = "select * from ActivityContact where ActivityID=@ActivityID and ContactID=@ContactID";
@@ -415,6 +433,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (con!=null) con.Dispose();
 				LogService.Write( "GetActivityContact(int ActivityID, int ContactID)" ); 
 				LogService.Write( e.Message );
 				return null;
@@ -422,10 +441,11 @@ namespace RaldeFen.CRM
 		}
 		public ArrayList FindActivityContact()
 		{
+			SqlConnection con = null;
 			try
 			{
 				ArrayList a = new ArrayList();
-				SqlConnection con = new SqlConnection(connstr);
+				con = new SqlConnection(connstr);
 				con.Open();
 				
 				string sql="select * from ActivityContact";
@@ -447,6 +467,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (con!=null) con.Dispose();
 				LogService.Write( "FindActivityContact()" ); 
 				LogService.Write( e.Message );
 				return null;
@@ -454,10 +475,11 @@ namespace RaldeFen.CRM
 		}
 		public bool AddActivityState(ActivityState theActivityState)
 		{
+			SqlConnection con = null;
 			try
 			{
 				bool b;
-				SqlConnection con = new SqlConnection(connstr);
+				con = new SqlConnection(connstr);
 				con.Open();
 
 				string sql = "insert into ActivityState (ActivityStateName) values (@ActivityStateName)";
@@ -473,6 +495,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (con!=null) con.Dispose();
 				LogService.Write( "AddActivityState(ActivityState theActivityState)" ); 
 				LogService.Write( e.Message );
 				return false;
@@ -480,10 +503,11 @@ namespace RaldeFen.CRM
 		}
 		public bool UpdateActivityState(ActivityState theActivityState)
 		{
+			SqlConnection con = null;
 			try
 			{
 				bool b;
-				SqlConnection con = new SqlConnection(connstr);
+				con = new SqlConnection(connstr);
 				con.Open();
 
 				string sql = "update ActivityState set ActivityStateName=@ActivityStateName where ActivityStateID=@ActivityStateID";
@@ -500,6 +524,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (con!=null) con.Dispose();
 				LogService.Write( "UpdateActivityState(ActivityState theActivityState)" ); 
 				LogService.Write( e.Message );
 				return false;
@@ -507,10 +532,11 @@ namespace RaldeFen.CRM
 		}
 		public bool DelActivityState(int ActivityStateID)
 		{
+			SqlConnection con = null;
 			try
 			{
 				bool b;
-				SqlConnection con = new SqlConnection(connstr);
+				con = new SqlConnection(connstr);
 				con.Open();
 
 				string sql = "delete from ActivityState where ActivityStateID=@ActivityStateID";
@@ -526,6 +552,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (con!=null) con.Dispose();
 				LogService.Write( "DelActivityState(int ActivityStateID)" ); 
 				LogService.Write( e.Message );
 				return false;
@@ -559,10 +586,11 @@ namespace RaldeFen.CRM
 		}
 		public ActivityState GetActivityState(int ActivityStateID)
 		{
+			SqlConnection con = null;
 			try
 			{
 				ActivityState theActivityState=null;
-				SqlConnection con = new SqlConnection(connstr);
+				con = new SqlConnection(connstr);
 				con.Open();
 				
 				string sql = "select * from ActivityState where ActivityStateID=@ActivityStateID";
@@ -581,6 +609,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (con!=null) con.Dispose();
 				LogService.Write( "GetActivityState(int ActivityStateID)" ); 
 				LogService.Write( e.Message );
 				return null;
@@ -588,10 +617,11 @@ namespace RaldeFen.CRM
 		}
 		public ArrayList FindActivityState()
 		{
+			SqlConnection con = null;
 			try
 			{
 				ArrayList a = new ArrayList();
-				SqlConnection con = new SqlConnection(connstr);
+				con = new SqlConnection(connstr);
 				con.Open();
 				
 				string sql="select * from ActivityState";
@@ -613,6 +643,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (con!=null) con.Dispose();
 				LogService.Write( "FindActivityState()" ); 
 				LogService.Write( e.Message );
 				return null;
@@ -620,10 +651,11 @@ namespace RaldeFen.CRM
 		}
 		public bool AddActivityType(ActivityType theActivityType)
 		{
+			SqlConnection con = null;
 			try
 			{
 				bool b;
-				SqlConnection con = new SqlConnection(connstr);
+				con = new SqlConnection(connstr);
 				con.Open();
 
 				string sql = "insert into ActivityType (ActivityTypeName) values (@ActivityTypeName)";
@@ -639,6 +671,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (con!=null) con.Dispose();
 				LogService.Write( "AddActivityType(ActivityType theActivityType)" ); 
 				LogService.Write( e.Message );
 				return false;
@@ -646,10 +679,11 @@ namespace RaldeFen.CRM
 		}
 		public bool UpdateActivityType(ActivityType theActivityType)
 		{
+			SqlConnection con = null;
 			try
 			{
 				bool b;
-				SqlConnection con = new SqlConnection(connstr);
+				con = new SqlConnection(connstr);
 				con.Open();
 
 				string sql = "update ActivityType set ActivityTypeName=@ActivityTypeName where ActivityTypeID=@ActivityTypeID";
@@ -666,6 +700,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (con!=null) con.Dispose();
 				LogService.Write( "UpdateActivityType(ActivityType theActivityType)" ); 
 				LogService.Write( e.Message );
 				return false;
@@ -673,10 +708,11 @@ namespace RaldeFen.CRM
 		}
 		public bool DelActivityType(int ActivityTypeID)
 		{
+			SqlConnection con = null;
 			try
 			{
 				bool b;
-				SqlConnection con = new SqlConnection(connstr);
+				con = new SqlConnection(connstr);
 				con.Open();
 
 				string sql = "delete from ActivityType where ActivityTypeID=@ActivityTypeID";
@@ -692,6 +728,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (con!=null) con.Dispose();
 				LogService.Write( "DelActivityType(int ActivityTypeID)" ); 
 				LogService.Write( e.Message );
 				return false;
@@ -725,10 +762,11 @@ namespace RaldeFen.CRM
 		}
 		public ActivityType GetActivityType(int ActivityTypeID)
 		{
+			SqlConnection con = null;
 			try
 			{
 				ActivityType theActivityType=null;
-				SqlConnection con = new SqlConnection(connstr);
+				con = new SqlConnection(connstr);
 				con.Open();
 				
 				string sql = "select * from ActivityType where ActivityTypeID=@ActivityTypeID";
@@ -747,6 +785,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (con!=null) con.Dispose();
 				LogService.Write( "GetActivityType(int ActivityTypeID)" ); 
 				LogService.Write( e.Message );
 				return null;
@@ -754,10 +793,11 @@ namespace RaldeFen.CRM
 		}
 		public ArrayList FindActivityType()
 		{
+			SqlConnection con = null;
 			try
 			{
 				ArrayList a = new ArrayList();
-				SqlConnection con = new SqlConnection(connstr);
+				con = new SqlConnection(connstr);
 				con.Open();
 				
 				string sql="select * from ActivityType";
@@ -779,6 +819,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (con!=null) con.Dispose();
 				LogService.Write( "FindActivityType()" ); 
 				LogService.Write( e.Message );
 				return null;
@@ -787,10 +828,11 @@ namespace RaldeFen.CRM
 
 		public bool AddContact(Contact theContact)
 		{
+			SqlConnection con = null;
 			try
 			{
 				bool b;
-				SqlConnection con = new SqlConnection(connstr);
+				con = new SqlConnection(connstr);
 				con.Open();
 
 				string sql = "insert into Contacts (ContactLastName, ContactFirstName, AccountID, ContactPosition, ContactDepartment, ContactSex, ContactTel, ContactMobile, ContactEmail, ContactFax, ContactAddress, ContactInitTime, CreateTime,ObjectID) values (@ContactLastName, @ContactFirstName, @AccountID, @ContactPosition, @ContactDepartment, @ContactSex, @ContactTel, @ContactMobile, @ContactEmail, @ContactFax, @ContactAddress, @ContactInitTime, @CreateTime,@ObjectID)";
@@ -819,6 +861,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (con!=null) con.Dispose();
 				LogService.Write( "AddContact(Contact theContact)" ); 
 				LogService.Write( e.Message );
 				return false;
@@ -826,10 +869,11 @@ namespace RaldeFen.CRM
 		}
 		public bool UpdateContact(Contact theContact)
 		{
+			SqlConnection con = null;
 			try
 			{
 				bool b;
-				SqlConnection con = new SqlConnection(connstr);
+				con = new SqlConnection(connstr);
 				con.Open();
 
 				string sql = "update Contacts set ContactLastName=@ContactLastName, ContactFirstName=@ContactFirstName, AccountID=@AccountID, ContactPosition=@ContactPosition, ContactDepartment=@ContactDepartment, ContactSex=@ContactSex, ContactTel=@ContactTel, ContactMobile=@ContactMobile, ContactEmail=@ContactEmail, ContactFax=@ContactFax, ContactAddress=@ContactAddress, ContactInitTime=@ContactInitTime, CreateTime=@CreateTime, ObjectID=@ObjectID where ContactID=@ContactID";
@@ -859,6 +903,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if (con!=null) con.Dispose();
 				LogService.Write( "UpdateContact(Contact theContact)" ); 
 				LogService.Write( e.Message );
 				return false;
@@ -890,6 +935,7 @@ namespace RaldeFen.CRM
 			catch(Exception e)
 			{
 				cmd.Rollback();
+				cmd.Close();
 				LogService.Write( "DelContact(int ContactID)" ); 
 				LogService.Write( e.Message );
 				return false;

@@ -17,10 +17,11 @@ namespace RaldeFen.CRM
 		}
 		public bool AddCRM_Group(CRM_Group theCRM_Group)
 			{
+				BECommand cmd = null;
 				try
 					{
 						String strSQL = "insert into CRM_Group (Name, ParentID,Creator,ObjectID) values (@Name, @ParentID,@Creator,@ObjectID)";
-						BECommand cmd =  new BECommand(strSQL,"","");
+						cmd =  new BECommand(strSQL,"","");
 							cmd.SetParameters("@Name",theCRM_Group.Name);
 							cmd.SetParameters("@ParentID",theCRM_Group.ParentID);
 							cmd.SetParameters("@Creator",theCRM_Group.Creator);
@@ -33,6 +34,7 @@ namespace RaldeFen.CRM
 				catch(Exception ex)
 				// Catch 
 					{
+						if(cmd!=null) cmd.Close();
 						LogService.Write("AddCRM_Group(CRM_Group theCRM_Group)");
 						LogService.Write(ex.Message);
 						return false;
@@ -40,10 +42,11 @@ namespace RaldeFen.CRM
 			}
 		public bool UpdateCRM_Group(CRM_Group theCRM_Group)
 			{
+				BECommand cmd = null;
 				try
 					{
 					String strSQL = "update CRM_Group set Name=@Name, ParentID=@ParentID,Creator=@Creator,ObjectID=@ObjectID where GroupID=@GroupID";
-					BECommand cmd =  new BECommand(strSQL,"","");
+					cmd =  new BECommand(strSQL,"","");
 						cmd.SetParameters("@GroupID",theCRM_Group.GroupID);
 						cmd.SetParameters("@Name",theCRM_Group.Name);
 						cmd.SetParameters("@ParentID",theCRM_Group.ParentID);
@@ -57,6 +60,7 @@ namespace RaldeFen.CRM
 				catch(Exception ex)
 				// Catch 
 					{
+						if(cmd!=null) cmd.Close();
 						LogService.Write("UpdateCRM_Group(CRM_Group theCRM_Group)");
 						LogService.Write(ex.Message);
 						return false;
@@ -83,6 +87,7 @@ namespace RaldeFen.CRM
 				catch(Exception ex)
 				{
 					cmd.Rollback();
+					cmd.Close();
 					LogService.Write("DelCRM_Group(int GroupID)");
 					LogService.Write(ex.Message);
 					return false;
@@ -90,10 +95,11 @@ namespace RaldeFen.CRM
 		}
 		public bool DelCRM_Group(string ObjectID)
 		{
+			BECommand cmd = null;
 			try
 			{
 				String strSQL = "delete from CRM_Group where ObjectID=@ObjectID";
-				BECommand cmd = new BECommand(strSQL,"","");
+				cmd = new BECommand(strSQL,"","");
 				cmd.SetParameters("@ObjectID",ObjectID);
 				cmd.ExecuteNonQuery();
 				cmd.Close();
@@ -103,6 +109,7 @@ namespace RaldeFen.CRM
 			catch(Exception ex)
 			// Catch 
 			{
+				if(cmd!=null) cmd.Close();
 				LogService.Write("DelCRM_Group(string ObjectID)");
 				LogService.Write(ex.Message);
 				return false;
@@ -133,11 +140,12 @@ namespace RaldeFen.CRM
 			}
 		public CRM_Group GetCRM_Group(int GroupID)
 			{
+				BECommand cmd = null;
 				try
 					{
 						CRM_Group theCRM_Group = null;
 						String strSQL = "select * from CRM_Group where GroupID=@GroupID";
-						BECommand cmd =  new BECommand(strSQL,"","");
+						cmd =  new BECommand(strSQL,"","");
 						cmd.SetParameters("@GroupID",GroupID);
 						BEDataReader dr = new BEDataReader();
 						dr.SetReader(cmd.ExecuteReader());
@@ -154,6 +162,7 @@ namespace RaldeFen.CRM
 				catch(Exception ex)
 					// Catch 
 					{
+						if(cmd!=null) cmd.Close();
 						LogService.Write("GetCRM_Group(int GroupID)");
 						LogService.Write(ex.Message);
 						return null;
@@ -161,11 +170,12 @@ namespace RaldeFen.CRM
 			}
 		public CRM_Group GetCRM_Group(String ObjectID)
 		{
+			BECommand cmd = null;
 			try
 			{
 				CRM_Group theCRM_Group = null;
 				String strSQL = "select * from CRM_Group where ObjectID=@ObjectID";
-				BECommand cmd = new BECommand(strSQL,"","");
+				cmd = new BECommand(strSQL,"","");
 				cmd.SetParameters("@ObjectID",ObjectID);
 				BEDataReader dr = new BEDataReader();
 				dr.SetReader(cmd.ExecuteReader());
@@ -182,6 +192,7 @@ namespace RaldeFen.CRM
 			catch(Exception ex)
 				// Catch 
 			{
+				if(cmd!=null) cmd.Close();
 				LogService.Write("GetCRM_Group(string ObjectID)");
 				LogService.Write(ex.Message);
 				return null;
@@ -189,11 +200,12 @@ namespace RaldeFen.CRM
 		}
 		public ArrayList FindCRM_Group(int GroupID,String Name,int ParentID)
 			{
+				BECommand cmd = null;
 				try
 					{
 						ArrayList theCRM_Group = new ArrayList();
 						String strSQL = "select * from CRM_Group where GroupID=@GroupID and Name=@Name and ParentID=@ParentID";
-						BECommand cmd =  new BECommand(strSQL,"","");
+						cmd =  new BECommand(strSQL,"","");
 
 						cmd.SetParameters("@GroupID",GroupID);
 						cmd.SetParameters("@Name",Name);
@@ -215,6 +227,7 @@ namespace RaldeFen.CRM
 				catch(Exception ex)
 					// Catch 
 					{
+						if(cmd!=null) cmd.Close();
 						LogService.Write("FindCRM_Group(int GroupID, string Name, int ParentID)");
 						LogService.Write(ex.Message);
 						return null;
@@ -222,12 +235,13 @@ namespace RaldeFen.CRM
 			}
 		public ArrayList GetCRM_GroupArray(int ParentID)
 		{
+			BECommand cmd = null;
 			try
 			{
 				ArrayList theCRM_Group = new ArrayList();
 				String strSQL = "SELECT * FROM CRM_Group WHERE ParentID=@ParentID";
 				
-				BECommand cmd =  new BECommand(strSQL,"","");
+				cmd =  new BECommand(strSQL,"","");
 
 				cmd.SetParameters("@ParentID",ParentID);
 
@@ -248,6 +262,7 @@ namespace RaldeFen.CRM
 			catch(Exception ex)
 			// Catch 
 			{
+				if(cmd!=null) cmd.Close();
 				LogService.Write("GetCRM_GroupArray(int ParentID)");
 				LogService.Write(ex.Message);
 				return null;
@@ -255,6 +270,7 @@ namespace RaldeFen.CRM
 		}
 		public ArrayList GetCRM_GroupArrayNotIn(int RootID)
 		{
+			BECommand cmd = null;
 			try
 			{
 				ArrayList theAccounts = new ArrayList();
@@ -262,7 +278,7 @@ namespace RaldeFen.CRM
 				
 				string strSQL = "SELECT * FROM Accounts WHERE (AccountID NOT IN (SELECT accountid FROM CRM_groupaccounts WHERE RootID = @RootID))";
 
-				BECommand cmd =  new BECommand(strSQL,"","");
+				cmd =  new BECommand(strSQL,"","");
 				cmd.SetParameters("@RootID",RootID);
 				
 				BEDataReader dr = new BEDataReader();
@@ -280,6 +296,7 @@ namespace RaldeFen.CRM
 			catch(Exception ex)
 				// Catch 
 			{
+				if(cmd!=null) cmd.Close();
 				LogService.Write("GetCRM_GroupArrayNotIn(int RootID)");
 				LogService.Write(ex.Message);
 				return null;
@@ -287,6 +304,7 @@ namespace RaldeFen.CRM
 		}
 		public ArrayList GetCRM_GroupArrayNotIn(int RootID,string EmplID)
 		{
+			BECommand cmd = null;
 			try
 			{
 				ArrayList theAccounts = new ArrayList();
@@ -300,7 +318,7 @@ namespace RaldeFen.CRM
 				string strSQL = "select distinct * from Accounts where (accountid in  (select accountid from accounts where objectid in (select objectid from permissions where  securityid in (" 
 					+ GetInPlaceholders("@SecurityIDA", SecurityIDs.Length) + ") and UserRight>0 )) or accountid in (select accountid from CRM_GroupAccounts where groupid in (select groupid from crm_group where objectid in (select objectid from permissions where  securityid in (" + GetInPlaceholders("@SecurityIDB", SecurityIDs.Length) + ") and UserRight>0)))) and (AccountID NOT IN (SELECT accountid FROM CRM_groupaccounts WHERE RootID = @RootID))  order by AccountName";
 
-				BECommand cmd =  new BECommand(strSQL,"","");
+				cmd =  new BECommand(strSQL,"","");
 				for(int i=0;i<SecurityIDs.Length;i++)
 				{
 					cmd.SetParameters("@SecurityIDA"+i,SecurityIDs[i]);
@@ -326,6 +344,7 @@ namespace RaldeFen.CRM
 			catch(Exception ex)
 				// Catch 
 			{
+				if(cmd!=null) cmd.Close();
 				LogService.Write("GetCRM_GroupArrayNotIn(int RootID)");
 				LogService.Write(ex.Message);
 				return null;
@@ -376,13 +395,14 @@ namespace RaldeFen.CRM
 		//通过子Group获取RootID！
 		public int GetRootID(int GroupID)
 		{
+			BECommand cmd = null;
 			try
 			{
 				int RootID = 0;
 				int ParentID = 0;
 
 				String strSQL = "select ParentID from CRM_Group where GroupID=@GroupID";
-				BECommand cmd =  new BECommand(strSQL,"","");
+				cmd =  new BECommand(strSQL,"","");
 				cmd.SetParameters("@GroupID",GroupID);
 				BEDataReader dr = new BEDataReader();
 				dr.SetReader(cmd.ExecuteReader());
@@ -408,6 +428,7 @@ namespace RaldeFen.CRM
 			catch(Exception ex)
 				// Catch 
 			{
+				if(cmd!=null) cmd.Close();
 				LogService.Write("GetRootID(int GroupID)");
 				LogService.Write(ex.Message);
 				return 0;

@@ -101,10 +101,11 @@ namespace RaldeFen.CRM
 
 		public Contact GetContact(int ContactID)
 		{
+			SqlConnection cnn=null;
 			try
 			{
 				Contact theContact=null;
-				SqlConnection cnn=new SqlConnection(connstr);
+				cnn=new SqlConnection(connstr);
 				cnn.Open();
 				string CommandText="select * from Contacts where ContactID=@ContactID";
 				SqlCommand mycmd=new SqlCommand(CommandText,cnn);
@@ -121,6 +122,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(cnn!=null) cnn.Dispose();
 				LogService.Write("GetContact(int ContactID)");
 				LogService.Write(ex.Message);
 				return null;
@@ -129,6 +131,7 @@ namespace RaldeFen.CRM
 
 		public ArrayList FindContacts(string OrderBy,int OrderDesc)
 		{
+			SqlConnection cnn=null;
 			try
 			{
 				if(!IsSafeSqlFragment(OrderBy))
@@ -136,7 +139,7 @@ namespace RaldeFen.CRM
 					return null;
 				}
 				ArrayList theContacts=new ArrayList();
-				SqlConnection cnn=new SqlConnection(connstr);
+				cnn=new SqlConnection(connstr);
 				cnn.Open();
 				string CommandText;
 				if (OrderBy=="")
@@ -168,6 +171,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(cnn!=null) cnn.Dispose();
 				LogService.Write("FindContacts()");
 				LogService.Write(ex.Message);
 				return null;
@@ -176,6 +180,7 @@ namespace RaldeFen.CRM
 		//查找联系人，根据登录者ID限定
 		public ArrayList FindContacts(string OrderBy,int OrderDesc,string EmplID)
 		{
+			SqlConnection cnn=null;
 			try
 			{
 				if(!IsSafeSqlFragment(OrderBy))
@@ -185,7 +190,7 @@ namespace RaldeFen.CRM
 				ArrayList theContacts=new ArrayList();
 				string contactids="";
 				contactids=GetSecurityIDByEmplID(EmplID);
-				SqlConnection cnn=new SqlConnection(connstr);
+				cnn=new SqlConnection(connstr);
 				cnn.Open();
 				string CommandText;
 				CommandText="select * from Contacts where ContactID in (";
@@ -220,6 +225,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(cnn!=null) cnn.Dispose();
 				LogService.Write("FindContacts()");
 				LogService.Write(ex.Message);
 				return null;
@@ -227,6 +233,7 @@ namespace RaldeFen.CRM
 		}
 		public ArrayList FindContacts(string OrderBy,int OrderDesc,int AccountID)
 		{
+			SqlConnection cnn=null;
 			try
 			{
 				if(!IsSafeSqlFragment(OrderBy))
@@ -234,7 +241,7 @@ namespace RaldeFen.CRM
 					return null;
 				}
 				ArrayList theContacts=new ArrayList();
-				SqlConnection cnn=new SqlConnection(connstr);
+				cnn=new SqlConnection(connstr);
 				cnn.Open();
 				string CommandText;
 				if (OrderBy=="")
@@ -266,6 +273,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(cnn!=null) cnn.Dispose();
 				LogService.Write("FindContacts()");
 				LogService.Write(ex.Message);
 				return null;
@@ -273,6 +281,7 @@ namespace RaldeFen.CRM
 		}
 		public ArrayList FindContacts(string OrderBy,int OrderDesc,int AccountID,string EmplID)
 		{
+			SqlConnection cnn=null;
 			try
 			{
 				if(!IsSafeSqlFragment(OrderBy))
@@ -282,7 +291,7 @@ namespace RaldeFen.CRM
 				ArrayList theContacts=new ArrayList();
 				string contactids="";
 				contactids=GetSecurityIDByEmplID(EmplID);
-				SqlConnection cnn=new SqlConnection(connstr);
+				cnn=new SqlConnection(connstr);
 				cnn.Open();
 				string CommandText;
 				CommandText="select * from Contacts where ContactID in (";
@@ -317,6 +326,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(cnn!=null) cnn.Dispose();
 				LogService.Write("FindContacts()");
 				LogService.Write(ex.Message);
 				return null;
@@ -324,10 +334,11 @@ namespace RaldeFen.CRM
 		}
 		public string GetAccountIDStr(string AccountName)
 		{
+			SqlConnection cnn=null;
 			try
 			{
 				string AccountIDStr="";
-				SqlConnection cnn=new SqlConnection(connstr);
+				cnn=new SqlConnection(connstr);
 				cnn.Open();
 				string CommandText="";
 				CommandText="select AccountID from Accounts where AccountName like '%'+@AccountName+'%' ";
@@ -352,6 +363,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(cnn!=null) cnn.Dispose();
 				LogService.Write("GetAccountIDStr(string AccountName)");
 				LogService.Write(ex.Message);
 				return "";
@@ -360,6 +372,7 @@ namespace RaldeFen.CRM
 
 		public ArrayList FindContactsNew(string AccountName,string ContactName,string ContactPosition,string AccountID)
 		{
+			SqlConnection cnn=null;
 			try
 			{
 				if(!IsSafeSqlFragment(AccountID))
@@ -367,7 +380,7 @@ namespace RaldeFen.CRM
 					return null;
 				}
 				ArrayList theContacts=new ArrayList();
-				SqlConnection cnn=new SqlConnection(connstr);
+				cnn=new SqlConnection(connstr);
 				cnn.Open();
 				string CommandText;
 				string SearchString="";
@@ -422,6 +435,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(cnn!=null) cnn.Dispose();
 				LogService.Write("FindContactsNew(int AccountID, string ContactName, string ContactPosition)");
 				LogService.Write(ex.Message);
 				return null;
@@ -429,6 +443,7 @@ namespace RaldeFen.CRM
 		}
 		public ArrayList FindContactsNew(string AccountName,string ContactName,string ContactPosition,string EmplID,string AccountID)
 		{
+			SqlConnection cnn=null;
 			try
 			{
 				if(!IsSafeSqlFragment(AccountID))
@@ -438,7 +453,7 @@ namespace RaldeFen.CRM
 				ArrayList theContacts=new ArrayList();
 				string contactids="";
 				contactids=GetSecurityIDByEmplID(EmplID);
-				SqlConnection cnn=new SqlConnection(connstr);
+				cnn=new SqlConnection(connstr);
 				cnn.Open();
 				string CommandText;
 				CommandText="select * from Contacts where ContactID in (";
@@ -499,6 +514,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(cnn!=null) cnn.Dispose();
 				LogService.Write("FindContacts(int AccountID, string ContactName, string ContactPosition,string EmplID))");
 				LogService.Write(ex.Message);
 				return null;
@@ -506,14 +522,16 @@ namespace RaldeFen.CRM
 		}
 		public ArrayList FindContacts(string AccountName,string ContactName,string ContactPosition)
 		{
+			SqlConnection cnn=null;
 			try
 			{
 				ArrayList theContacts=new ArrayList();
-				SqlConnection cnn=new SqlConnection(connstr);
+				cnn=new SqlConnection(connstr);
 				cnn.Open();
 				string CommandText;
 				string SearchString="";
 				string AccountIDStr=GetAccountIDStr(AccountName);
+				if(AccountIDStr=="") AccountIDStr="null";
 				if(AccountName!="")
 				{
 					SearchString=SearchString+" AccountID in ("+AccountIDStr+") ";
@@ -565,6 +583,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(cnn!=null) cnn.Dispose();
 				LogService.Write("FindContacts(int AccountID, string ContactName, string ContactPosition)");
 				LogService.Write(ex.Message);
 				return null;
@@ -572,12 +591,13 @@ namespace RaldeFen.CRM
 		}
 		public ArrayList FindContacts(string AccountName,string ContactName,string ContactPosition,string EmplID)
 		{
+			SqlConnection cnn=null;
 			try
 			{
 				ArrayList theContacts=new ArrayList();
 				string contactids="";
 				contactids=GetSecurityIDByEmplID(EmplID);
-				SqlConnection cnn=new SqlConnection(connstr);
+				cnn=new SqlConnection(connstr);
 				cnn.Open();
 				string CommandText;
 				CommandText="select * from Contacts where ContactID in (";
@@ -585,6 +605,7 @@ namespace RaldeFen.CRM
 				CommandText=CommandText + "where b.securityid in ('"+contactids+"') and b.UserRight>0 ";
 				string SearchString="";
 				string AccountIDStr=GetAccountIDStr(AccountName);
+				if(AccountIDStr=="") AccountIDStr="null";
 				if(AccountName!="")
 				{
 					SearchString=SearchString+" a.AccountID in ("+AccountIDStr+") ";
@@ -639,6 +660,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(cnn!=null) cnn.Dispose();
 				LogService.Write("FindContacts(int AccountID, string ContactName, string ContactPosition,string EmplID))");
 				LogService.Write(ex.Message);
 				return null;
@@ -647,9 +669,10 @@ namespace RaldeFen.CRM
 		
 		public bool AddCost(Cost theCost)
 		{
+			SqlConnection cnn=null;
 			try
 			{
-				SqlConnection cnn=new SqlConnection(connstr);
+				cnn=new SqlConnection(connstr);
 				cnn.Open();
 				string CommandText="insert into Costs (ActivityID, CostTypeID, CostDate, CostAmount, CostMemo, CostInitBy, CostInitTime, CostApprovedBy, CostApprovedTime, CreateTime) values (@ActivityID, @CostTypeID, @CostDate, @CostAmount, @CostMemo, @CostInitBy, @CostInitTime, @CostApprovedBy, @CostApprovedTime, @CreateTime)";
 				SqlCommand mycmd=new SqlCommand(CommandText,cnn);
@@ -670,6 +693,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(cnn!=null) cnn.Dispose();
 				LogService.Write("AddCost(Cost theCost)");
 				LogService.Write(ex.Message);
 				return false;
@@ -679,9 +703,10 @@ namespace RaldeFen.CRM
 
 		public bool UpdateCost(Cost theCost)
 		{
+			SqlConnection cnn=null;
 			try
 			{
-				SqlConnection cnn=new SqlConnection(connstr);
+				cnn=new SqlConnection(connstr);
 				cnn.Open();
 				string CommandText="update Costs set ActivityID=@ActivityID, CostTypeID=@CostTypeID, CostDate=@CostDate, CostAmount=@CostAmount, CostMemo=@CostMemo, CostInitBy=@CostInitBy, CostInitTime=@CostInitTime, CostApprovedBy=@CostApprovedBy, CostApprovedTime=@CostApprovedTime, CreateTime=@CreateTime where CostID=@CostID";
 				SqlCommand mycmd=new SqlCommand(CommandText,cnn);
@@ -703,6 +728,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(cnn!=null) cnn.Dispose();
 				LogService.Write("UpdateCost(Cost theCost)");
 				LogService.Write(ex.Message);
 				return false;
@@ -711,9 +737,10 @@ namespace RaldeFen.CRM
 
 		public bool DelCost(int CostID)
 		{
+			SqlConnection cnn=null;
 			try
 			{
-				SqlConnection cnn=new SqlConnection(connstr);
+				cnn=new SqlConnection(connstr);
 				cnn.Open();
 				string CommandText="delete from Costs where CostID=@CostID";
 				SqlCommand mycmd=new SqlCommand(CommandText,cnn);
@@ -725,6 +752,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(cnn!=null) cnn.Dispose();
 				LogService.Write("DelCost(int CostID)");
 				LogService.Write(ex.Message);
 				return false;
@@ -792,10 +820,11 @@ namespace RaldeFen.CRM
 
 		public Cost GetCost(int CostID)
 		{
+			SqlConnection cnn=null;
 			try
 			{
 				Cost theCost=null;
-				SqlConnection cnn=new SqlConnection(connstr);
+				cnn=new SqlConnection(connstr);
 				cnn.Open();
 				string CommandText="select * from Costs where CostID=@CostID";
 				SqlCommand mycmd=new SqlCommand(CommandText,cnn);
@@ -812,6 +841,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(cnn!=null) cnn.Dispose();
 				LogService.Write("GetCost(int CostID)");
 				LogService.Write(ex.Message);
 				return null;
@@ -820,6 +850,7 @@ namespace RaldeFen.CRM
 
 		public ArrayList FindCosts(string OrderBy,int OrderDesc,int ActivityID)
 		{
+			SqlConnection cnn=null;
 			try
 			{
 				if(!IsSafeSqlFragment(OrderBy))
@@ -827,7 +858,7 @@ namespace RaldeFen.CRM
 					return null;
 				}
 				ArrayList theCosts=new ArrayList();
-				SqlConnection cnn=new SqlConnection(connstr);
+				cnn=new SqlConnection(connstr);
 				cnn.Open();
 				string CommandText;
 				if (OrderBy=="")
@@ -859,6 +890,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(cnn!=null) cnn.Dispose();
 				LogService.Write("FindCosts()");
 				LogService.Write(ex.Message);
 				return null;
@@ -867,6 +899,7 @@ namespace RaldeFen.CRM
 		//根据机会查找费用
 		public ArrayList FindCostsByOpp(string OrderBy,int OrderDesc,int OpportunityID)
 		{
+			SqlConnection cnn=null;
 			try
 			{
 				if(!IsSafeSqlFragment(OrderBy))
@@ -874,7 +907,7 @@ namespace RaldeFen.CRM
 					return null;
 				}
 				ArrayList theCosts=new ArrayList();
-				SqlConnection cnn=new SqlConnection(connstr);
+				cnn=new SqlConnection(connstr);
 				cnn.Open();
 				string CommandText;
 				if (OrderBy=="")
@@ -906,6 +939,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(cnn!=null) cnn.Dispose();
 				LogService.Write("FindCosts()");
 				LogService.Write(ex.Message);
 				return null;
@@ -914,9 +948,10 @@ namespace RaldeFen.CRM
 
 		public bool AddCostType(CostType theCostType)
 		{
+			SqlConnection cnn=null;
 			try
 			{
-				SqlConnection cnn=new SqlConnection(connstr);
+				cnn=new SqlConnection(connstr);
 				cnn.Open();
 				string CommandText="insert into CostType (CostTypeName) values (@CostTypeName)";
 				SqlCommand mycmd=new SqlCommand(CommandText,cnn);
@@ -928,6 +963,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(cnn!=null) cnn.Dispose();
 				LogService.Write("AddCostType(CostType theCostType)");
 				LogService.Write(ex.Message);
 				return false;
@@ -937,9 +973,10 @@ namespace RaldeFen.CRM
 
 		public bool UpdateCostType(CostType theCostType)
 		{
+			SqlConnection cnn=null;
 			try
 			{
-				SqlConnection cnn=new SqlConnection(connstr);
+				cnn=new SqlConnection(connstr);
 				cnn.Open();
 				string CommandText="update CostType set CostTypeName=@CostTypeName where CostTypeID=@CostTypeID";
 				SqlCommand mycmd=new SqlCommand(CommandText,cnn);
@@ -952,6 +989,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(cnn!=null) cnn.Dispose();
 				LogService.Write("UpdateCostType(CostType theCostType)");
 				LogService.Write(ex.Message);
 				return false;
@@ -960,9 +998,10 @@ namespace RaldeFen.CRM
 
 		public bool DelCostType(int CostTypeID)
 		{
+			SqlConnection cnn=null;
 			try
 			{
-				SqlConnection cnn=new SqlConnection(connstr);
+				cnn=new SqlConnection(connstr);
 				cnn.Open();
 				string CommandText="delete from CostType where CostTypeID=@CostTypeID";
 				SqlCommand mycmd=new SqlCommand(CommandText,cnn);
@@ -974,6 +1013,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(cnn!=null) cnn.Dispose();
 				LogService.Write("DelCostType(int CostTypeID)");
 				LogService.Write(ex.Message);
 				return false;

@@ -10,10 +10,11 @@ namespace RaldeFen.CRM
 	{
 		public CostType GetCostType(int CostTypeID)
 		{
+			SqlConnection cn=null;
 			try
 			{
 				CostType theCostType=null;
-				SqlConnection cn=new SqlConnection(connstr);
+				cn=new SqlConnection(connstr);
 				cn.Open();
 				string selectsql="select * from CostType where CostTypeID=@CostTypeID";
 				SqlCommand cmd1=new SqlCommand(selectsql,cn);
@@ -30,6 +31,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception error)
 			{
+				if(cn!=null) cn.Dispose();
 				LogService.Write("GetCostType(int CostTypeID)");
 				LogService.Write(error.Message);
 				return null;
@@ -38,10 +40,11 @@ namespace RaldeFen.CRM
 
 		public ArrayList FindCostType()
 		{
+			SqlConnection cn=null;
 			try
 			{
 				ArrayList array1=new ArrayList();
-				SqlConnection cn=new SqlConnection(connstr);
+				cn=new SqlConnection(connstr);
 				cn.Open();
 				string selectsql="select * from CostType";
 				SqlCommand cmd=new SqlCommand(selectsql,cn);
@@ -61,6 +64,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception error)
 			{
+				if(cn!=null) cn.Dispose();
 				LogService.Write("FindCostType()");
 				LogService.Write(error.Message);
 				return null;
@@ -70,9 +74,10 @@ namespace RaldeFen.CRM
 
 		public bool AddIndustry(Industry theIndustry)
 		{
+			SqlConnection cn=null;
 			try
 			{
-				SqlConnection cn=new SqlConnection(connstr);
+				cn=new SqlConnection(connstr);
 				cn.Open();
 				string insertsql="insert into Industry (IndustryName) values (@IndustryName)";
 				SqlCommand cmd=new SqlCommand(insertsql,cn);
@@ -84,6 +89,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception error)
 			{
+				if(cn!=null) cn.Dispose();
 				LogService.Write("AddIndustry(Industry theIndustry)");
 				LogService.Write(error.Message);
 				return false;
@@ -92,9 +98,10 @@ namespace RaldeFen.CRM
 
 		public bool UpdateIndustry(Industry theIndustry)
 		{
+			SqlConnection cn=null;
 			try
 			{
-				SqlConnection cn=new SqlConnection(connstr);
+				cn=new SqlConnection(connstr);
 				cn.Open();
 				string updatesql="update Industry set IndustryName=@IndustryName where IndustryID=@IndustryID";
 				SqlCommand cmd=new SqlCommand(updatesql,cn);
@@ -107,6 +114,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception error)
 			{
+				if(cn!=null) cn.Dispose();
 				LogService.Write("UpdateIndustry(Industry theIndustry)");
 				LogService.Write(error.Message);
 				return false;
@@ -115,9 +123,10 @@ namespace RaldeFen.CRM
 
 		public bool DelIndustry(int IndustryID)
 		{
+			SqlConnection cn=null;
 			try
 			{
-				SqlConnection cn=new SqlConnection(connstr);
+				cn=new SqlConnection(connstr);
 				cn.Open();
 				string delsql="delete from Industry where IndustryID=@IndustryID";
 				SqlCommand cmd=new SqlCommand(delsql,cn);
@@ -129,6 +138,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception error)
 			{
+				if(cn!=null) cn.Dispose();
 				LogService.Write("DelIndustry(int IndustryID)");
 				LogService.Write(error.Message);
 				return false;
@@ -160,10 +170,11 @@ namespace RaldeFen.CRM
 
 		public Industry GetIndustry(int IndustryID)
 		{
+			SqlConnection cn=null;
 			try
 			{
 				Industry theIndustry=null;
-				SqlConnection cn=new SqlConnection(connstr);
+				cn=new SqlConnection(connstr);
 				cn.Open();
 				string selectsql="select * from Industry where IndustryID=@IndustryID";
 				SqlCommand cmd1=new SqlCommand(selectsql,cn);
@@ -180,6 +191,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception error)
 			{
+				if(cn!=null) cn.Dispose();
 				LogService.Write("GetIndustry(int IndustryID)");
 				LogService.Write(error.Message);
 				return null;
@@ -188,10 +200,11 @@ namespace RaldeFen.CRM
 
 		public ArrayList FindIndustry()
 		{
+			SqlConnection cn=null;
 			try
 			{
 				ArrayList array1=new ArrayList();
-				SqlConnection cn=new SqlConnection(connstr);
+				cn=new SqlConnection(connstr);
 				cn.Open();
 				string selectsql="select * from Industry";
 				SqlCommand cmd=new SqlCommand(selectsql,cn);
@@ -211,6 +224,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception error)
 			{
+				if(cn!=null) cn.Dispose();
 				LogService.Write("FindIndustry()");
 				LogService.Write(error.Message);
 				return null;
@@ -219,9 +233,10 @@ namespace RaldeFen.CRM
 
 		public bool AddOpportunity(Opportunity theOpportunity)
 		{
+			SqlConnection cn=null;
 			try
 			{
-				SqlConnection cn=new SqlConnection(connstr);
+				cn=new SqlConnection(connstr);
 				cn.Open();
 				string insertsql="insert into Opportunities (OpportunityTitle, AccountID, OpportunityTypeID, OpportunityBegin, OpportunityFinishDateEstimated, OpportunityFinishDate, OpportunityAmount, OpportunityStateID, OpportunityNextStep, OpportunityRateIDMax, OpportunityRateIDCurrent, EmployeeID, CreateTime,ObjectID) values (@OpportunityTitle, @AccountID, @OpportunityTypeID, @OpportunityBegin, @OpportunityFinishDateEstimated, @OpportunityFinishDate, @OpportunityAmount, @OpportunityStateID, @OpportunityNextStep, @OpportunityRateIDMax, @OpportunityRateIDCurrent, @EmployeeID, @CreateTime,@ObjectID)";
 				SqlCommand cmd=new SqlCommand(insertsql,cn);
@@ -246,6 +261,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception error)
 			{
+				if(cn!=null) cn.Dispose();
 				LogService.Write("AddOpportunity(Opportunity theOpportunity)");
 				LogService.Write(error.Message);
 				return false;
@@ -254,9 +270,10 @@ namespace RaldeFen.CRM
 
 		public bool UpdateOpportunity(Opportunity theOpportunity)
 		{
+			SqlConnection cn=null;
 			try
 			{
-				SqlConnection cn=new SqlConnection(connstr);
+				cn=new SqlConnection(connstr);
 				cn.Open();
 				string updatesql="update Opportunities set OpportunityTitle=@OpportunityTitle, AccountID=@AccountID, OpportunityTypeID=@OpportunityTypeID, OpportunityBegin=@OpportunityBegin, OpportunityFinishDateEstimated=@OpportunityFinishDateEstimated, OpportunityFinishDate=@OpportunityFinishDate, OpportunityAmount=@OpportunityAmount, OpportunityStateID=@OpportunityStateID, OpportunityNextStep=@OpportunityNextStep, OpportunityRateIDMax=@OpportunityRateIDMax, OpportunityRateIDCurrent=@OpportunityRateIDCurrent, EmployeeID=@EmployeeID, CreateTime=@CreateTime, ObjectID=@ObjectID where OpportunityID=@OpportunityID";
 				SqlCommand cmd=new SqlCommand(updatesql,cn);
@@ -282,6 +299,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception error)
 			{
+				if(cn!=null) cn.Dispose();
 				LogService.Write("UpdateOpportunity(Opportunity theOpportunity)");
 				LogService.Write(error.Message);
 				return false;
@@ -337,6 +355,7 @@ namespace RaldeFen.CRM
 			catch(Exception error)
 			{
 				cmd.Rollback();
+				cmd.Close();
 				LogService.Write("DelOpportunity(int OpportunityID)");
 				LogService.Write(error.Message);
 				return false;
@@ -420,10 +439,11 @@ namespace RaldeFen.CRM
 
 		public Opportunity GetOpportunity(int OpportunityID)
 		{
+			SqlConnection cn=null;
 			try
 			{
 				Opportunity theOpportunity=null;
-				SqlConnection cn=new SqlConnection(connstr);
+				cn=new SqlConnection(connstr);
 				cn.Open();
 				string selectsql="select * from Opportunities where OpportunityID=@OpportunityID";
 				SqlCommand cmd1=new SqlCommand(selectsql,cn);
@@ -440,6 +460,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception error)
 			{
+				if(cn!=null) cn.Dispose();
 				LogService.Write("GetOpportunity(int OpportunityID)");
 				LogService.Write(error.Message);
 				return null;
@@ -448,10 +469,11 @@ namespace RaldeFen.CRM
 
 		public ArrayList FindOpportunities(string OrderBy,int OrderDesc)
 		{
+			SqlConnection cn=null;
 			try
 			{
 				ArrayList array1=new ArrayList();
-				SqlConnection cn=new SqlConnection(connstr);
+				cn=new SqlConnection(connstr);
 				cn.Open();
 				string selectsql;
 				if(OrderBy=="")
@@ -483,6 +505,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception error)
 			{
+				if(cn!=null) cn.Dispose();
 				LogService.Write("FindOpportunities(string OrderBy, int OrderDesc)");
 				LogService.Write(error.Message);
 				return null;
@@ -495,13 +518,14 @@ namespace RaldeFen.CRM
 		//----------------------------		
 		public ArrayList FindOpportunities(string OrderBy,int OrderDesc,string EmplID)
 		{
+			SqlConnection cn=null;
 			try
 			{
 				ArrayList array1=new ArrayList();
 				string SecurityID="";
 				SecurityID=GetSecurityIDByEmplID(EmplID);
 
-				SqlConnection cn=new SqlConnection(connstr);
+				cn=new SqlConnection(connstr);
 				cn.Open();
 				string selectsql="select c.* from Opportunities c where c.OpportunityID in (select distinct a.OpportunityID from Opportunities a left join [Permissions] b on a.objectid=b.objectid where b.securityid in ('"+SecurityID+"') and b.UserRight>0 )";
 				if(OrderBy=="")
@@ -533,6 +557,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception error)
 			{
+				if(cn!=null) cn.Dispose();
 				LogService.Write("FindOpportunities(string OrderBy, int OrderDesc,string EmplID)");
 				LogService.Write(error.Message);
 				return null;
@@ -542,16 +567,18 @@ namespace RaldeFen.CRM
 
 		public ArrayList FindOpportunities(string AccountName,int OpportunityTypeID,int OpportunityStateID,int OpportunityRateIDCurrent, string OpportunityTitle)
 		{
+			SqlConnection cn=null;
 			try
 			{
 				ArrayList array1=new ArrayList();
-				SqlConnection cn=new SqlConnection(connstr);
+				cn=new SqlConnection(connstr);
 				cn.Open();
 				string selectsql;
 				string MyWhere="";
 
 				string AccountIDStr;
 				AccountIDStr=GetAccountIDStr(AccountName);
+				if(AccountIDStr=="") AccountIDStr="null";
 				if(AccountName!="")
 				{
 					MyWhere=MyWhere+" AccountID in ("+AccountIDStr+") ";
@@ -628,6 +655,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception error)
 			{
+				if(cn!=null) cn.Dispose();
 				LogService.Write("FindOpportunities(int AccountID,int OpportunityTypeID,int OpportunityStateID,int OpportunityRateIDCurrent, string OpportunityTitle)");
 				LogService.Write(error.Message);
 				return null;
@@ -636,13 +664,14 @@ namespace RaldeFen.CRM
 
 		public ArrayList FindOpportunities(string AccountName,int OpportunityTypeID,int OpportunityStateID,int OpportunityRateIDCurrent, string OpportunityTitle,string EmplID)
 		{
+			SqlConnection cn=null;
 			try
 			{
 				ArrayList array1=new ArrayList();
 				string SecurityID="";
 				SecurityID=GetSecurityIDByEmplID(EmplID);
 
-				SqlConnection cn=new SqlConnection(connstr);
+				cn=new SqlConnection(connstr);
 				cn.Open();
 				string MyWhere="";
 
@@ -652,6 +681,7 @@ namespace RaldeFen.CRM
 
 				string AccountIDStr;
 				AccountIDStr=GetAccountIDStr(AccountName);
+				if(AccountIDStr=="") AccountIDStr="null";
 				if(AccountName!="")
 				{
 					MyWhere=MyWhere+" a.AccountID in ("+AccountIDStr+") ";
@@ -731,6 +761,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception error)
 			{
+				if(cn!=null) cn.Dispose();
 				LogService.Write("FindOpportunities(int AccountID,int OpportunityTypeID,int OpportunityStateID,int OpportunityRateIDCurrent, string OpportunityTitle)");
 				LogService.Write(error.Message);
 				return null;
@@ -743,10 +774,11 @@ namespace RaldeFen.CRM
 		//----------------------------		
 		public ArrayList FindOpportunitiesToBeSucc(string OrderBy,int OrderDesc,int year,int month)
 		{
+			SqlConnection cn=null;
 			try
 			{
 				ArrayList array1=new ArrayList();
-				SqlConnection cn=new SqlConnection(connstr);
+				cn=new SqlConnection(connstr);
 				cn.Open();
 				string selectsql;
 				if(OrderBy=="")
@@ -778,6 +810,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception error)
 			{
+				if(cn!=null) cn.Dispose();
 				LogService.Write("FindOpportunitiesToBeSucc(string OrderBy, int OrderDesc, int year, int month)");
 				LogService.Write(error.Message);
 				return null;
@@ -787,10 +820,11 @@ namespace RaldeFen.CRM
 
 		public ArrayList FindOpportunities(string OrderBy,int OrderDesc,int AccountID)
 		{
+			SqlConnection cn=null;
 			try
 			{
 				ArrayList array1=new ArrayList();
-				SqlConnection cn=new SqlConnection(connstr);
+				cn=new SqlConnection(connstr);
 				cn.Open();
 				string selectsql;
 				if(OrderBy=="")
@@ -822,6 +856,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception error)
 			{
+				if(cn!=null) cn.Dispose();
 				LogService.Write("FindOpportunities()");
 				LogService.Write(error.Message);
 				return null;

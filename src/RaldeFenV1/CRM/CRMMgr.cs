@@ -10,13 +10,14 @@ namespace RaldeFen.CRM {
 
 		public ArrayList FindOpportunities(string OrderBy, int OrderDesc, int AccountID,string EmplID)
 		{
+			System.Data.SqlClient.SqlConnection conn = null;
 			try {
 				ArrayList al = new ArrayList();
 
         string SecurityID = "";
         SecurityID = this.GetSecurityIDByEmplID(EmplID);
 
-				System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(connstr);
+				conn = new System.Data.SqlClient.SqlConnection(connstr);
 				conn.Open();
 				
 				string sSQL;
@@ -69,6 +70,7 @@ namespace RaldeFen.CRM {
 
 				return al;
 			} catch( Exception e ) {
+				if(conn!=null) conn.Dispose();
 				LogService.Write("FindOpportunities(string OrderBy, int OrderDesc, int AccountID,string EmplID)");
 				LogService.Write(e.Message);
 				return null;
@@ -81,8 +83,9 @@ namespace RaldeFen.CRM {
 
 		public bool AddOpportunityContact(OpportunityContact theOpportunityContact)
 		{
+			System.Data.SqlClient.SqlConnection conn = null;
 			try {
-				System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(connstr);
+				conn = new System.Data.SqlClient.SqlConnection(connstr);
 				conn.Open();
 
 				string sSQL = "insert into OpportunityContact (OpportunityID, ContactID) values (@OpportunityID, @ContactID)";
@@ -96,6 +99,7 @@ namespace RaldeFen.CRM {
 
 				return true;
 			} catch( Exception e ) {
+				if(conn!=null) conn.Dispose();
 				LogService.Write("AddOpportunityContact(OpportunityContact theOpportunityContact)");
 				LogService.Write(e.Message);
 				return false;
@@ -104,8 +108,9 @@ namespace RaldeFen.CRM {
 
 		public bool UpdateOpportunityContact(OpportunityContact theOpportunityContact)
 		{
+			System.Data.SqlClient.SqlConnection conn = null;
 			try {
-				System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(connstr);
+				conn = new System.Data.SqlClient.SqlConnection(connstr);
 				conn.Open();
 
 				string sSQL = "update OpportunityContact set OpportunityID=@OpportunityID, ContactID=@ContactID where OpportunityID=@OpportunityID and ContactID=@ContactID";
@@ -119,6 +124,7 @@ namespace RaldeFen.CRM {
 
 				return true;
 			} catch( Exception e ) {
+				if(conn!=null) conn.Dispose();
 				LogService.Write("UpdateOpportunityContact(OpportunityContact theOpportunityContact)");
 				LogService.Write(e.Message);
 				return false;
@@ -127,8 +133,9 @@ namespace RaldeFen.CRM {
 
 		public bool DelOpportunityContact( int OpportunityID, int ContactID )
 		{
+			System.Data.SqlClient.SqlConnection conn = null;
 			try {
-				System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(connstr);
+				conn = new System.Data.SqlClient.SqlConnection(connstr);
 				conn.Open();
 
 				string sSQL = "delete from OpportunityContact where OpportunityID=@OpportunityID and ContactID=@ContactID";
@@ -143,6 +150,7 @@ namespace RaldeFen.CRM {
 
 				return true;
 			} catch( Exception e ) {
+				if(conn!=null) conn.Dispose();
 				LogService.Write("DelOpportunityContact(int OpportunityID, int ContactID)");
 				LogService.Write(e.Message);
 				return false;
@@ -170,9 +178,10 @@ namespace RaldeFen.CRM {
 
 		public OpportunityContact GetOpportunityContact( int OpportunityID, int ContactID )
 		{
+			System.Data.SqlClient.SqlConnection conn = null;
 			try {
 				OpportunityContact theOpportunityContact = null;
-				System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(connstr);
+				conn = new System.Data.SqlClient.SqlConnection(connstr);
 				conn.Open();				
 
 				string sSQL = "select * from OpportunityContact where OpportunityID=@OpportunityID and ContactID=@ContactID";
@@ -191,6 +200,7 @@ namespace RaldeFen.CRM {
 
 				return theOpportunityContact;
 			} catch( Exception e ) {
+				if(conn!=null) conn.Dispose();
 				LogService.Write( "GetOpportunityContact(int OpportunityID, int ContactID)" );
 				LogService.Write(e.Message);
 				return null;
@@ -199,10 +209,11 @@ namespace RaldeFen.CRM {
 
 		public ArrayList FindOpportunityContact()
 		{
+			System.Data.SqlClient.SqlConnection conn = null;
 			try {
 				ArrayList al = new ArrayList();
 
-				System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(connstr);
+				conn = new System.Data.SqlClient.SqlConnection(connstr);
 				conn.Open();
 				string sSQL = "select * from OpportunityContact";
 				System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand(sSQL, conn);
@@ -220,6 +231,7 @@ namespace RaldeFen.CRM {
 
 				return al;
 			} catch( Exception e ) {
+				if(conn!=null) conn.Dispose();
 				LogService.Write("FindOpportunityContact()");
 				LogService.Write(e.Message);
 				return null;
@@ -228,8 +240,9 @@ namespace RaldeFen.CRM {
 
 		public bool AddOpportunityRate(OpportunityRate theOpportunityRate)
 		{
+			System.Data.SqlClient.SqlConnection conn = null;
 			try {
-				System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(connstr);
+				conn = new System.Data.SqlClient.SqlConnection(connstr);
 				conn.Open();
 
 				string sSQL = "insert into OpportunityRate (OpportunityRateName) values (@OpportunityRateName)";
@@ -242,6 +255,7 @@ namespace RaldeFen.CRM {
 
 				return true;
 			} catch( Exception e ) {
+				if(conn!=null) conn.Dispose();
 				LogService.Write("AddOpportunityRate(OpportunityRate theOpportunityRate)");
 				LogService.Write(e.Message);
 				return false;
@@ -250,8 +264,9 @@ namespace RaldeFen.CRM {
 
 		public bool UpdateOpportunityRate(OpportunityRate theOpportunityRate)
 		{
+			System.Data.SqlClient.SqlConnection conn = null;
 			try {
-				System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(connstr);
+				conn = new System.Data.SqlClient.SqlConnection(connstr);
 				conn.Open();
 
 				string sSQL = "update OpportunityRate set OpportunityRateName=@OpportunityRateName where OpportunityRateID=@OpportunityRateID";
@@ -265,6 +280,7 @@ namespace RaldeFen.CRM {
 
 				return true;
 			} catch( Exception e ) {
+				if(conn!=null) conn.Dispose();
 				LogService.Write("UpdateOpportunityRate(OpportunityRate theOpportunityRate)");
 				LogService.Write(e.Message);
 				return false;
@@ -273,8 +289,9 @@ namespace RaldeFen.CRM {
 
 		public bool DelOpportunityRate( int OpportunityRateID )
 		{
+			System.Data.SqlClient.SqlConnection conn = null;
 			try {
-				System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(connstr);
+				conn = new System.Data.SqlClient.SqlConnection(connstr);
 				conn.Open();
 
 				string sSQL = "delete from OpportunityRate where OpportunityRateID=@OpportunityRateID";
@@ -288,6 +305,7 @@ namespace RaldeFen.CRM {
 
 				return true;
 			} catch( Exception e ) {
+				if(conn!=null) conn.Dispose();
 				LogService.Write("DelOpportunityRate(int OpportunityRateID)");
 				LogService.Write(e.Message);
 				return false;
@@ -315,9 +333,10 @@ namespace RaldeFen.CRM {
 
 		public OpportunityRate GetOpportunityRate( int OpportunityRateID )
 		{
+			System.Data.SqlClient.SqlConnection conn = null;
 			try {
 				OpportunityRate theOpportunityRate = null;
-				System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(connstr);
+				conn = new System.Data.SqlClient.SqlConnection(connstr);
 				conn.Open();				
 
 				string sSQL = "select * from OpportunityRate where OpportunityRateID=@OpportunityRateID";
@@ -335,6 +354,7 @@ namespace RaldeFen.CRM {
 
 				return theOpportunityRate;
 			} catch( Exception e ) {
+				if(conn!=null) conn.Dispose();
 				LogService.Write( "GetOpportunityRate(int OpportunityRateID)" );
 				LogService.Write(e.Message);
 				return null;
@@ -343,10 +363,11 @@ namespace RaldeFen.CRM {
 
 		public ArrayList FindOpportunityRate()
 		{
+			System.Data.SqlClient.SqlConnection conn = null;
 			try {
 				ArrayList al = new ArrayList();
 
-				System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(connstr);
+				conn = new System.Data.SqlClient.SqlConnection(connstr);
 				conn.Open();
 				string sSQL = "select * from OpportunityRate";
 				System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand(sSQL, conn);
@@ -364,6 +385,7 @@ namespace RaldeFen.CRM {
 
 				return al;
 			} catch( Exception e ) {
+				if(conn!=null) conn.Dispose();
 				LogService.Write("FindOpportunityRate()");
 				LogService.Write(e.Message);
 				return null;
@@ -372,8 +394,9 @@ namespace RaldeFen.CRM {
 
 		public bool AddOpportunityState(OpportunityState theOpportunityState)
 		{
+			System.Data.SqlClient.SqlConnection conn = null;
 			try {
-				System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(connstr);
+				conn = new System.Data.SqlClient.SqlConnection(connstr);
 				conn.Open();
 
 				string sSQL = "insert into OpportunityState (OpportunityStateName) values (@OpportunityStateName)";
@@ -386,6 +409,7 @@ namespace RaldeFen.CRM {
 
 				return true;
 			} catch( Exception e ) {
+				if(conn!=null) conn.Dispose();
 				LogService.Write("AddOpportunityState(OpportunityState theOpportunityState)");
 				LogService.Write(e.Message);
 				return false;
@@ -394,8 +418,9 @@ namespace RaldeFen.CRM {
 
 		public bool UpdateOpportunityState(OpportunityState theOpportunityState)
 		{
+			System.Data.SqlClient.SqlConnection conn = null;
 			try {
-				System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(connstr);
+				conn = new System.Data.SqlClient.SqlConnection(connstr);
 				conn.Open();
 
 				string sSQL = "update OpportunityState set OpportunityStateName=@OpportunityStateName where OpportunityStateID=@OpportunityStateID";
@@ -409,6 +434,7 @@ namespace RaldeFen.CRM {
 
 				return true;
 			} catch( Exception e ) {
+				if(conn!=null) conn.Dispose();
 				LogService.Write("UpdateOpportunityState(OpportunityState theOpportunityState)");
 				LogService.Write(e.Message);
 				return false;
@@ -417,8 +443,9 @@ namespace RaldeFen.CRM {
 
 		public bool DelOpportunityState( int OpportunityStateID )
 		{
+			System.Data.SqlClient.SqlConnection conn = null;
 			try {
-				System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(connstr);
+				conn = new System.Data.SqlClient.SqlConnection(connstr);
 				conn.Open();
 
 				string sSQL = "delete from OpportunityState where OpportunityStateID=@OpportunityStateID";
@@ -432,6 +459,7 @@ namespace RaldeFen.CRM {
 
 				return true;
 			} catch( Exception e ) {
+				if(conn!=null) conn.Dispose();
 				LogService.Write("DelOpportunityState(int OpportunityStateID)");
 				LogService.Write(e.Message);
 				return false;
@@ -459,9 +487,10 @@ namespace RaldeFen.CRM {
 
 		public OpportunityState GetOpportunityState( int OpportunityStateID )
 		{
+			System.Data.SqlClient.SqlConnection conn = null;
 			try {
 				OpportunityState theOpportunityState = null;
-				System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(connstr);
+				conn = new System.Data.SqlClient.SqlConnection(connstr);
 				conn.Open();				
 
 				string sSQL = "select * from OpportunityState where OpportunityStateID=@OpportunityStateID";
@@ -479,6 +508,7 @@ namespace RaldeFen.CRM {
 
 				return theOpportunityState;
 			} catch( Exception e ) {
+				if(conn!=null) conn.Dispose();
 				LogService.Write( "GetOpportunityState(int OpportunityStateID)" );
 				LogService.Write(e.Message);
 				return null;
@@ -487,10 +517,11 @@ namespace RaldeFen.CRM {
 
 		public ArrayList FindOpportunityState()
 		{
+			System.Data.SqlClient.SqlConnection conn = null;
 			try {
 				ArrayList al = new ArrayList();
 
-				System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(connstr);
+				conn = new System.Data.SqlClient.SqlConnection(connstr);
 				conn.Open();
 				string sSQL = "select * from OpportunityState";
 				System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand(sSQL, conn);
@@ -508,6 +539,7 @@ namespace RaldeFen.CRM {
 
 				return al;
 			} catch( Exception e ) {
+				if(conn!=null) conn.Dispose();
 				LogService.Write("FindOpportunityState()");
 				LogService.Write(e.Message);
 				return null;
@@ -516,8 +548,9 @@ namespace RaldeFen.CRM {
 
 		public bool AddOpportunityType(OpportunityType theOpportunityType)
 		{
+			System.Data.SqlClient.SqlConnection conn = null;
 			try {
-				System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(connstr);
+				conn = new System.Data.SqlClient.SqlConnection(connstr);
 				conn.Open();
 
 				string sSQL = "insert into OpportunityType (OpportunityTypeName) values (@OpportunityTypeName)";
@@ -530,6 +563,7 @@ namespace RaldeFen.CRM {
 
 				return true;
 			} catch( Exception e ) {
+				if(conn!=null) conn.Dispose();
 				LogService.Write("AddOpportunityType(OpportunityType theOpportunityType)");
 				LogService.Write(e.Message);
 				return false;
@@ -538,8 +572,9 @@ namespace RaldeFen.CRM {
 
 		public bool UpdateOpportunityType(OpportunityType theOpportunityType)
 		{
+			System.Data.SqlClient.SqlConnection conn = null;
 			try {
-				System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(connstr);
+				conn = new System.Data.SqlClient.SqlConnection(connstr);
 				conn.Open();
 
 				string sSQL = "update OpportunityType set OpportunityTypeName=@OpportunityTypeName where OpportunityTypeID=@OpportunityTypeID";
@@ -553,6 +588,7 @@ namespace RaldeFen.CRM {
 
 				return true;
 			} catch( Exception e ) {
+				if(conn!=null) conn.Dispose();
 				LogService.Write("UpdateOpportunityType(OpportunityType theOpportunityType)");
 				LogService.Write(e.Message);
 				return false;
@@ -561,8 +597,9 @@ namespace RaldeFen.CRM {
 
 		public bool DelOpportunityType( int OpportunityTypeID )
 		{
+			System.Data.SqlClient.SqlConnection conn = null;
 			try {
-				System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(connstr);
+				conn = new System.Data.SqlClient.SqlConnection(connstr);
 				conn.Open();
 
 				string sSQL = "delete from OpportunityType where OpportunityTypeID=@OpportunityTypeID";
@@ -576,6 +613,7 @@ namespace RaldeFen.CRM {
 
 				return true;
 			} catch( Exception e ) {
+				if(conn!=null) conn.Dispose();
 				LogService.Write("DelOpportunityType(int OpportunityTypeID)");
 				LogService.Write(e.Message);
 				return false;
@@ -603,9 +641,10 @@ namespace RaldeFen.CRM {
 
 		public OpportunityType GetOpportunityType( int OpportunityTypeID )
 		{
+			System.Data.SqlClient.SqlConnection conn = null;
 			try {
 				OpportunityType theOpportunityType = null;
-				System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(connstr);
+				conn = new System.Data.SqlClient.SqlConnection(connstr);
 				conn.Open();				
 
 				string sSQL = "select * from OpportunityType where OpportunityTypeID=@OpportunityTypeID";
@@ -623,6 +662,7 @@ namespace RaldeFen.CRM {
 
 				return theOpportunityType;
 			} catch( Exception e ) {
+				if(conn!=null) conn.Dispose();
 				LogService.Write( "GetOpportunityType(int OpportunityTypeID)" );
 				LogService.Write(e.Message);
 				return null;
@@ -631,10 +671,11 @@ namespace RaldeFen.CRM {
 
 		public ArrayList FindOpportunityType()
 		{
+			System.Data.SqlClient.SqlConnection conn = null;
 			try {
 				ArrayList al = new ArrayList();
 
-				System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(connstr);
+				conn = new System.Data.SqlClient.SqlConnection(connstr);
 				conn.Open();
 				string sSQL = "select * from OpportunityType";
 				System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand(sSQL, conn);
@@ -652,6 +693,7 @@ namespace RaldeFen.CRM {
 
 				return al;
 			} catch( Exception e ) {
+				if(conn!=null) conn.Dispose();
 				LogService.Write("FindOpportunityType()");
 				LogService.Write(e.Message);
 				return null;
@@ -660,8 +702,9 @@ namespace RaldeFen.CRM {
 
 		public bool AddOrderPayment(OrderPayment theOrderPayment)
 		{
+			System.Data.SqlClient.SqlConnection conn = null;
 			try {
-				System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(connstr);
+				conn = new System.Data.SqlClient.SqlConnection(connstr);
 				conn.Open();
 
 				string sSQL = "insert into OrderPayment (OrderID, OrderPaymentNo, OrderPaymentAmount, OrderPaymentNote, OrderPaymentState, OrderPaymentDate, CreateTime) values (@OrderID, @OrderPaymentNo, @OrderPaymentAmount, @OrderPaymentNote, @OrderPaymentState, @OrderPaymentDate, @CreateTime)";
@@ -680,6 +723,7 @@ namespace RaldeFen.CRM {
 
 				return true;
 			} catch( Exception e ) {
+				if(conn!=null) conn.Dispose();
 				LogService.Write("AddOrderPayment(OrderPayment theOrderPayment)");
 				LogService.Write(e.Message);
 				return false;
@@ -688,8 +732,9 @@ namespace RaldeFen.CRM {
 
 		public bool UpdateOrderPayment(OrderPayment theOrderPayment)
 		{
+			System.Data.SqlClient.SqlConnection conn = null;
 			try {
-				System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(connstr);
+				conn = new System.Data.SqlClient.SqlConnection(connstr);
 				conn.Open();
 
 				string sSQL = "update OrderPayment set OrderID=@OrderID, OrderPaymentNo=@OrderPaymentNo, OrderPaymentAmount=@OrderPaymentAmount, OrderPaymentNote=@OrderPaymentNote, OrderPaymentState=@OrderPaymentState, OrderPaymentDate=@OrderPaymentDate, CreateTime=@CreateTime where OrderPaymentID=@OrderPaymentID";
@@ -709,6 +754,7 @@ namespace RaldeFen.CRM {
 
 				return true;
 			} catch( Exception e ) {
+				if(conn!=null) conn.Dispose();
 				LogService.Write("UpdateOrderPayment(OrderPayment theOrderPayment)");
 				LogService.Write(e.Message);
 				return false;
@@ -717,8 +763,9 @@ namespace RaldeFen.CRM {
 
 		public bool DelOrderPayment( int OrderPaymentID )
 		{
+			System.Data.SqlClient.SqlConnection conn = null;
 			try {
-				System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(connstr);
+				conn = new System.Data.SqlClient.SqlConnection(connstr);
 				conn.Open();
 
 				string sSQL = "delete from OrderPayment where OrderPaymentID=@OrderPaymentID";
@@ -732,6 +779,7 @@ namespace RaldeFen.CRM {
 
 				return true;
 			} catch( Exception e ) {
+				if(conn!=null) conn.Dispose();
 				LogService.Write("DelOrderPayment(int OrderPaymentID)");
 				LogService.Write(e.Message);
 				return false;
@@ -777,9 +825,10 @@ namespace RaldeFen.CRM {
 
 		public OrderPayment GetOrderPayment( int OrderPaymentID )
 		{
+			System.Data.SqlClient.SqlConnection conn = null;
 			try {
 				OrderPayment theOrderPayment = null;
-				System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(connstr);
+				conn = new System.Data.SqlClient.SqlConnection(connstr);
 				conn.Open();				
 
 				string sSQL = "select * from OrderPayment where OrderPaymentID=@OrderPaymentID";
@@ -797,6 +846,7 @@ namespace RaldeFen.CRM {
 
 				return theOrderPayment;
 			} catch( Exception e ) {
+				if(conn!=null) conn.Dispose();
 				LogService.Write( "GetOrderPayment(int OrderPaymentID)" );
 				LogService.Write(e.Message);
 				return null;
@@ -805,10 +855,11 @@ namespace RaldeFen.CRM {
 
 		public ArrayList FindOrderPayment()
 		{
+			System.Data.SqlClient.SqlConnection conn = null;
 			try {
 				ArrayList al = new ArrayList();
 
-				System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(connstr);
+				conn = new System.Data.SqlClient.SqlConnection(connstr);
 				conn.Open();
 				string sSQL = "select * from OrderPayment";
 				System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand(sSQL, conn);
@@ -826,6 +877,7 @@ namespace RaldeFen.CRM {
 
 				return al;
 			} catch( Exception e ) {
+				if(conn!=null) conn.Dispose();
 				LogService.Write("FindOrderPayment()");
 				LogService.Write(e.Message);
 				return null;

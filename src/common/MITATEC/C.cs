@@ -11,11 +11,12 @@ namespace RaldeFen.CRM
 	{
 		public bool AddCRM_GroupAccount(CRM_GroupAccount theCRM_GroupAccount)
 		{
+			BECommand theCommand=null;
 			try
 			{
 				
 				string strSql="insert into CRM_GroupAccounts (GroupID, AccountID, RootID) values (@GroupID, @AccountID, @RootID)";
-				BECommand theCommand=new BECommand(strSql,"","");
+				theCommand=new BECommand(strSql,"","");
 
 				theCommand.SetParameters("@GroupID", theCRM_GroupAccount.GroupID);
 				theCommand.SetParameters("@AccountID", theCRM_GroupAccount.AccountID);
@@ -27,6 +28,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(theCommand!=null) theCommand.Close();
 				LogService.Write("AddCRM_GroupAccount(CRM_GroupAccount theCRM_GroupAccount)");
 				LogService.Write(ex.Message);
 				return false;
@@ -34,11 +36,12 @@ namespace RaldeFen.CRM
 		}
 		public bool UpdateCRM_GroupAccount(CRM_GroupAccount theCRM_GroupAccount)
 		{
+			BECommand theCommand=null;
 			try
 			{
 				
 				string strSql="update CRM_GroupAccounts set RootID=@RootID where GroupID=@GroupID and AccountID=@AccountID";
-				BECommand theCommand=new BECommand(strSql,"","");
+				theCommand=new BECommand(strSql,"","");
 
 				theCommand.SetParameters("@GroupID", theCRM_GroupAccount.GroupID);
 				theCommand.SetParameters("@AccountID", theCRM_GroupAccount.AccountID);
@@ -50,6 +53,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(theCommand!=null) theCommand.Close();
 				LogService.Write("UpdateCRM_GroupAccount(CRM_GroupAccount theCRM_GroupAccount)");
 				LogService.Write(ex.Message);
 				return false;
@@ -57,11 +61,12 @@ namespace RaldeFen.CRM
 		}
 		public bool DelCRM_GroupAccount(int GroupID,int AccountID)
 		{
+			BECommand theCommand=null;
 			try
 			{
 				
 				string strSql="delete from CRM_GroupAccounts where GroupID=@GroupID and AccountID=@AccountID";
-				BECommand theCommand=new BECommand(strSql,"","");
+				theCommand=new BECommand(strSql,"","");
 				theCommand.SetParameters("@GroupID", GroupID);
 				theCommand.SetParameters("@AccountID", AccountID);
 				
@@ -71,6 +76,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(theCommand!=null) theCommand.Close();
 				LogService.Write("DelCRM_GroupAccount(int GroupID, int AccountID)");
 				LogService.Write(ex.Message);
 				return false;
@@ -106,12 +112,13 @@ namespace RaldeFen.CRM
 		}
 		public CRM_GroupAccount GetCRM_GroupAccount(int GroupID,int AccountID)
 		{
+			BECommand theCommand=null;
 			try
 			{
 				CRM_GroupAccount theCRM_GroupAccount=null;
 
 				string strSql="select * from CRM_GroupAccounts where GroupID=@GroupID and AccountID=@AccountID";
-				BECommand theCommand=new BECommand(strSql,"","");
+				theCommand=new BECommand(strSql,"","");
 
 				theCommand.SetParameters("@GroupID",GroupID);
 				theCommand.SetParameters("@AccountID",AccountID);
@@ -130,6 +137,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(theCommand!=null) theCommand.Close();
 				LogService.Write("GetCRM_GroupAccount(int GroupID, int AccountID)");
 				LogService.Write(ex.Message);
 				return null;
@@ -137,12 +145,13 @@ namespace RaldeFen.CRM
 		}
 		public ArrayList FindCRM_GroupAccounts(int GroupID,int AccountID,int RootID)
 		{
+			BECommand theCommand=null;
 			try
 			{
 				ArrayList theCRM_GroupAccounts=new ArrayList();
 
 				string strSql="select * from CRM_GroupAccounts where GroupID=@GroupID and AccountID=@AccountID and RootID=@RootID";
-				BECommand theCommand=new BECommand(strSql,"","");
+				theCommand=new BECommand(strSql,"","");
 
 				theCommand.SetParameters("@GroupID",GroupID);
 				theCommand.SetParameters("@AccountID",AccountID);
@@ -166,6 +175,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(theCommand!=null) theCommand.Close();
 				LogService.Write("FindCRM_GroupAccounts(int GroupID, int AccountID, int RootID)");
 				LogService.Write(ex.Message);
 				return null;

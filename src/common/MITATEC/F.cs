@@ -64,6 +64,7 @@ namespace RaldeFen.CRM
 		/// </summary>
 		public string GetSecurityID(string theID,int type)
 		{
+			BECommand theCommand=null;
 			try
 			{
 				string theSecurityID="";
@@ -81,7 +82,7 @@ namespace RaldeFen.CRM
 				{
 					sql="select SecurityID from Roles where RoleID in ("+InList(theIDs,"@ID")+")";
 				}
-				BECommand theCommand=new BECommand(sql,"","");
+				theCommand=new BECommand(sql,"","");
 				SetInParameters(theCommand,"@ID",theIDs);
 
 				BEDataReader dr=new BEDataReader();
@@ -109,6 +110,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(theCommand!=null) theCommand.Close();
 				LogService.Write("GetSecurityID(string theID,int type)");
 				LogService.Write(ex.Message);
 				return "";
@@ -120,6 +122,7 @@ namespace RaldeFen.CRM
 		/// </summary>
 		public string GetTheID(string securityID,int type)
 		{
+			BECommand theCommand=null;
 			try
 			{
 				string theSecurityID="";
@@ -139,7 +142,7 @@ namespace RaldeFen.CRM
 					sql="select RoleID,RoleName from Roles where SecurityID in ("+InList(securityIDs,"@SecurityID")+")";
 				}
 
-				BECommand theCommand=new BECommand(sql,"","");
+				theCommand=new BECommand(sql,"","");
 				SetInParameters(theCommand,"@SecurityID",securityIDs);
 				BEDataReader dr=new BEDataReader();
 				dr.SetReader(theCommand.ExecuteReader());
@@ -173,6 +176,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(theCommand!=null) theCommand.Close();
 				LogService.Write("GetTheID(string securityID,int type)");
 				LogService.Write(ex.Message);
 				return "";
@@ -183,6 +187,7 @@ namespace RaldeFen.CRM
 		/// </summary>
 		public string GetManagerID(string EmplID)
 		{
+			BECommand theCommand=null;
 			try
 			{
 				string sReturn="";
@@ -209,7 +214,7 @@ namespace RaldeFen.CRM
 				else
 				{
 					sql="select ManagerID from Employees where EmplID = @EmplID";
-					BECommand theCommand=new BECommand(sql,"","");
+					theCommand=new BECommand(sql,"","");
 					theCommand.SetParameters("@EmplID",EmplID);
 					BEDataReader dr=new BEDataReader();
 					dr.SetReader(theCommand.ExecuteReader());
@@ -255,6 +260,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(theCommand!=null) theCommand.Close();
 				LogService.Write("GetManagerID(string EmplID)");
 				LogService.Write(ex.Message);
 				return "";
@@ -265,6 +271,7 @@ namespace RaldeFen.CRM
 		/// </summary>
 		public ArrayList GetObjectID(string AccountID)
 		{
+			BECommand theCommand=null;
 			try
 			{
 				ArrayList sReturn=new ArrayList();
@@ -273,7 +280,7 @@ namespace RaldeFen.CRM
 				
 				sql="select ObjectID from Accounts where AccountID in ("+InList(AccountIDs,"@AccountID")+")";
 				
-				BECommand theCommand=new BECommand(sql,"","");
+				theCommand=new BECommand(sql,"","");
 				SetInParameters(theCommand,"@AccountID",AccountIDs);
 				BEDataReader dr=new BEDataReader();
 				dr.SetReader(theCommand.ExecuteReader());
@@ -292,6 +299,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(theCommand!=null) theCommand.Close();
 				LogService.Write("GetObjectID(string AccountID)");
 				LogService.Write(ex.Message);
 				return null;
@@ -302,6 +310,7 @@ namespace RaldeFen.CRM
 		/// </summary>
 		public string GetSecurityIDByObjectID(string ObjectID)
 		{
+			BECommand theCommand=null;
 			try
 			{
 				string sReturn="";
@@ -309,7 +318,7 @@ namespace RaldeFen.CRM
 
 				sql="select SecurityID from Permissions where ObjectID=@ObjectID and UserRight>0";
 
-				BECommand theCommand=new BECommand(sql,"","");
+				theCommand=new BECommand(sql,"","");
 				theCommand.SetParameters("@ObjectID",ObjectID);
 				BEDataReader dr=new BEDataReader();
 				dr.SetReader(theCommand.ExecuteReader());
@@ -334,6 +343,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(theCommand!=null) theCommand.Close();
 				LogService.Write("GetSecurityIDByObjectID(string ObjectID)");
 				LogService.Write(ex.Message);
 				return "";
@@ -344,6 +354,7 @@ namespace RaldeFen.CRM
 		/// </summary>
 		public string GetSecurityIDNot(string ObjectID,string SecurityID)
 		{
+			BECommand theCommand=null;
 			try
 			{
 				string sReturn="";
@@ -351,7 +362,7 @@ namespace RaldeFen.CRM
 				string[] SecurityIDs=SecurityID.Split(',');
 				sql="select SecurityID from Permissions where ObjectID=@ObjectID and SecurityID not in ("+InList(SecurityIDs,"@SecurityID")+")";
 				
-				BECommand theCommand=new BECommand(sql,"","");
+				theCommand=new BECommand(sql,"","");
 				theCommand.SetParameters("@ObjectID",ObjectID);
 				SetInParameters(theCommand,"@SecurityID",SecurityIDs);
 				BEDataReader dr=new BEDataReader();
@@ -377,6 +388,7 @@ namespace RaldeFen.CRM
 			}			
 			catch(Exception ex)
 			{
+				if(theCommand!=null) theCommand.Close();
 				LogService.Write("GetSecurityIDNot(string ObjectID,string SecurityID)");
 				LogService.Write(ex.Message);
 				return "";
@@ -415,6 +427,7 @@ namespace RaldeFen.CRM
 		/// </summary>
 		public int GetAccountMaxID(string FieldName,string TableName)
 		{
+			BECommand theCommand=null;
 			try
 			{
 				int iReturn=0;
@@ -425,7 +438,7 @@ namespace RaldeFen.CRM
 				}
 				sql="select max("+FieldName+") from "+TableName;
 
-				BECommand theCommand=new BECommand(sql,"","");
+				theCommand=new BECommand(sql,"","");
 				BEDataReader dr=new BEDataReader();
 				dr.SetReader(theCommand.ExecuteReader());
 
@@ -443,6 +456,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(theCommand!=null) theCommand.Close();
 				LogService.Write("GetAccountMaxID(string FieldName,string TableName)");
 				LogService.Write(ex.Message);
 				return 0;

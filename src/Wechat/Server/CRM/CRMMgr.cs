@@ -25,9 +25,10 @@ namespace RaldeFen.CRM
 		//methods for Orders
 		public bool AddOrder(Order theOrder)
 		{
+			SqlConnection conn=null;
 			try
 			{
-				SqlConnection conn=new SqlConnection(connstr);
+				conn=new SqlConnection(connstr);
 
 				conn.Open();
 
@@ -58,6 +59,7 @@ namespace RaldeFen.CRM
 			}
 			catch (Exception e) 
 			{
+				if (conn!=null) conn.Dispose();
 				LogService.Write("AddOrder(Order theOrder)");
 				LogService.Write(e.Message);
 				return false;
@@ -68,9 +70,10 @@ namespace RaldeFen.CRM
 		public bool UpdateOrder(Order theOrder)
 		{
 
+			SqlConnection conn=null;
 			try
 			{
-				SqlConnection conn=new SqlConnection(connstr);
+				conn=new SqlConnection(connstr);
 
 				conn.Open();
 			
@@ -101,6 +104,7 @@ namespace RaldeFen.CRM
 			}
 			catch (Exception e) 
 			{
+				if (conn!=null) conn.Dispose();
 				LogService.Write("UpdateOrder(Order theOrder)");
 				LogService.Write(e.Message);
 				return false;
@@ -111,9 +115,10 @@ namespace RaldeFen.CRM
 		public bool DelOrder(int OrderID)
 		{
 
+			SqlConnection conn=null;
 			try
 			{
-				SqlConnection conn=new SqlConnection(connstr);
+				conn=new SqlConnection(connstr);
 
 				conn.Open();
 			
@@ -130,6 +135,7 @@ namespace RaldeFen.CRM
 			}
 			catch (Exception e) 
 			{
+				if (conn!=null) conn.Dispose();
 				LogService.Write("DelOrder(int OrderID)");
 				LogService.Write(e.Message);
 				return false;
@@ -231,10 +237,11 @@ namespace RaldeFen.CRM
 
 		public Order GetOrder(int OrderID)
 		{
+			SqlConnection conn=null;
 			try
 			{
 				Order theOrder=null;
-				SqlConnection conn=new SqlConnection(connstr);
+				conn=new SqlConnection(connstr);
 
 				conn.Open();
 			
@@ -257,6 +264,7 @@ namespace RaldeFen.CRM
 			}
 			catch (Exception e) 
 			{
+				if (conn!=null) conn.Dispose();
 				LogService.Write("GetOrder(int OrderID)");
 				LogService.Write(e.Message);
 				return null;
@@ -266,11 +274,12 @@ namespace RaldeFen.CRM
 
 		public ArrayList FindOrders(string OrderBy, int OrderDesc)
 		{
+			SqlConnection conn=null;
 			try
 			{
 				ArrayList alOrders=new ArrayList();
 
-				SqlConnection conn=new SqlConnection(connstr);
+				conn=new SqlConnection(connstr);
 
 				conn.Open();
 
@@ -302,6 +311,7 @@ namespace RaldeFen.CRM
 			}
 			catch (Exception e) 
 			{
+				if (conn!=null) conn.Dispose();
 				LogService.Write("FindOrders(string OrderBy, int OrderDesc)");
 				LogService.Write(e.Message);
 				return null;
@@ -310,6 +320,7 @@ namespace RaldeFen.CRM
 
         public ArrayList FindOrders(string OrderBy, int OrderDesc,string EmplID)
         {
+            SqlConnection conn = null;
             try
             {
                 ArrayList alOrders = new ArrayList();
@@ -317,7 +328,7 @@ namespace RaldeFen.CRM
                 string security;
                 security = GetSecurityIDByEmplID(EmplID);
 
-                SqlConnection conn = new SqlConnection(connstr);
+                conn = new SqlConnection(connstr);
 
                 conn.Open();
 
@@ -351,6 +362,7 @@ namespace RaldeFen.CRM
             }
             catch (Exception e)
             {
+                if (conn!=null) conn.Dispose();
                 LogService.Write("FindOrders(string OrderBy, int OrderDesc,string EmplID)");
                 LogService.Write(e.Message);
                 return null;
@@ -360,11 +372,12 @@ namespace RaldeFen.CRM
 
         public ArrayList FindOrders(string AccountName,string OpportunityTitle,int OrderStatusID,string OrderNo, string OrderTitle)
 		{
+			SqlConnection conn=null;
 			try
 			{
 				ArrayList alOrders=new ArrayList();
 
-				SqlConnection conn=new SqlConnection(connstr);
+				conn=new SqlConnection(connstr);
 
 				conn.Open();
 			
@@ -374,6 +387,7 @@ namespace RaldeFen.CRM
 
 				string AccountID;
 				AccountID=GetAccountIDStr(AccountName);
+				if (AccountID=="") AccountID="null";
 				
 				if (AccountName !="")
 				{
@@ -383,6 +397,7 @@ namespace RaldeFen.CRM
 
 				string OppID="";
 				OppID=GetOppID(OpportunityTitle);
+				if (OppID=="") OppID="null";
 				
 				if (OpportunityTitle !="")
                 {
@@ -449,6 +464,7 @@ namespace RaldeFen.CRM
 			}
 			catch (Exception e) 
 			{
+				if (conn!=null) conn.Dispose();
 				LogService.Write("FindOrders(string AccountName,string OpportunityTitle,int OrderStatusID,string OrderNo, string OrderTitle)");
 				LogService.Write(e.Message);
 				return null;
@@ -457,6 +473,7 @@ namespace RaldeFen.CRM
 
         public ArrayList FindOrders(string AccountName, string OpportunityTitle, int OrderStatusID, string OrderNo, string OrderTitle,string EmplID)
         {
+            SqlConnection conn = null;
             try
             {
                 ArrayList alOrders = new ArrayList();
@@ -464,7 +481,7 @@ namespace RaldeFen.CRM
                 string security;
                 security = GetSecurityIDByEmplID(EmplID);
 
-                SqlConnection conn = new SqlConnection(connstr);
+                conn = new SqlConnection(connstr);
 
                 conn.Open();
 
@@ -481,6 +498,7 @@ namespace RaldeFen.CRM
 
                 string AccountID;
                 AccountID = GetAccountIDStr(AccountName);
+                if (AccountID == "") AccountID = "null";
 
                 if (AccountName != "")
                 {
@@ -490,6 +508,7 @@ namespace RaldeFen.CRM
 
                 string OppID = "";
                 OppID = GetOppID(OpportunityTitle);
+                if (OppID == "") OppID = "null";
 
                 if (OpportunityTitle != "")
                 {
@@ -555,6 +574,7 @@ namespace RaldeFen.CRM
             }
             catch (Exception e)
             {
+                if (conn!=null) conn.Dispose();
                 LogService.Write("FindOrders(string AccountName,string OpportunityTitle,int OrderStatusID,string OrderNo, string OrderTitle,string EmplID)");
                 LogService.Write(e.Message);
                 return null;
@@ -563,11 +583,12 @@ namespace RaldeFen.CRM
 
 		public ArrayList FindOrders(string OrderBy, int OrderDesc, int AccountID)
 		{
+			SqlConnection conn=null;
 			try
 			{
 				ArrayList alOrders=new ArrayList();
 
-				SqlConnection conn=new SqlConnection(connstr);
+				conn=new SqlConnection(connstr);
 
 				conn.Open();
 
@@ -599,6 +620,7 @@ namespace RaldeFen.CRM
 			}
 			catch (Exception e) 
 			{
+				if (conn!=null) conn.Dispose();
 				LogService.Write("FindOrders(string OrderBy, int OrderDesc, int AccountID)");
 				LogService.Write(e.Message);
 				return null;
@@ -607,6 +629,7 @@ namespace RaldeFen.CRM
 
         public ArrayList FindOrders(string OrderBy, int OrderDesc, int AccountID,string EmplID)
         {
+            SqlConnection conn = null;
             try
             {
                 ArrayList alOrders = new ArrayList();
@@ -614,7 +637,7 @@ namespace RaldeFen.CRM
                 string security;
                 security = GetSecurityIDByEmplID(EmplID);
 
-                SqlConnection conn = new SqlConnection(connstr);
+                conn = new SqlConnection(connstr);
 
                 conn.Open();
 
@@ -649,6 +672,7 @@ namespace RaldeFen.CRM
             }
             catch (Exception e)
             {
+                if (conn!=null) conn.Dispose();
                 LogService.Write("FindOrders(string OrderBy, int OrderDesc, int AccountID,string EmplID)");
                 LogService.Write(e.Message);
                 return null;
@@ -657,11 +681,12 @@ namespace RaldeFen.CRM
 
 		public ArrayList FindOrdersByProductID(string OrderBy, int OrderDesc, int ProductID)
 		{
+			SqlConnection conn=null;
 			try
 			{
 				ArrayList alOrders=new ArrayList();
 
-				SqlConnection conn=new SqlConnection(connstr);
+				conn=new SqlConnection(connstr);
 
 				conn.Open();
 
@@ -693,6 +718,7 @@ namespace RaldeFen.CRM
 			}
 			catch (Exception e) 
 			{
+				if (conn!=null) conn.Dispose();
 				LogService.Write(" FindOrdersByProductID(string OrderBy, int OrderDesc, int ProductID)");
 				LogService.Write(e.Message);
 				return null;
@@ -701,6 +727,7 @@ namespace RaldeFen.CRM
 
         public ArrayList FindOrdersByProductID(string OrderBy, int OrderDesc, int ProductID,string EmplID)
         {
+            SqlConnection conn = null;
             try
             {
                 ArrayList alOrders = new ArrayList();
@@ -708,7 +735,7 @@ namespace RaldeFen.CRM
                 string security;
                 security = GetSecurityIDByEmplID(EmplID);
 
-                SqlConnection conn = new SqlConnection(connstr);
+                conn = new SqlConnection(connstr);
 
                 conn.Open();
 
@@ -742,6 +769,7 @@ namespace RaldeFen.CRM
             }
             catch (Exception e)
             {
+                if (conn!=null) conn.Dispose();
                 LogService.Write(" FindOrdersByProductID(string OrderBy, int OrderDesc, int ProductID)");
                 LogService.Write(e.Message);
                 return null;
@@ -753,9 +781,10 @@ namespace RaldeFen.CRM
 		//methods for OrderStatus
 		public bool AddOrderStatus(OrderStatus theOrderStatus)
 		{
+			SqlConnection conn=null;
 			try
 			{
-				SqlConnection conn=new SqlConnection(connstr);
+				conn=new SqlConnection(connstr);
 
 				conn.Open();
 
@@ -773,6 +802,7 @@ namespace RaldeFen.CRM
 			}
 			catch (Exception e) 
 			{
+				if (conn!=null) conn.Dispose();
 				LogService.Write("AddOrderStatus(OrderStatus theOrderStatus)");
 				LogService.Write(e.Message);
 				return false;
@@ -783,9 +813,10 @@ namespace RaldeFen.CRM
 		public bool UpdateOrderStatus(OrderStatus theOrderStatus)
 		{
 
+			SqlConnection conn=null;
 			try
 			{
-				SqlConnection conn=new SqlConnection(connstr);
+				conn=new SqlConnection(connstr);
 
 				conn.Open();
 			
@@ -803,6 +834,7 @@ namespace RaldeFen.CRM
 			}
 			catch (Exception e) 
 			{
+				if (conn!=null) conn.Dispose();
 				LogService.Write("UpdateOrderStatus(OrderStatus theOrderStatus)");
 				LogService.Write(e.Message);
 				return false;
@@ -813,9 +845,10 @@ namespace RaldeFen.CRM
 		public bool DelOrderStatus(int OrderStatusID)
 		{
 
+			SqlConnection conn=null;
 			try
 			{
-				SqlConnection conn=new SqlConnection(connstr);
+				conn=new SqlConnection(connstr);
 
 				conn.Open();
 			
@@ -832,6 +865,7 @@ namespace RaldeFen.CRM
 			}
 			catch (Exception e) 
 			{
+				if (conn!=null) conn.Dispose();
 				LogService.Write("DelOrderStatus(int OrderStatusID)");
 				LogService.Write(e.Message);
 				return false;
@@ -869,10 +903,11 @@ namespace RaldeFen.CRM
 
 		public OrderStatus GetOrderStatus(int OrderStatusID)
 		{
+			SqlConnection conn=null;
 			try
 			{
 				OrderStatus theOrderStatus=null;
-				SqlConnection conn=new SqlConnection(connstr);
+				conn=new SqlConnection(connstr);
 
 				conn.Open();
 			
@@ -895,6 +930,7 @@ namespace RaldeFen.CRM
 			}
 			catch (Exception e) 
 			{
+				if (conn!=null) conn.Dispose();
 				LogService.Write("GetOrderStatus(int OrderStatusID)");
 				LogService.Write(e.Message);
 				return null;
@@ -904,11 +940,12 @@ namespace RaldeFen.CRM
 
 		public ArrayList FindOrderStatus()
 		{
+			SqlConnection conn=null;
 			try
 			{
 				ArrayList alOrderStatus=new ArrayList();
 
-				SqlConnection conn=new SqlConnection(connstr);
+				conn=new SqlConnection(connstr);
 
 				conn.Open();
 
@@ -934,6 +971,7 @@ namespace RaldeFen.CRM
 			}
 			catch (Exception e) 
 			{
+				if (conn!=null) conn.Dispose();
 				LogService.Write("FindOrderStatus()");
 				LogService.Write(e.Message);
 				return null;
@@ -942,9 +980,10 @@ namespace RaldeFen.CRM
 		//methods for Products
 		public bool AddProduct(Product theProduct)
 		{
+			SqlConnection conn=null;
 			try
 			{
-				SqlConnection conn=new SqlConnection(connstr);
+				conn=new SqlConnection(connstr);
 
 				conn.Open();
 
@@ -968,6 +1007,7 @@ namespace RaldeFen.CRM
 			}
 			catch (Exception e) 
 			{
+				if (conn!=null) conn.Dispose();
 				LogService.Write("AddProduct(Product theProduct)");
 				LogService.Write(e.Message);
 				return false;
@@ -978,9 +1018,10 @@ namespace RaldeFen.CRM
 		public bool UpdateProduct(Product theProduct)
 		{
 
+			SqlConnection conn=null;
 			try
 			{
-				SqlConnection conn=new SqlConnection(connstr);
+				conn=new SqlConnection(connstr);
 
 				conn.Open();
 			
@@ -1004,6 +1045,7 @@ namespace RaldeFen.CRM
 			}
 			catch (Exception e) 
 			{
+				if (conn!=null) conn.Dispose();
 				LogService.Write("UpdateProduct(Product theProduct)");
 				LogService.Write(e.Message);
 				return false;
