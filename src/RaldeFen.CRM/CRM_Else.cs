@@ -125,7 +125,7 @@ namespace RaldeFen.CRM
 			BECommand theCommand=null;
 			try
 			{
-				string theSecurityID="";
+				string sReturn="";
 				string Description="";
 				string sql="";
 				string[] securityIDs=securityID.Split(',');
@@ -149,30 +149,30 @@ namespace RaldeFen.CRM
 
 				while(dr.Read())
 				{
-					string strSecurityID="";
+					string strID="";
 					Description="";
 					if(dr.Get(0)!=null && !dr.Get(0).Equals(System.DBNull.Value))
 					{
-						strSecurityID=(string)dr.Get(0);
+						strID=(string)dr.Get(0);
 					}
 					if(dr.Get(1)!=null && !dr.Get(1).Equals(System.DBNull.Value))
 					{
 						Description=(string)dr.Get(1);
 					}
 
-					if(theSecurityID!="")
+					if(sReturn!="")
 					{
-						theSecurityID=theSecurityID+"|"+strSecurityID+","+Description;
+						sReturn=sReturn+"|"+strID+","+Description;
 					}
 					else
 					{
-						theSecurityID=strSecurityID+","+Description;
+						sReturn=strID+","+Description;
 					}
 				}
 				dr.Close();
 				theCommand.Close();
 
-				return(theSecurityID);
+				return(sReturn);
 			}
 			catch(Exception ex)
 			{
@@ -195,9 +195,9 @@ namespace RaldeFen.CRM
 				if(EmplID.IndexOf(",")!=-1)
 				{
 					string[] IDArr=EmplID.Split(',');
-					foreach(string EmplID1 in IDArr)
+					foreach(string theEmplID in IDArr)
 					{
-						string str=GetManagerID(EmplID1);
+						string str=GetManagerID(theEmplID);
 						if(str!="")
 						{
 							if(sReturn!="")
@@ -219,38 +219,38 @@ namespace RaldeFen.CRM
 					BEDataReader dr=new BEDataReader();
 					dr.SetReader(theCommand.ExecuteReader());
 					//查询所主管
-					string GetEmplID="";
+					string ManagerID="";
 					if(dr.Read())
 					{
 						if(dr.Get(0)!=null && !dr.Get(0).Equals(System.DBNull.Value))
 						{
-							GetEmplID=(string)dr.Get(0);
+							ManagerID=(string)dr.Get(0);
 						}
 					}
 					dr.Close();
 					theCommand.Close();
 					
-					if(GetEmplID!="")
+					if(ManagerID!="")
 					{
 						if(sReturn!="")
 						{
-							sReturn=sReturn+","+GetEmplID;
+							sReturn=sReturn+","+ManagerID;
 						}
 						else
 						{
-							sReturn=GetEmplID;
+							sReturn=ManagerID;
 						}
 
-						string sGetEmplID=GetManagerID(GetEmplID);
-						if(sGetEmplID!="")
+						string sManagerIDs=GetManagerID(ManagerID);
+						if(sManagerIDs!="")
 						{
 							if(sReturn!="")
 							{
-								sReturn=sReturn+","+sGetEmplID;
+								sReturn=sReturn+","+sManagerIDs;
 							}
 							else
 							{
-								sReturn=sGetEmplID;
+								sReturn=sManagerIDs;
 							}
 						}
 					}
@@ -267,7 +267,7 @@ namespace RaldeFen.CRM
 			}
 		}
 		/// <summary>
-		/// 取安ID
+		/// 取客户的ObjectID
 		/// </summary>
 		public ArrayList GetObjectID(string AccountID)
 		{
@@ -401,19 +401,19 @@ namespace RaldeFen.CRM
 		{
 			try
 			{
-				bool bll=true;
+				bool bReturn=true;
 				SecurityMgr theSec=new SecurityMgr();
 				
-				string SecuritOrderIDNot=GetSecurityIDNot(ObjectID,SecurityID);
-				foreach(string OrderIDNot in SecuritOrderIDNot.Split(','))
+				string SecurityIDsNot=GetSecurityIDNot(ObjectID,SecurityID);
+				foreach(string theSecurityID in SecurityIDsNot.Split(','))
 				{
 
-					if(!theSec.SetPermission(ObjectID,OrderIDNot,UserRight))
+					if(!theSec.SetPermission(ObjectID,theSecurityID,UserRight))
 					{
-						bll=false;
+						bReturn=false;
 					}
 				}
-				return bll;
+				return bReturn;
 			}
 			catch(Exception ex)
 			{
@@ -468,19 +468,18 @@ namespace RaldeFen.CRM
 		public void GrantPermission(string EmplID,string ObjectID,int Permission,bool bIncludeManager)
 		{
 			SecurityMgr theSec=new SecurityMgr();
-			CRM_Else theElse=new CRM_Else();
 			//自己
-			string SecurityID=theElse.GetSecurityID(EmplID,0);
+			string SecurityID=GetSecurityID(EmplID,0);
 			theSec.SetPermission(ObjectID,SecurityID,Permission);
 
 			if(bIncludeManager)
 			{
 				//经理
-				string ManagerPeity=theElse.GetManagerID(EmplID);
-				if(ManagerPeity!="")
+				string ManagerEmplIDs=GetManagerID(EmplID);
+				if(ManagerEmplIDs!="")
 				{
-					string ManagerID=theElse.GetSecurityID(ManagerPeity,0);
-					theSec.SetPermission(ObjectID,ManagerID,Permission);
+					string ManagerSecurityIDs=GetSecurityID(ManagerEmplIDs,0);
+					theSec.SetPermission(ObjectID,ManagerSecurityIDs,Permission);
 				}
 			}
 		}
