@@ -25,7 +25,6 @@ namespace RaldeFen.CRM
 						return true;
 					}
 				catch(Exception ex)
-				// Catch 
 					{
 						if(cmd!=null) cmd.Close();
 						LogService.Write("AddAccountFavorite(AccountFavorite theAccountFavorite)");
@@ -49,7 +48,6 @@ namespace RaldeFen.CRM
 						return true;
 					}
 				catch(Exception ex)
-				// Catch 
 					{
 						if(cmd!=null) cmd.Close();
 						LogService.Write("UpdateAccountFavorite(AccountFavorite theAccountFavorite)");
@@ -71,7 +69,6 @@ namespace RaldeFen.CRM
 						return true;
 					}
 				catch(Exception ex)
-				// Catch 
 					{
 						if(cmd!=null) cmd.Close();
 						LogService.Write("DelAccountFavorite(int FavoriteID)");
@@ -92,7 +89,6 @@ namespace RaldeFen.CRM
 
 			}
 			catch(Exception ex)
-				// Catch 
 			{
 				LogService.Write("GetAccountFavoriteFromDataReader for AccountFavorite");
 				LogService.Write(ex.Message);
@@ -121,7 +117,6 @@ namespace RaldeFen.CRM
 						return theAccountFavorite;
 					}
 				catch(Exception ex)
-					// Catch 
 					{
 						if(cmd!=null) cmd.Close();
 						LogService.Write("GetAccountFavorite(int FavoriteID)");
@@ -143,7 +138,6 @@ namespace RaldeFen.CRM
 				return true;
 			}
 			catch(Exception ex)
-			// Catch 
 			{
 				if(cmd!=null) cmd.Close();
 				LogService.Write("DelAccountFavoriteByEmplID(int EmplID)");
@@ -176,7 +170,6 @@ namespace RaldeFen.CRM
 						return theAccountFavorites;
 					}
 				catch(Exception ex)
-					// Catch 
 					{
 						if(cmd!=null) cmd.Close();
 						LogService.Write("GetAccountFavoriteByEmpl(string Empl)");

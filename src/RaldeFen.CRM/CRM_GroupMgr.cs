@@ -32,7 +32,6 @@ namespace RaldeFen.CRM
 						return true;
 					}
 				catch(Exception ex)
-				// Catch 
 					{
 						if(cmd!=null) cmd.Close();
 						LogService.Write("AddCRM_Group(CRM_Group theCRM_Group)");
@@ -58,7 +57,6 @@ namespace RaldeFen.CRM
 						return true;
 					}
 				catch(Exception ex)
-				// Catch 
 					{
 						if(cmd!=null) cmd.Close();
 						LogService.Write("UpdateCRM_Group(CRM_Group theCRM_Group)");
@@ -107,7 +105,6 @@ namespace RaldeFen.CRM
 				return true;
 			}
 			catch(Exception ex)
-			// Catch 
 			{
 				if(cmd!=null) cmd.Close();
 				LogService.Write("DelCRM_Group(string ObjectID)");
@@ -131,7 +128,6 @@ namespace RaldeFen.CRM
 
 				}
 				catch(Exception ex)
-				// Catch 
 				{
 					LogService.Write("GetCRM_GroupFromDataReader for CRM_Group");
 					LogService.Write(ex.Message);
@@ -160,7 +156,6 @@ namespace RaldeFen.CRM
 						return theCRM_Group;
 					}
 				catch(Exception ex)
-					// Catch 
 					{
 						if(cmd!=null) cmd.Close();
 						LogService.Write("GetCRM_Group(int GroupID)");
@@ -190,7 +185,6 @@ namespace RaldeFen.CRM
 				return theCRM_Group;
 				}
 			catch(Exception ex)
-				// Catch 
 			{
 				if(cmd!=null) cmd.Close();
 				LogService.Write("GetCRM_Group(string ObjectID)");
@@ -203,7 +197,7 @@ namespace RaldeFen.CRM
 				BECommand cmd = null;
 				try
 					{
-						ArrayList theCRM_Group = new ArrayList();
+						ArrayList theCRM_Groups = new ArrayList();
 						String strSQL = "select * from CRM_Group where GroupID=@GroupID and Name=@Name and ParentID=@ParentID";
 						cmd =  new BECommand(strSQL,"","");
 
@@ -217,15 +211,14 @@ namespace RaldeFen.CRM
 						while(dr.Read())
 						{
 							CRM_Group tmpCRM_Group = GetCRM_GroupFromDataReader(dr);
-							if(tmpCRM_Group!=null)theCRM_Group.Add(tmpCRM_Group);
+							if(tmpCRM_Group!=null)theCRM_Groups.Add(tmpCRM_Group);
 						}
 						dr.Close();
 						cmd.Close();
 
-						return theCRM_Group;
+						return theCRM_Groups;
 					}
 				catch(Exception ex)
-					// Catch 
 					{
 						if(cmd!=null) cmd.Close();
 						LogService.Write("FindCRM_Group(int GroupID, string Name, int ParentID)");
@@ -238,7 +231,7 @@ namespace RaldeFen.CRM
 			BECommand cmd = null;
 			try
 			{
-				ArrayList theCRM_Group = new ArrayList();
+				ArrayList theCRM_Groups = new ArrayList();
 				String strSQL = "SELECT * FROM CRM_Group WHERE ParentID=@ParentID";
 				
 				cmd =  new BECommand(strSQL,"","");
@@ -252,15 +245,14 @@ namespace RaldeFen.CRM
 				while(dr.Read())
 					{
 						CRM_Group tmpCRM_Group = GetCRM_GroupFromDataReader(dr);
-						if(tmpCRM_Group!=null)theCRM_Group.Add(tmpCRM_Group);
+						if(tmpCRM_Group!=null)theCRM_Groups.Add(tmpCRM_Group);
 					}
 				dr.Close();
 				cmd.Close();
 
-				return theCRM_Group;
+				return theCRM_Groups;
 			}
 			catch(Exception ex)
-			// Catch 
 			{
 				if(cmd!=null) cmd.Close();
 				LogService.Write("GetCRM_GroupArray(int ParentID)");
@@ -274,7 +266,6 @@ namespace RaldeFen.CRM
 			try
 			{
 				ArrayList theAccounts = new ArrayList();
-				CRMMgr theCRMMgr = new CRMMgr();
 				
 				string strSQL = "SELECT * FROM Accounts WHERE (AccountID NOT IN (SELECT accountid FROM CRM_groupaccounts WHERE RootID = @RootID))";
 
@@ -294,7 +285,6 @@ namespace RaldeFen.CRM
 				return theAccounts;
 			}
 			catch(Exception ex)
-				// Catch 
 			{
 				if(cmd!=null) cmd.Close();
 				LogService.Write("GetCRM_GroupArrayNotIn(int RootID)");
@@ -342,7 +332,6 @@ namespace RaldeFen.CRM
 				return theAccounts;
 			}
 			catch(Exception ex)
-				// Catch 
 			{
 				if(cmd!=null) cmd.Close();
 				LogService.Write("GetCRM_GroupArrayNotIn(int RootID)");
@@ -384,7 +373,6 @@ namespace RaldeFen.CRM
 
 			}
 			catch(Exception ex)
-				// Catch 
 			{
 				LogService.Write("GetAccountFromDataReader for Accounts");
 				LogService.Write(ex.Message);
@@ -426,7 +414,6 @@ namespace RaldeFen.CRM
 				return RootID;
 			}
 			catch(Exception ex)
-				// Catch 
 			{
 				if(cmd!=null) cmd.Close();
 				LogService.Write("GetRootID(int GroupID)");
