@@ -512,7 +512,7 @@ namespace RaldeFen.CRM
 		/// </summary>
 		public bool DelActivity(int ActivityID)
 		{
-			string sql = "delete from permissions where ObjectID in (select objectid from activities where ActivityID=" + ActivityID + ")";;
+			string sql = "delete from permissions where ObjectID in (select objectid from activities where ActivityID=" + ActivityID + ")";
 			BECommand cmd = new BECommand(sql,"","");
 			cmd.SetTransaction();
 

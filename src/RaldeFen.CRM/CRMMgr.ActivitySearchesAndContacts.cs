@@ -13,7 +13,7 @@ namespace RaldeFen.CRM
 			SqlConnection con = null;
 			try
 			{
-				ArrayList a = new ArrayList();
+				ArrayList theActivities = new ArrayList();
 				string strSecurityIDs="";
 				strSecurityIDs=GetSecurityIDByEmplID(EmplID);
 				con = new SqlConnection(connstr);
@@ -80,13 +80,13 @@ namespace RaldeFen.CRM
 					Activity theActivity = GetActivityFromDataReader(r);
 					if (theActivity!=null)
 					{
-						a.Add(theActivity);
+						theActivities.Add(theActivity);
 					}
 				}
 				r.Close();
 				con.Close();
 				con.Dispose();
-				return a;
+				return theActivities;
 			}
 			catch(Exception e)
 			{
@@ -101,7 +101,7 @@ namespace RaldeFen.CRM
 			SqlConnection con = null;
 			try
 			{
-				ArrayList a = new ArrayList();
+				ArrayList theActivities = new ArrayList();
 				con = new SqlConnection(connstr);
 				con.Open();
 
@@ -127,13 +127,13 @@ namespace RaldeFen.CRM
 					Activity theActivity = GetActivityFromDataReader(r);
 					if (theActivity!=null)
 					{
-						a.Add(theActivity);
+						theActivities.Add(theActivity);
 					}
 				}
 				r.Close();
 				con.Close();
 				con.Dispose();
-				return a;
+				return theActivities;
 			}
 			catch(Exception e)
 			{
@@ -148,7 +148,7 @@ namespace RaldeFen.CRM
 			SqlConnection con = null;
 			try
 			{
-				ArrayList a = new ArrayList();
+				ArrayList theActivities = new ArrayList();
 				string strSecurityIDs="";
 				strSecurityIDs=GetSecurityIDByEmplID(EmplID);
 				con = new SqlConnection(connstr);
@@ -176,13 +176,13 @@ namespace RaldeFen.CRM
 					Activity theActivity = GetActivityFromDataReader(r);
 					if (theActivity!=null)
 					{
-						a.Add(theActivity);
+						theActivities.Add(theActivity);
 					}
 				}
 				r.Close();
 				con.Close();
 				con.Dispose();
-				return a;
+				return theActivities;
 			}
 			catch(Exception e)
 			{
@@ -197,7 +197,7 @@ namespace RaldeFen.CRM
 			SqlConnection con = null;
 			try
 			{
-				ArrayList a = new ArrayList();
+				ArrayList theActivities = new ArrayList();
 				con = new SqlConnection(connstr);
 				con.Open();
 
@@ -223,13 +223,13 @@ namespace RaldeFen.CRM
 					Activity theActivity = GetActivityFromDataReader(r);
 					if (theActivity!=null)
 					{
-						a.Add(theActivity);
+						theActivities.Add(theActivity);
 					}
 				}
 				r.Close();
 				con.Close();
 				con.Dispose();
-				return a;
+				return theActivities;
 			}
 			catch(Exception e)
 			{
@@ -244,7 +244,7 @@ namespace RaldeFen.CRM
 			SqlConnection con = null;
 			try
 			{
-				ArrayList a = new ArrayList();
+				ArrayList theActivities = new ArrayList();
 				string strSecurityIDs="";
 				strSecurityIDs=GetSecurityIDByEmplID(EmplID);
 				con = new SqlConnection(connstr);
@@ -278,13 +278,13 @@ namespace RaldeFen.CRM
 					Activity theActivity = GetActivityFromDataReader(r);
 					if (theActivity!=null)
 					{
-						a.Add(theActivity);
+						theActivities.Add(theActivity);
 					}
 				}
 				r.Close();
 				con.Close();
 				con.Dispose();
-				return a;
+				return theActivities;
 			}
 			catch(Exception e)
 			{
@@ -299,7 +299,6 @@ namespace RaldeFen.CRM
 			SqlConnection con = null;
 			try
 			{
-				bool b;
 				con = new SqlConnection(connstr);
 				con.Open();
 
@@ -312,8 +311,7 @@ namespace RaldeFen.CRM
 
 				con.Close();
 				con.Dispose();
-				b=true;
-				return b;
+				return true;
 			}
 			catch(Exception e)
 			{
@@ -328,7 +326,6 @@ namespace RaldeFen.CRM
 			SqlConnection con = null;
 			try
 			{
-				bool b;
 				con = new SqlConnection(connstr);
 				con.Open();
 
@@ -341,8 +338,7 @@ namespace RaldeFen.CRM
 
 				con.Close();
 				con.Dispose();
-				b=true;
-				return b;
+				return true;
 			}
 			catch(Exception e)
 			{
@@ -357,7 +353,6 @@ namespace RaldeFen.CRM
 			SqlConnection con = null;
 			try
 			{
-				bool b;
 				con = new SqlConnection(connstr);
 				con.Open();
 
@@ -370,15 +365,14 @@ namespace RaldeFen.CRM
 
 				con.Close();
 				con.Dispose();
-				b=true;
-				return b;
+				return true;
 			}
 			catch(Exception e)
 			{
 				if (con!=null) con.Dispose();
 				LogService.Write( "DelActivityContact(int ActivityID, int ContactID)" ); 
 				LogService.Write( e.Message );
-				return false;;
+				return false;
 			}
 		}
 		public ActivityContact GetActivityContactFromDataReader(System.Data.SqlClient.SqlDataReader dr)
@@ -444,7 +438,7 @@ namespace RaldeFen.CRM
 			SqlConnection con = null;
 			try
 			{
-				ArrayList a = new ArrayList();
+				ArrayList theActivityContacts = new ArrayList();
 				con = new SqlConnection(connstr);
 				con.Open();
 				
@@ -457,13 +451,13 @@ namespace RaldeFen.CRM
 					ActivityContact theActivityContact = GetActivityContactFromDataReader(r);
 					if (theActivityContact!=null)
 					{
-						a.Add(theActivityContact);
+						theActivityContacts.Add(theActivityContact);
 					}
 				}
 				r.Close();
 				con.Close();
 				con.Dispose();
-				return a;
+				return theActivityContacts;
 			}
 			catch(Exception e)
 			{
@@ -478,7 +472,6 @@ namespace RaldeFen.CRM
 			SqlConnection con = null;
 			try
 			{
-				bool b;
 				con = new SqlConnection(connstr);
 				con.Open();
 
@@ -490,8 +483,7 @@ namespace RaldeFen.CRM
 
 				con.Close();
 				con.Dispose();
-				b=true;
-				return b;
+				return true;
 			}
 			catch(Exception e)
 			{
@@ -506,7 +498,6 @@ namespace RaldeFen.CRM
 			SqlConnection con = null;
 			try
 			{
-				bool b;
 				con = new SqlConnection(connstr);
 				con.Open();
 
@@ -519,8 +510,7 @@ namespace RaldeFen.CRM
 
 				con.Close();
 				con.Dispose();
-				b=true;
-				return b;
+				return true;
 			}
 			catch(Exception e)
 			{
@@ -535,7 +525,6 @@ namespace RaldeFen.CRM
 			SqlConnection con = null;
 			try
 			{
-				bool b;
 				con = new SqlConnection(connstr);
 				con.Open();
 
@@ -547,8 +536,7 @@ namespace RaldeFen.CRM
 
 				con.Close();
 				con.Dispose();
-				b=true;
-				return b;
+				return true;
 			}
 			catch(Exception e)
 			{
@@ -620,7 +608,7 @@ namespace RaldeFen.CRM
 			SqlConnection con = null;
 			try
 			{
-				ArrayList a = new ArrayList();
+				ArrayList theActivityStates = new ArrayList();
 				con = new SqlConnection(connstr);
 				con.Open();
 				
@@ -633,13 +621,13 @@ namespace RaldeFen.CRM
 					ActivityState theActivityState = GetActivityStateFromDataReader(r);
 					if (theActivityState!=null)
 					{
-						a.Add(theActivityState);
+						theActivityStates.Add(theActivityState);
 					}
 				}
 				r.Close();
 				con.Close();
 				con.Dispose();
-				return a;
+				return theActivityStates;
 			}
 			catch(Exception e)
 			{
@@ -654,7 +642,6 @@ namespace RaldeFen.CRM
 			SqlConnection con = null;
 			try
 			{
-				bool b;
 				con = new SqlConnection(connstr);
 				con.Open();
 
@@ -666,8 +653,7 @@ namespace RaldeFen.CRM
 
 				con.Close();
 				con.Dispose();
-				b=true;
-				return b;
+				return true;
 			}
 			catch(Exception e)
 			{
@@ -682,7 +668,6 @@ namespace RaldeFen.CRM
 			SqlConnection con = null;
 			try
 			{
-				bool b;
 				con = new SqlConnection(connstr);
 				con.Open();
 
@@ -695,8 +680,7 @@ namespace RaldeFen.CRM
 
 				con.Close();
 				con.Dispose();
-				b=true;
-				return b;
+				return true;
 			}
 			catch(Exception e)
 			{
@@ -711,7 +695,6 @@ namespace RaldeFen.CRM
 			SqlConnection con = null;
 			try
 			{
-				bool b;
 				con = new SqlConnection(connstr);
 				con.Open();
 
@@ -723,8 +706,7 @@ namespace RaldeFen.CRM
 
 				con.Close();
 				con.Dispose();
-				b=true;
-				return b;
+				return true;
 			}
 			catch(Exception e)
 			{
@@ -796,7 +778,7 @@ namespace RaldeFen.CRM
 			SqlConnection con = null;
 			try
 			{
-				ArrayList a = new ArrayList();
+				ArrayList theActivityTypes = new ArrayList();
 				con = new SqlConnection(connstr);
 				con.Open();
 				
@@ -809,13 +791,13 @@ namespace RaldeFen.CRM
 					ActivityType theActivityType = GetActivityTypeFromDataReader(r);
 					if (theActivityType!=null)
 					{
-						a.Add(theActivityType);
+						theActivityTypes.Add(theActivityType);
 					}
 				}
 				r.Close();
 				con.Close();
 				con.Dispose();
-				return a;
+				return theActivityTypes;
 			}
 			catch(Exception e)
 			{
@@ -831,7 +813,6 @@ namespace RaldeFen.CRM
 			SqlConnection con = null;
 			try
 			{
-				bool b;
 				con = new SqlConnection(connstr);
 				con.Open();
 
@@ -856,8 +837,7 @@ namespace RaldeFen.CRM
 
 				con.Close();
 				con.Dispose();
-				b=true;
-				return b;
+				return true;
 			}
 			catch(Exception e)
 			{
@@ -872,7 +852,6 @@ namespace RaldeFen.CRM
 			SqlConnection con = null;
 			try
 			{
-				bool b;
 				con = new SqlConnection(connstr);
 				con.Open();
 
@@ -898,8 +877,7 @@ namespace RaldeFen.CRM
 
 				con.Close();
 				con.Dispose();
-				b=true;
-				return b;
+				return true;
 			}
 			catch(Exception e)
 			{
