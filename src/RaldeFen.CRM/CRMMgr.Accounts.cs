@@ -478,20 +478,20 @@ namespace RaldeFen.CRM
 				ArrayList myList=new ArrayList();
 				SqlConnection cn = new SqlConnection( connstr );
 				cn.Open();
-				string profileSql;
+				string sql;
 				if(OrderBy == "" || !Regex.IsMatch(OrderBy, @"^[\w\s,\.\[\]]+$"))
 				{
-					profileSql = "select * from Accounts order by AccountName";				
+					sql = "select * from Accounts order by AccountName";				
 				}
 				else
 				{
-					profileSql = "select * from Accounts order by " + OrderBy;
+					sql = "select * from Accounts order by " + OrderBy;
 				}
 				if(OrderDesc == 1)
 				{
-					profileSql+=" desc";		
+					sql+=" desc";		
 				}
-				SqlCommand myCommand = new SqlCommand(profileSql, cn);
+				SqlCommand myCommand = new SqlCommand(sql, cn);
 				SqlDataReader myReader = myCommand.ExecuteReader();
 				while(myReader.Read())
 				{
@@ -525,20 +525,20 @@ namespace RaldeFen.CRM
 				
 				SqlConnection cn = new SqlConnection( connstr );
 				cn.Open();
-				string profileSql = "select * from Accounts where AccountID in (select distinct AccountID from Accounts where accountid in  (select accountid from accounts where objectid in (select objectid from permissions where  securityid in ('" + SecurityID + "') and UserRight>0 )) or accountid in (select accountid from CRM_GroupAccounts where groupid in (select groupid from crm_group where objectid in (select objectid from permissions where  securityid in ('" + SecurityID + "') and UserRight>0))))";
+				string sql = "select * from Accounts where AccountID in (select distinct AccountID from Accounts where accountid in  (select accountid from accounts where objectid in (select objectid from permissions where  securityid in ('" + SecurityID + "') and UserRight>0 )) or accountid in (select accountid from CRM_GroupAccounts where groupid in (select groupid from crm_group where objectid in (select objectid from permissions where  securityid in ('" + SecurityID + "') and UserRight>0))))";
 				if(OrderBy == "" || !Regex.IsMatch(OrderBy, @"^[\w\s,\.\[\]]+$"))
 				{					
-					profileSql+= " order by AccountName";
+					sql+= " order by AccountName";
 				}
 				else
 				{
-					profileSql = profileSql + " order by " + OrderBy ;
+					sql = sql + " order by " + OrderBy ;
 				}
 				if(OrderDesc == 1)
 				{
-					profileSql += " desc";		
+					sql += " desc";		
 				}
-				SqlCommand myCommand = new SqlCommand(profileSql, cn);
+				SqlCommand myCommand = new SqlCommand(sql, cn);
 				SqlDataReader myReader = myCommand.ExecuteReader();
 				while(myReader.Read())
 				{
@@ -601,9 +601,9 @@ namespace RaldeFen.CRM
 				ArrayList myList=new ArrayList();
 				SqlConnection cn = new SqlConnection( connstr );
 				cn.Open();
-				string profileSql;
-				profileSql = "select * from Accounts where AccountName like @AccountName order by AccountName";
-				SqlCommand myCommand = new SqlCommand(profileSql, cn);
+				string sql;
+				sql = "select * from Accounts where AccountName like @AccountName order by AccountName";
+				SqlCommand myCommand = new SqlCommand(sql, cn);
 				myCommand.Parameters.AddWithValue("@AccountName", "%" + AccountName + "%");
 				SqlDataReader myReader = myCommand.ExecuteReader();
 
@@ -638,8 +638,8 @@ namespace RaldeFen.CRM
 				
 				SqlConnection cn = new SqlConnection( connstr );
 				cn.Open();
-				string profileSql = "select * from Accounts where AccountID in (select distinct AccountID from Accounts where (accountid in  (select accountid from accounts where objectid in (select objectid from permissions where  securityid in ('" + SecurityID + "') and UserRight>0 )) or accountid in (select accountid from CRM_GroupAccounts where groupid in (select groupid from crm_group where objectid in (select objectid from permissions where  securityid in ('" + SecurityID + "') and UserRight>0)))) and (AccountName like @AccountName)) order by AccountName";
-				SqlCommand myCommand = new SqlCommand(profileSql, cn);
+				string sql = "select * from Accounts where AccountID in (select distinct AccountID from Accounts where (accountid in  (select accountid from accounts where objectid in (select objectid from permissions where  securityid in ('" + SecurityID + "') and UserRight>0 )) or accountid in (select accountid from CRM_GroupAccounts where groupid in (select groupid from crm_group where objectid in (select objectid from permissions where  securityid in ('" + SecurityID + "') and UserRight>0)))) and (AccountName like @AccountName)) order by AccountName";
+				SqlCommand myCommand = new SqlCommand(sql, cn);
 				myCommand.Parameters.AddWithValue("@AccountName", "%" + AccountName + "%");
 				SqlDataReader myReader = myCommand.ExecuteReader();
 				while(myReader.Read())

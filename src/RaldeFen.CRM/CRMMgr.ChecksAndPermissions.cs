@@ -236,7 +236,7 @@ namespace RaldeFen.CRM
 
 					con.Open();
 
-					int theResult1=0;
+					int theOppResult=0;
 					int theAccountID=0;
 
 					string sql = "select ObjectID,AccountID from Opportunities where OpportunityID=@OpportunityID";
@@ -261,15 +261,15 @@ namespace RaldeFen.CRM
 					{
 
 						SecurityMgr theSecurityMgr=new SecurityMgr();
-						theResult1=theSecurityMgr.GetPermission(theObjectID ,SecurityID);
+						theOppResult=theSecurityMgr.GetPermission(theObjectID ,SecurityID);
 
-						if	(theResult1==0)
+						if	(theOppResult==0)
 						{
 							theResult=GetPermission ("Contacts",theAccountID ,SecurityID);
 						}
 						else
 						{
-							theResult=theResult1;
+							theResult=theOppResult;
 						}
 					}		
 					

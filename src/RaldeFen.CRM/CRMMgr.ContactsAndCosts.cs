@@ -188,14 +188,14 @@ namespace RaldeFen.CRM
 					return null;
 				}
 				ArrayList theContacts=new ArrayList();
-				string contactids="";
-				contactids=GetSecurityIDByEmplID(EmplID);
+				string SecurityID="";
+				SecurityID=GetSecurityIDByEmplID(EmplID);
 				cnn=new SqlConnection(connstr);
 				cnn.Open();
 				string CommandText;
 				CommandText="select * from Contacts where ContactID in (";
 				CommandText=CommandText + "select distinct a.ContactID from Contacts a left join [Permissions] b on a.objectid=b.objectid ";
-				CommandText=CommandText + "where b.securityid in ('"+contactids+"') and b.UserRight>0 )";
+				CommandText=CommandText + "where b.securityid in ('"+SecurityID+"') and b.UserRight>0 )";
 				if (OrderBy=="")
 				{
 					CommandText=CommandText+" order by ContactLastName";
@@ -289,14 +289,14 @@ namespace RaldeFen.CRM
 					return null;
 				}
 				ArrayList theContacts=new ArrayList();
-				string contactids="";
-				contactids=GetSecurityIDByEmplID(EmplID);
+				string SecurityID="";
+				SecurityID=GetSecurityIDByEmplID(EmplID);
 				cnn=new SqlConnection(connstr);
 				cnn.Open();
 				string CommandText;
 				CommandText="select * from Contacts where ContactID in (";
 				CommandText=CommandText + "select distinct a.ContactID from Contacts a left join [Permissions] b on a.objectid=b.objectid ";
-				CommandText=CommandText + "where b.securityid in ('"+contactids+"') and b.UserRight>0 ";
+				CommandText=CommandText + "where b.securityid in ('"+SecurityID+"') and b.UserRight>0 ";
 				if (OrderBy=="")
 				{
 					CommandText=CommandText+" and a.AccountID="+AccountID+") order by ContactLastName";
@@ -451,14 +451,14 @@ namespace RaldeFen.CRM
 					return null;
 				}
 				ArrayList theContacts=new ArrayList();
-				string contactids="";
-				contactids=GetSecurityIDByEmplID(EmplID);
+				string SecurityID="";
+				SecurityID=GetSecurityIDByEmplID(EmplID);
 				cnn=new SqlConnection(connstr);
 				cnn.Open();
 				string CommandText;
 				CommandText="select * from Contacts where ContactID in (";
 				CommandText=CommandText + "select distinct a.ContactID from Contacts a left join [Permissions] b on a.objectid=b.objectid ";
-				CommandText=CommandText + "where b.securityid in ('"+contactids+"') and b.UserRight>0 ";
+				CommandText=CommandText + "where b.securityid in ('"+SecurityID+"') and b.UserRight>0 ";
 				string SearchString="";
 				if(AccountID!="")
 				{
@@ -595,14 +595,14 @@ namespace RaldeFen.CRM
 			try
 			{
 				ArrayList theContacts=new ArrayList();
-				string contactids="";
-				contactids=GetSecurityIDByEmplID(EmplID);
+				string SecurityID="";
+				SecurityID=GetSecurityIDByEmplID(EmplID);
 				cnn=new SqlConnection(connstr);
 				cnn.Open();
 				string CommandText;
 				CommandText="select * from Contacts where ContactID in (";
 				CommandText=CommandText + "select distinct a.ContactID from Contacts a left join [Permissions] b on a.objectid=b.objectid ";
-				CommandText=CommandText + "where b.securityid in ('"+contactids+"') and b.UserRight>0 ";
+				CommandText=CommandText + "where b.securityid in ('"+SecurityID+"') and b.UserRight>0 ";
 				string SearchString="";
 				string AccountIDStr=GetAccountIDStr(AccountName);
 				if(AccountIDStr=="") AccountIDStr="null";

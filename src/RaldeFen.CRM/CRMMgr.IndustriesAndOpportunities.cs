@@ -43,7 +43,7 @@ namespace RaldeFen.CRM
 			SqlConnection cn=null;
 			try
 			{
-				ArrayList array1=new ArrayList();
+				ArrayList theCostTypes=new ArrayList();
 				cn=new SqlConnection(connstr);
 				cn.Open();
 				string selectsql="select * from CostType";
@@ -54,13 +54,13 @@ namespace RaldeFen.CRM
 					CostType theCostType=GetCostTypeFromDataReader(dr);
 					if(theCostType!=null)
 					{
-						array1.Add(theCostType);
+						theCostTypes.Add(theCostType);
 					}
 				}
 				dr.Close();
 				cn.Close();
 				cn.Dispose();
-				return array1;
+				return theCostTypes;
 			}
 			catch(Exception error)
 			{
@@ -203,7 +203,7 @@ namespace RaldeFen.CRM
 			SqlConnection cn=null;
 			try
 			{
-				ArrayList array1=new ArrayList();
+				ArrayList theIndustries=new ArrayList();
 				cn=new SqlConnection(connstr);
 				cn.Open();
 				string selectsql="select * from Industry";
@@ -214,13 +214,13 @@ namespace RaldeFen.CRM
 					Industry theIndustry=GetIndustryFromDataReader(dr);
 					if(theIndustry!=null)
 					{
-						array1.Add(theIndustry);
+						theIndustries.Add(theIndustry);
 					}
 				}
 				dr.Close();
 				cn.Close();
 				cn.Dispose();
-				return array1;
+				return theIndustries;
 			}
 			catch(Exception error)
 			{
@@ -472,7 +472,7 @@ namespace RaldeFen.CRM
 			SqlConnection cn=null;
 			try
 			{
-				ArrayList array1=new ArrayList();
+				ArrayList theOpportunities=new ArrayList();
 				cn=new SqlConnection(connstr);
 				cn.Open();
 				string selectsql;
@@ -495,13 +495,13 @@ namespace RaldeFen.CRM
 					Opportunity theOpportunity=GetOpportunityFromDataReader(dr);
 					if(theOpportunity!=null)
 					{
-						array1.Add(theOpportunity);
+						theOpportunities.Add(theOpportunity);
 					}
 				}
 				dr.Close();
 				cn.Close();
 				cn.Dispose();
-				return array1;
+				return theOpportunities;
 			}
 			catch(Exception error)
 			{
@@ -521,7 +521,7 @@ namespace RaldeFen.CRM
 			SqlConnection cn=null;
 			try
 			{
-				ArrayList array1=new ArrayList();
+				ArrayList theOpportunities=new ArrayList();
 				string SecurityID="";
 				SecurityID=GetSecurityIDByEmplID(EmplID);
 
@@ -547,13 +547,13 @@ namespace RaldeFen.CRM
 					Opportunity theOpportunity=GetOpportunityFromDataReader(dr);
 					if(theOpportunity!=null)
 					{
-						array1.Add(theOpportunity);
+						theOpportunities.Add(theOpportunity);
 					}
 				}
 				dr.Close();
 				cn.Close();
 				cn.Dispose();
-				return array1;
+				return theOpportunities;
 			}
 			catch(Exception error)
 			{
@@ -570,7 +570,7 @@ namespace RaldeFen.CRM
 			SqlConnection cn=null;
 			try
 			{
-				ArrayList array1=new ArrayList();
+				ArrayList theOpportunities=new ArrayList();
 				cn=new SqlConnection(connstr);
 				cn.Open();
 				string selectsql;
@@ -645,13 +645,13 @@ namespace RaldeFen.CRM
 					Opportunity theOpportunity=GetOpportunityFromDataReader(dr);
 					if(theOpportunity!=null)
 					{
-						array1.Add(theOpportunity);
+						theOpportunities.Add(theOpportunity);
 					}
 				}
 				dr.Close();
 				cn.Close();
 				cn.Dispose();
-				return array1;
+				return theOpportunities;
 			}
 			catch(Exception error)
 			{
@@ -667,7 +667,7 @@ namespace RaldeFen.CRM
 			SqlConnection cn=null;
 			try
 			{
-				ArrayList array1=new ArrayList();
+				ArrayList theOpportunities=new ArrayList();
 				string SecurityID="";
 				SecurityID=GetSecurityIDByEmplID(EmplID);
 
@@ -751,13 +751,13 @@ namespace RaldeFen.CRM
 					Opportunity theOpportunity=GetOpportunityFromDataReader(dr);
 					if(theOpportunity!=null)
 					{
-						array1.Add(theOpportunity);
+						theOpportunities.Add(theOpportunity);
 					}
 				}
 				dr.Close();
 				cn.Close();
 				cn.Dispose();
-				return array1;
+				return theOpportunities;
 			}
 			catch(Exception error)
 			{
@@ -777,7 +777,7 @@ namespace RaldeFen.CRM
 			SqlConnection cn=null;
 			try
 			{
-				ArrayList array1=new ArrayList();
+				ArrayList theOpportunities=new ArrayList();
 				cn=new SqlConnection(connstr);
 				cn.Open();
 				string selectsql;
@@ -800,13 +800,13 @@ namespace RaldeFen.CRM
 					Opportunity theOpportunity=GetOpportunityFromDataReader(dr);
 					if(theOpportunity!=null)
 					{
-						array1.Add(theOpportunity);
+						theOpportunities.Add(theOpportunity);
 					}
 				}
 				dr.Close();
 				cn.Close();
 				cn.Dispose();
-				return array1;
+				return theOpportunities;
 			}
 			catch(Exception error)
 			{
@@ -823,7 +823,7 @@ namespace RaldeFen.CRM
 			SqlConnection cn=null;
 			try
 			{
-				ArrayList array1=new ArrayList();
+				ArrayList theOpportunities=new ArrayList();
 				cn=new SqlConnection(connstr);
 				cn.Open();
 				string selectsql;
@@ -846,13 +846,13 @@ namespace RaldeFen.CRM
 					Opportunity theOpportunity=GetOpportunityFromDataReader(dr);
 					if(theOpportunity!=null)
 					{
-						array1.Add(theOpportunity);
+						theOpportunities.Add(theOpportunity);
 					}
 				}
 				dr.Close();
 				cn.Close();
 				cn.Dispose();
-				return array1;
+				return theOpportunities;
 			}
 			catch(Exception error)
 			{

@@ -188,10 +188,10 @@ namespace RaldeFen.CRM
 				SqlDataReader _dr=_cmd.ExecuteReader();
 				while(_dr.Read())
 				{
-					AccountType _v=GetAccountTypeFromDataReader(_dr);
-					if(_v!=null)
+					AccountType _AccountType=GetAccountTypeFromDataReader(_dr);
+					if(_AccountType!=null)
 					{
-						_list.Add(_v);
+						_list.Add(_AccountType);
 					}
 				}
 				_dr.Close();
@@ -252,10 +252,10 @@ namespace RaldeFen.CRM
 				SqlDataReader _dr=_cmd.ExecuteReader();
 				while(_dr.Read())
 				{
-					Account _v=GetAccountFromDataReader(_dr);
-					if(_v!=null)
+					Account _Account=GetAccountFromDataReader(_dr);
+					if(_Account!=null)
 					{
-						_list.Add(_v);
+						_list.Add(_Account);
 					}
 				}
 				_dr.Close();
@@ -294,10 +294,10 @@ namespace RaldeFen.CRM
 				SqlDataReader _dr=_cmd.ExecuteReader();
 				while(_dr.Read())
 				{
-					Account _v=GetAccountFromDataReader(_dr);
-					if(_v!=null)
+					Account _Account=GetAccountFromDataReader(_dr);
+					if(_Account!=null)
 					{
-						_list.Add(_v);
+						_list.Add(_Account);
 					}
 				}
 				_dr.Close();
@@ -328,10 +328,10 @@ namespace RaldeFen.CRM
 				SqlDataReader _dr=_cmd.ExecuteReader();
 				while(_dr.Read())
 				{
-					Contact _v=GetContactFromDataReader(_dr);
-					if(_v!=null)
+					Contact _Contact=GetContactFromDataReader(_dr);
+					if(_Contact!=null)
 					{
-						_list.Add(_v);
+						_list.Add(_Contact);
 					}
 				}
 				_dr.Close();
@@ -362,10 +362,10 @@ namespace RaldeFen.CRM
 				SqlDataReader _dr=_cmd.ExecuteReader();
 				while(_dr.Read())
 				{
-					Opportunity _v=GetOpportunityFromDataReader(_dr);
-					if(_v!=null)
+					Opportunity _Opportunity=GetOpportunityFromDataReader(_dr);
+					if(_Opportunity!=null)
 					{
-						_list.Add(_v);
+						_list.Add(_Opportunity);
 					}
 				}
 				_dr.Close();
@@ -423,10 +423,10 @@ namespace RaldeFen.CRM
 				SqlDataReader _dr=_cmd.ExecuteReader();
 				while(_dr.Read())
 				{
-					Opportunity _v=GetOpportunityFromDataReader(_dr);
-					if(_v!=null)
+					Opportunity _Opportunity=GetOpportunityFromDataReader(_dr);
+					if(_Opportunity!=null)
 					{
-						_list.Add(_v);
+						_list.Add(_Opportunity);
 					}
 				}
 				_dr.Close();
@@ -500,10 +500,10 @@ namespace RaldeFen.CRM
 				SqlDataReader _dr=_cmd.ExecuteReader();
 				while(_dr.Read())
 				{
-					Opportunity _v=GetOpportunityFromDataReader(_dr);
-					if(_v!=null)
+					Opportunity _Opportunity=GetOpportunityFromDataReader(_dr);
+					if(_Opportunity!=null)
 					{
-						_list.Add(_v);
+						_list.Add(_Opportunity);
 					}
 				}
 				_dr.Close();
@@ -535,10 +535,10 @@ namespace RaldeFen.CRM
 				SqlDataReader _dr=_cmd.ExecuteReader();
 				while(_dr.Read())
 				{
-					Opportunity _v=GetOpportunityFromDataReader(_dr);
-					if(_v!=null)
+					Opportunity _Opportunity=GetOpportunityFromDataReader(_dr);
+					if(_Opportunity!=null)
 					{
-						_list.Add(_v);
+						_list.Add(_Opportunity);
 					}
 				}
 				_dr.Close();
@@ -571,10 +571,10 @@ namespace RaldeFen.CRM
 				SqlDataReader _dr=_cmd.ExecuteReader();
 				while(_dr.Read())
 				{
-					Contact _v=GetContactFromDataReader(_dr);
-					if(_v!=null)
+					Contact _Contact=GetContactFromDataReader(_dr);
+					if(_Contact!=null)
 					{
-						_list.Add(_v);
+						_list.Add(_Contact);
 					}
 				}
 				_dr.Close();
@@ -605,10 +605,10 @@ namespace RaldeFen.CRM
 				SqlDataReader _dr=_cmd.ExecuteReader();
 				while(_dr.Read())
 				{
-					OpportunityState _v=GetOpportunityStateFromDataReader(_dr);
-					if(_v!=null)
+					OpportunityState _OpportunityState=GetOpportunityStateFromDataReader(_dr);
+					if(_OpportunityState!=null)
 					{
-						_list.Add(_v);
+						_list.Add(_OpportunityState);
 					}
 				}
 				_dr.Close();
@@ -639,10 +639,10 @@ namespace RaldeFen.CRM
 				SqlDataReader _dr=_cmd.ExecuteReader();
 				while(_dr.Read())
 				{
-					ActivityType _v=GetActivityTypeFromDataReader(_dr);
-					if(_v!=null)
+					ActivityType _ActivityType=GetActivityTypeFromDataReader(_dr);
+					if(_ActivityType!=null)
 					{
-						_list.Add(_v);
+						_list.Add(_ActivityType);
 					}
 				}
 				_dr.Close();
@@ -673,10 +673,10 @@ namespace RaldeFen.CRM
 				SqlDataReader _dr=_cmd.ExecuteReader();
 				while(_dr.Read())
 				{
-					ActivityState _v=GetActivityStateFromDataReader(_dr);
-					if(_v!=null)
+					ActivityState _ActivityState=GetActivityStateFromDataReader(_dr);
+					if(_ActivityState!=null)
 					{
-						_list.Add(_v);
+						_list.Add(_ActivityState);
 					}
 				}
 				_dr.Close();
@@ -707,10 +707,10 @@ namespace RaldeFen.CRM
 				SqlDataReader _dr=_cmd.ExecuteReader();
 				while(_dr.Read())
 				{
-					OpportunityType _v=GetOpportunityTypeFromDataReader(_dr);
-					if(_v!=null)
+					OpportunityType _OpportunityType=GetOpportunityTypeFromDataReader(_dr);
+					if(_OpportunityType!=null)
 					{
-						_list.Add(_v);
+						_list.Add(_OpportunityType);
 					}
 				}
 				_dr.Close();
@@ -741,10 +741,10 @@ namespace RaldeFen.CRM
 				SqlDataReader _dr=_cmd.ExecuteReader();
 				while(_dr.Read())
 				{
-					OpportunityRate _v=GetOpportunityRateFromDataReader(_dr);
-					if(_v!=null)
+					OpportunityRate _OpportunityRate=GetOpportunityRateFromDataReader(_dr);
+					if(_OpportunityRate!=null)
 					{
-						_list.Add(_v);
+						_list.Add(_OpportunityRate);
 					}
 				}
 				_dr.Close();
@@ -775,10 +775,10 @@ namespace RaldeFen.CRM
 				SqlDataReader _dr=_cmd.ExecuteReader();
 				while(_dr.Read())
 				{
-					OrderStatus _v=GetOrderStatusFromDataReader(_dr);
-					if(_v!=null)
+					OrderStatus _OrderStatus=GetOrderStatusFromDataReader(_dr);
+					if(_OrderStatus!=null)
 					{
-						_list.Add(_v);
+						_list.Add(_OrderStatus);
 					}
 				}
 				_dr.Close();
@@ -809,10 +809,10 @@ namespace RaldeFen.CRM
 				SqlDataReader _dr=_cmd.ExecuteReader();
 				while(_dr.Read())
 				{
-					ProductType _v=GetProductTypeFromDataReader(_dr);
-					if(_v!=null)
+					ProductType _ProductType=GetProductTypeFromDataReader(_dr);
+					if(_ProductType!=null)
 					{
-						_list.Add(_v);
+						_list.Add(_ProductType);
 					}
 				}
 				_dr.Close();
@@ -843,10 +843,10 @@ namespace RaldeFen.CRM
 				SqlDataReader _dr=_cmd.ExecuteReader();
 				while(_dr.Read())
 				{
-					Product _v=GetProductFromDataReader(_dr);
-					if(_v!=null)
+					Product _Product=GetProductFromDataReader(_dr);
+					if(_Product!=null)
 					{
-						_list.Add(_v);
+						_list.Add(_Product);
 					}
 				}
 				_dr.Close();
@@ -947,10 +947,10 @@ namespace RaldeFen.CRM
 				SqlDataReader _dr=_cmd.ExecuteReader();
 				while(_dr.Read())
 				{
-					Activity _v=GetActivityFromDataReader(_dr);
-					if(_v!=null)
+					Activity _Activity=GetActivityFromDataReader(_dr);
+					if(_Activity!=null)
 					{
-						_list.Add(_v);
+						_list.Add(_Activity);
 					}
 				}
 				_dr.Close();
@@ -981,10 +981,10 @@ namespace RaldeFen.CRM
 				SqlDataReader _dr=_cmd.ExecuteReader();
 				while(_dr.Read())
 				{
-					CostType _v=GetCostTypeFromDataReader(_dr);
-					if(_v!=null)
+					CostType _CostType=GetCostTypeFromDataReader(_dr);
+					if(_CostType!=null)
 					{
-						_list.Add(_v);
+						_list.Add(_CostType);
 					}
 				}
 				_dr.Close();
@@ -1015,10 +1015,10 @@ namespace RaldeFen.CRM
 				SqlDataReader _dr=_cmd.ExecuteReader();
 				while(_dr.Read())
 				{
-					Industry _v=GetIndustryFromDataReader(_dr);
-					if(_v!=null)
+					Industry _Industry=GetIndustryFromDataReader(_dr);
+					if(_Industry!=null)
 					{
-						_list.Add(_v);
+						_list.Add(_Industry);
 					}
 				}
 				_dr.Close();

@@ -325,8 +325,8 @@ namespace RaldeFen.CRM
             {
                 ArrayList alOrders = new ArrayList();
 
-                string security;
-                security = GetSecurityIDByEmplID(EmplID);
+                string SecurityID;
+                SecurityID = GetSecurityIDByEmplID(EmplID);
 
                 conn = new SqlConnection(connstr);
 
@@ -334,7 +334,7 @@ namespace RaldeFen.CRM
 
                 string sql;
                 sql = "select * from Orders where OrderID in " +
-                    "(select distinct a.OrderID from Orders a left join [Permissions] b on a.objectid=b.objectid where b.securityid in ('" + security + "') and b.UserRight>0 )";
+                    "(select distinct a.OrderID from Orders a left join [Permissions] b on a.objectid=b.objectid where b.securityid in ('" + SecurityID + "') and b.UserRight>0 )";
                 if (OrderBy == "" || !IsSafeOrderBy(OrderBy))
                     sql = sql + " order by OrderID";
                 else
@@ -382,16 +382,16 @@ namespace RaldeFen.CRM
 				conn.Open();
 			
 				string sql;
-				string str;
-				str="";
+				string strWhere;
+				strWhere="";
 
-				string AccountID;
-				AccountID=GetAccountIDStr(AccountName);
-				if (AccountID=="") AccountID="null";
+				string AccountIDStr;
+				AccountIDStr=GetAccountIDStr(AccountName);
+				if (AccountIDStr=="") AccountIDStr="null";
 				
 				if (AccountName !="")
 				{
-					str=str + " AccountID in ("+AccountID+") ";
+					strWhere=strWhere + " AccountID in ("+AccountIDStr+") ";
 				}
 
 
@@ -401,41 +401,41 @@ namespace RaldeFen.CRM
 				
 				if (OpportunityTitle !="")
                 {
-					if (str!="")
-                      str = str + " and OpportunityID in (" + OppID + ")";
+					if (strWhere!="")
+                      strWhere = strWhere + " and OpportunityID in (" + OppID + ")";
 					else
-						str=str + " OpportunityID in (" + OppID + ")";
+						strWhere=strWhere + " OpportunityID in (" + OppID + ")";
                	}
 
 				if (OrderStatusID!=0)
 				{
-					if (str!="")
-						str=str + " and OrderStatusID="+OrderStatusID;
+					if (strWhere!="")
+						strWhere=strWhere + " and OrderStatusID="+OrderStatusID;
 					else
-						str=str + " OrderStatusID="+OrderStatusID;
+						strWhere=strWhere + " OrderStatusID="+OrderStatusID;
 				}
 
 				if (OrderNo!="")
 				{
-					if (str!="")
-						str=str + " and OrderNo like '%'+@OrderNo+'%' " ;
+					if (strWhere!="")
+						strWhere=strWhere + " and OrderNo like '%'+@OrderNo+'%' " ;
 					else
-						str=str +" OrderNo like '%'+@OrderNo+'%' ";
+						strWhere=strWhere +" OrderNo like '%'+@OrderNo+'%' ";
 				}
 
 				if (OrderTitle!="")
 				{
-					if (str!="")
-						str=str+" and OrderTitle like '%'+@OrderTitle+'%' ";
+					if (strWhere!="")
+						strWhere=strWhere+" and OrderTitle like '%'+@OrderTitle+'%' ";
 					else
-						str=str+" OrderTitle like '%'+@OrderTitle+'%' ";
+						strWhere=strWhere+" OrderTitle like '%'+@OrderTitle+'%' ";
 				}
 				
 				
 				sql="select * from Orders";
 
-				if (str!="")
-					sql=sql+" where "+str;
+				if (strWhere!="")
+					sql=sql+" where "+strWhere;
 
 
 				SqlCommand cmd=new SqlCommand(sql,conn);
@@ -478,8 +478,8 @@ namespace RaldeFen.CRM
             {
                 ArrayList alOrders = new ArrayList();
 
-                string security;
-                security = GetSecurityIDByEmplID(EmplID);
+                string SecurityID;
+                SecurityID = GetSecurityIDByEmplID(EmplID);
 
                 conn = new SqlConnection(connstr);
 
@@ -488,21 +488,21 @@ namespace RaldeFen.CRM
                 string sql;
 
                 sql="select * from Orders where OrderID in " +
-                    "(select distinct a.OrderID from Orders a left join [Permissions] b on a.objectid=b.objectid where b.securityid in ('" + security + "') and b.UserRight>0 ";
+                    "(select distinct a.OrderID from Orders a left join [Permissions] b on a.objectid=b.objectid where b.securityid in ('" + SecurityID + "') and b.UserRight>0 ";
 
 
-                string str;
-                str = "";
+                string strWhere;
+                strWhere = "";
 
           
 
-                string AccountID;
-                AccountID = GetAccountIDStr(AccountName);
-                if (AccountID == "") AccountID = "null";
+                string AccountIDStr;
+                AccountIDStr = GetAccountIDStr(AccountName);
+                if (AccountIDStr == "") AccountIDStr = "null";
 
                 if (AccountName != "")
                 {
-                    str = str + " a.AccountID in (" + AccountID + ") ";
+                    strWhere = strWhere + " a.AccountID in (" + AccountIDStr + ") ";
                 }
 
 
@@ -512,38 +512,38 @@ namespace RaldeFen.CRM
 
                 if (OpportunityTitle != "")
                 {
-                    if (str != "")
-                        str = str + " and a.OpportunityID in (" + OppID + ")";
+                    if (strWhere != "")
+                        strWhere = strWhere + " and a.OpportunityID in (" + OppID + ")";
                     else
-                        str = str + " a.OpportunityID in (" + OppID + ")";
+                        strWhere = strWhere + " a.OpportunityID in (" + OppID + ")";
                 }
 
                 if (OrderStatusID != 0)
                 {
-                    if (str != "")
-                        str = str + " and a.OrderStatusID=" + OrderStatusID;
+                    if (strWhere != "")
+                        strWhere = strWhere + " and a.OrderStatusID=" + OrderStatusID;
                     else
-                        str = str + " a.OrderStatusID=" + OrderStatusID;
+                        strWhere = strWhere + " a.OrderStatusID=" + OrderStatusID;
                 }
 
                 if (OrderNo != "")
                 {
-                    if (str != "")
-                        str = str + " and a.OrderNo like '%'+@OrderNo+'%' ";
+                    if (strWhere != "")
+                        strWhere = strWhere + " and a.OrderNo like '%'+@OrderNo+'%' ";
                     else
-                        str = str + " a.OrderNo like '%'+@OrderNo+'%' ";
+                        strWhere = strWhere + " a.OrderNo like '%'+@OrderNo+'%' ";
                 }
 
                 if (OrderTitle != "")
                 {
-                    if (str != "")
-                        str = str + " and a.OrderTitle like '%'+@OrderTitle+'%' ";
+                    if (strWhere != "")
+                        strWhere = strWhere + " and a.OrderTitle like '%'+@OrderTitle+'%' ";
                     else
-                        str = str + " a.OrderTitle like '%'+@OrderTitle+'%' ";
+                        strWhere = strWhere + " a.OrderTitle like '%'+@OrderTitle+'%' ";
                 }
 
-                if (str != "")
-                    sql = sql + " and " + str + ")";
+                if (strWhere != "")
+                    sql = sql + " and " + strWhere + ")";
                 else
                     sql = sql + ")";
 
@@ -634,8 +634,8 @@ namespace RaldeFen.CRM
             {
                 ArrayList alOrders = new ArrayList();
 
-                string security;
-                security = GetSecurityIDByEmplID(EmplID);
+                string SecurityID;
+                SecurityID = GetSecurityIDByEmplID(EmplID);
 
                 conn = new SqlConnection(connstr);
 
@@ -643,7 +643,7 @@ namespace RaldeFen.CRM
 
                 string sql;
                 sql = "select * from Orders where OrderID in " +
-                    "(select distinct a.OrderID from Orders a left join [Permissions] b on a.objectid=b.objectid where b.securityid in ('" + security + "') and b.UserRight>0 ";
+                    "(select distinct a.OrderID from Orders a left join [Permissions] b on a.objectid=b.objectid where b.securityid in ('" + SecurityID + "') and b.UserRight>0 ";
 
                 if (OrderBy == "" || !IsSafeOrderBy(OrderBy))
                     sql = sql+"and a.AccountID=" + AccountID + ") order by OrderID";
@@ -732,8 +732,8 @@ namespace RaldeFen.CRM
             {
                 ArrayList alOrders = new ArrayList();
 
-                string security;
-                security = GetSecurityIDByEmplID(EmplID);
+                string SecurityID;
+                SecurityID = GetSecurityIDByEmplID(EmplID);
 
                 conn = new SqlConnection(connstr);
 
@@ -741,7 +741,7 @@ namespace RaldeFen.CRM
 
                 string sql;
                 sql = "select * from Orders where OrderID in " +
-                    "(select distinct a.OrderID from Orders a left join [Permissions] b on a.objectid=b.objectid where b.securityid in ('" + security + "') and b.UserRight>0 ";
+                    "(select distinct a.OrderID from Orders a left join [Permissions] b on a.objectid=b.objectid where b.securityid in ('" + SecurityID + "') and b.UserRight>0 ";
                 if (OrderBy == "" || !IsSafeOrderBy(OrderBy))
                     sql = sql + "and a.ProductID=" + ProductID + ") order by OrderID";
                 else

@@ -10,24 +10,24 @@ namespace RaldeFen.CRM {
 
         public bool DelProduct(int ProductID) {
             string sql = "delete from permissions where ObjectID in (select objectid from orders where ProductID=" + ProductID + ")";
-            BECommand cmdDELTERMS = new BECommand(sql, "", "");
-            cmdDELTERMS.SetTransaction();
+            BECommand cmd = new BECommand(sql, "", "");
+            cmd.SetTransaction();
             try {
-                cmdDELTERMS.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
                 sql = "delete from orders where ProductID=" + ProductID;
-                cmdDELTERMS.SetSQL(sql);
-                cmdDELTERMS.ExecuteNonQuery();
+                cmd.SetSQL(sql);
+                cmd.ExecuteNonQuery();
                 sql = "delete from Products where ProductID=" + ProductID;
-                cmdDELTERMS.SetSQL(sql);
-                cmdDELTERMS.ExecuteNonQuery();
-                cmdDELTERMS.Commit();
-                cmdDELTERMS.Close();
+                cmd.SetSQL(sql);
+                cmd.ExecuteNonQuery();
+                cmd.Commit();
+                cmd.Close();
 
                 return true;
             }
             catch (Exception e) {
-                cmdDELTERMS.Rollback();
-                cmdDELTERMS.Close();
+                cmd.Rollback();
+                cmd.Close();
                 LogService.Write("DelProduct(int ProductID)");
                 LogService.Write(e.Message);
                 return false;
@@ -119,7 +119,7 @@ namespace RaldeFen.CRM {
         public ArrayList FindProducts(string OrderBy,int OrderDesc) {
 			SqlConnection conn = null;
 			try {
-				ArrayList relarr = new ArrayList();
+				ArrayList theProducts = new ArrayList();
 	
 				// Create a connection
 				conn = new SqlConnection(connstr);
@@ -140,7 +140,7 @@ namespace RaldeFen.CRM {
 				while(dr.Read()){
 					Product obj = GetProductFromDataReader(dr);
 					if(obj!=null)
-						relarr.Add(obj);
+						theProducts.Add(obj);
 				}
 				dr.Close();
 
@@ -148,7 +148,7 @@ namespace RaldeFen.CRM {
 				conn.Close();
 				conn.Dispose();
 
-				return relarr;
+				return theProducts;
 			}
 			catch (Exception e)
 			{
@@ -162,36 +162,36 @@ namespace RaldeFen.CRM {
         public ArrayList FindProducts(string ProductName, string ProductCode,int ProductTypeID) {
 			SqlConnection conn = null;
 			try {
-				ArrayList relarr = new ArrayList();
+				ArrayList theProducts = new ArrayList();
 	
 				// Create a connection
 				conn = new SqlConnection(connstr);
 				
 				conn.Open();
 				string sql;
-				string whstr="";
+				string strWhere="";
 
 				if(ProductTypeID!=0){
-					whstr+=" ProductTypeID="+ProductTypeID;
+					strWhere+=" ProductTypeID="+ProductTypeID;
 				}
 
 				if(ProductName!=""){
-					if(whstr!="")
-						whstr=whstr+" and ProductName like @ProductName ";
+					if(strWhere!="")
+						strWhere=strWhere+" and ProductName like @ProductName ";
 					else
-						whstr=whstr+" ProductName like @ProductName ";
+						strWhere=strWhere+" ProductName like @ProductName ";
 				}
 
 				if(ProductCode!=""){
-					if(whstr!="")
-						whstr=whstr+" and ProductCode like @ProductCode ";
+					if(strWhere!="")
+						strWhere=strWhere+" and ProductCode like @ProductCode ";
 					else
-						whstr=whstr+" ProductCode like @ProductCode ";
+						strWhere=strWhere+" ProductCode like @ProductCode ";
 				}
 	
 				sql = "select * from Products";
-				if(whstr!=""){
-					sql = sql+" where "+whstr;
+				if(strWhere!=""){
+					sql = sql+" where "+strWhere;
 				}
 				
 				SqlCommand cmd = new SqlCommand( sql,conn);
@@ -205,7 +205,7 @@ namespace RaldeFen.CRM {
 				while(dr.Read()){
 					Product obj = GetProductFromDataReader(dr);
 					if(obj!=null)
-						relarr.Add(obj);
+						theProducts.Add(obj);
 				}
 				dr.Close();
 
@@ -213,7 +213,7 @@ namespace RaldeFen.CRM {
 				conn.Close();
 				conn.Dispose();
 
-				return relarr;
+				return theProducts;
 			}
 			catch (Exception e)
 			{
@@ -233,7 +233,7 @@ namespace RaldeFen.CRM {
                     ProductID = theOrder.ProductID;
                 }
 
-				ArrayList relarr = new ArrayList();
+				ArrayList theProducts = new ArrayList();
 	
 				// Create a connection
 				conn = new SqlConnection(connstr);
@@ -258,7 +258,7 @@ namespace RaldeFen.CRM {
 				{
 					Product obj = GetProductFromDataReader(dr);
 					if(obj!=null)
-						relarr.Add(obj);
+						theProducts.Add(obj);
 				}
 				dr.Close();
 
@@ -266,7 +266,7 @@ namespace RaldeFen.CRM {
 				conn.Close();
 				conn.Dispose();
 
-				return relarr;
+				return theProducts;
 			}
 			catch (Exception e)
 			{
@@ -425,7 +425,7 @@ namespace RaldeFen.CRM {
         public ArrayList FindProductType() {
 			SqlConnection conn = null;
 			try {
-				ArrayList relarr = new ArrayList();
+				ArrayList theProductTypes = new ArrayList();
 	
 				// Create a connection
 				conn = new SqlConnection(connstr);
@@ -441,7 +441,7 @@ namespace RaldeFen.CRM {
 				{
 					ProductType obj = GetProductTypeFromDataReader(dr);
 					if(obj!=null)
-						relarr.Add(obj);
+						theProductTypes.Add(obj);
 				}
 				dr.Close();
 
@@ -449,7 +449,7 @@ namespace RaldeFen.CRM {
 				conn.Close();
 				conn.Dispose();
 
-				return relarr;
+				return theProductTypes;
 			}
 			catch (Exception e)
 			{
@@ -662,7 +662,7 @@ namespace RaldeFen.CRM {
         public ArrayList FindReceivables() {
 			SqlConnection conn = null;
 			try {
-				ArrayList relarr = new ArrayList();
+				ArrayList theReceivables = new ArrayList();
 	
 				// Create a connection
 				conn = new SqlConnection(connstr);
@@ -678,7 +678,7 @@ namespace RaldeFen.CRM {
 				{
 					Receivable obj = GetReceivableFromDataReader(dr);
 					if(obj!=null)
-						relarr.Add(obj);
+						theReceivables.Add(obj);
 				}
 				dr.Close();
 
@@ -686,7 +686,7 @@ namespace RaldeFen.CRM {
 				conn.Close();
 				conn.Dispose();
 
-				return relarr;
+				return theReceivables;
 			}
 			catch (Exception e)
 			{
@@ -892,7 +892,7 @@ namespace RaldeFen.CRM {
         public ArrayList FindTasks() {
 			SqlConnection conn = null;
 			try {
-				ArrayList relarr = new ArrayList();
+				ArrayList theTasks = new ArrayList();
 	
 				// Create a connection
 				conn = new SqlConnection(connstr);
@@ -908,7 +908,7 @@ namespace RaldeFen.CRM {
 				{
 					Task obj = GetTaskFromDataReader(dr);
 					if(obj!=null)
-						relarr.Add(obj);
+						theTasks.Add(obj);
 				}
 				dr.Close();
 
@@ -916,7 +916,7 @@ namespace RaldeFen.CRM {
 				conn.Close();
 				conn.Dispose();
 
-				return relarr;
+				return theTasks;
 			}
 			catch (Exception e)
 			{
