@@ -1,5 +1,8 @@
 using System;
 using System.Collections;
+using System.Configuration;
+using System.IO;
+using RaldeFen.Security;
 using Xunit;
 
 namespace RaldeFen.CRM.Tests
@@ -51,12 +54,65 @@ namespace RaldeFen.CRM.Tests
 				() => m.FindOrders("NoSuchColumn", 0),
 				() => m.AddOrder(order) ? "" : null,
 				() => m.AddOpportunityContact(oc) ? "" : null,
+				() => m.FindAccounts("NoSuchColumn", 0),
+				() => m.FindAccounts("NoSuchColumn", 0, "e1"),
+				() => m.GetSecurityIDByEmplID(null) == "" ? null : "",
+				() => m.IsTypeUsed("NoSuchTable", "TypeID", 1) ? null : "",
 			};
 			foreach (Func<object> call in failing)
 			{
 				Assert.Null(call());
 				Assert.NotNull(m.ListAllAccounts());
 			}
+		}
+
+		[Fact]
+		public void FailedCommandsHandTheirConnectionBack()
+		{
+			// BECommand opens appSettings' connstr: in a domain of its own, a pool of one connection
+			string config = Path.Combine(Path.GetTempPath(), Db.Unique("Pool") + ".config");
+			File.WriteAllText(config, "<configuration><appSettings><add key=\"connstr\" value=\""
+				+ ConfigurationManager.AppSettings["connstr"] + ";Max Pool Size=1;Connect Timeout=2\" /></appSettings></configuration>");
+			AppDomainSetup setup = new AppDomainSetup();
+			setup.ApplicationBase = AppDomain.CurrentDomain.BaseDirectory;
+			setup.ConfigurationFile = config;
+			AppDomain domain = AppDomain.CreateDomain("Pool", null, setup);
+			try
+			{
+				domain.DoCallBack(FailAndCallAgain);
+				Assert.Equal("", domain.GetData("kept"));
+			}
+			finally
+			{
+				AppDomain.Unload(domain);
+				File.Delete(config);
+			}
+		}
+
+		static void FailAndCallAgain()
+		{
+			SecurityMgr sec = new SecurityMgr();
+			Account account = new Account();
+			account.AccountName = null;
+			CRM_GroupShare share = new CRM_GroupShare();
+			share.Creator = null;
+			Func<bool>[] failing =
+			{
+				() => sec.GetPermission(null, "s") == 0,
+				() => sec.SetPermission(null, "s", 1) == false,
+				() => sec.FindPermissions(null) == null,
+				() => new CRMMgr().AddAccount(account) == false,
+				() => new CRM_GroupShareMgr().AddCRM_GroupShare(share) == false,
+			};
+			string kept = "";
+			for (int i = 0; i < failing.Length; i++)
+			{
+				if (!failing[i]() || sec.FindPermissions("none") == null)
+				{
+					kept += i + " ";
+				}
+			}
+			AppDomain.CurrentDomain.SetData("kept", kept);
 		}
 
 		[Fact]

@@ -22,11 +22,12 @@ namespace RaldeFen.CRM
 
 		public bool AddAccount(Account theAccount)
 		{
+			BECommand cmd = null;
 			try
 			{
 				string sql = "insert into Accounts (AccountNo, AccountName, AccountTypeID, AccountAddress, AccountTel, AccountFax, AccountPostCode, AccountProvince, AccountCity, AccountInitTime, AccountInitBy, IndustryID, CreateTime, ObjectID, AccountBank, AccountBankNo, AccountStockNo, AccountTaxNo, AccountTaxName, AccountTaxBank, AccountTaxBankNo, AccountTaxBankTel, AccountTaxBankAddress,AccountHomePage) values (@AccountNo, @AccountName, @AccountTypeID, @AccountAddress, @AccountTel, @AccountFax, @AccountPostCode, @AccountProvince, @AccountCity, @AccountInitTime, @AccountInitBy, @IndustryID, @CreateTime, @ObjectID, @AccountBank, @AccountBankNo, @AccountStockNo, @AccountTaxNo, @AccountTaxName, @AccountTaxBank, @AccountTaxBankNo, @AccountTaxBankTel, @AccountTaxBankAddress,@AccountHomePage)";
 
-				BECommand cmd = new BECommand(sql,"","");
+				cmd = new BECommand(sql,"","");
 				cmd.SetParameters("@AccountNo",theAccount.AccountNo);		
 				cmd.SetParameters("@AccountName",theAccount.AccountName);		
 				cmd.SetParameters("@AccountTypeID",theAccount.AccountTypeID);		
@@ -57,6 +58,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(cmd!=null) cmd.Close();
 				LogService.Write("AddAccount(Account theAccount)");
 				LogService.Write(ex.Message);
 				return false;
@@ -65,11 +67,12 @@ namespace RaldeFen.CRM
 
 		public bool UpdateAccount(Account theAccount)
 		{
+			BECommand cmd = null;
 			try
 			{
 				string sql = "update Accounts set AccountNo=@AccountNo, AccountName=@AccountName, AccountTypeID=@AccountTypeID, AccountAddress=@AccountAddress, AccountTel=@AccountTel, AccountFax=@AccountFax, AccountPostCode=@AccountPostCode, AccountProvince=@AccountProvince, AccountCity=@AccountCity, AccountInitTime=@AccountInitTime, AccountInitBy=@AccountInitBy, IndustryID=@IndustryID, CreateTime=@CreateTime, ObjectID=@ObjectID, AccountBank=@AccountBank, AccountBankNo=@AccountBankNo, AccountStockNo=@AccountStockNo, AccountTaxNo=@AccountTaxNo, AccountTaxName=@AccountTaxName, AccountTaxBank=@AccountTaxBank, AccountTaxBankNo=@AccountTaxBankNo, AccountTaxBankTel=@AccountTaxBankTel, AccountTaxBankAddress=@AccountTaxBankAddress, AccountHomePage=@AccountHomePage where AccountID=@AccountID";
 
-				BECommand cmd = new BECommand(sql,"","");
+				cmd = new BECommand(sql,"","");
 				cmd.SetParameters("@AccountID",theAccount.AccountID);		
 				cmd.SetParameters("@AccountNo",theAccount.AccountNo);		
 				cmd.SetParameters("@AccountName",theAccount.AccountName);		
@@ -101,6 +104,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(cmd!=null) cmd.Close();
 				LogService.Write("UpdateAccount(Account theAccount)");
 				LogService.Write(ex.Message);
 				return false;
@@ -447,11 +451,12 @@ namespace RaldeFen.CRM
 		}
 		public Account GetAccount(int AccountID)
 		{
+			BECommand cmd = null;
 			try
 			{
 				Account theAccount = null;
 				string sql = "select * from Accounts where AccountID=@AccountID";
-				BECommand cmd	= new	BECommand(sql,"","");
+				cmd	= new	BECommand(sql,"","");
 				cmd.SetParameters("@AccountID",AccountID);
 				BEDataReader dr	=	new	BEDataReader();
 				dr.SetReader(cmd.ExecuteReader());
@@ -465,6 +470,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(cmd!=null) cmd.Close();
 				LogService.Write("GetAccount(int AccountID)");
 				LogService.Write(ex.Message);
 				return null;
@@ -473,10 +479,11 @@ namespace RaldeFen.CRM
 
 		public ArrayList FindAccounts(string OrderBy, int OrderDesc)
 		{
+			SqlConnection cn = null;
 			try
 			{
 				ArrayList myList=new ArrayList();
-				SqlConnection cn = new SqlConnection( connstr );
+				cn = new SqlConnection( connstr );
 				cn.Open();
 				string sql;
 				if(OrderBy == "" || !Regex.IsMatch(OrderBy, @"^[\w\s,\.\[\]]+$"))
@@ -508,6 +515,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(cn!=null) cn.Dispose();
 				LogService.Write("FindAccounts()");
 				LogService.Write(ex.Message);
 				return null;
@@ -517,13 +525,14 @@ namespace RaldeFen.CRM
 		// 增加安全策略，当登陆雇员对客户账户相应的CRM对象权限为只没有 直属或子属关系的权限时也不能查询到
 		public ArrayList FindAccounts(string OrderBy, int OrderDesc , string EmplID)
 		{
+			SqlConnection cn = null;
 			try
 			{
 				ArrayList myList=new ArrayList();
 				string SecurityID = "";
 				SecurityID = GetSecurityIDByEmplID(EmplID);
 				
-				SqlConnection cn = new SqlConnection( connstr );
+				cn = new SqlConnection( connstr );
 				cn.Open();
 				string sql = "select * from Accounts where AccountID in (select distinct AccountID from Accounts where accountid in  (select accountid from accounts where objectid in (select objectid from permissions where  securityid in ('" + SecurityID + "') and UserRight>0 )) or accountid in (select accountid from CRM_GroupAccounts where groupid in (select groupid from crm_group where objectid in (select objectid from permissions where  securityid in ('" + SecurityID + "') and UserRight>0))))";
 				if(OrderBy == "" || !Regex.IsMatch(OrderBy, @"^[\w\s,\.\[\]]+$"))
@@ -555,6 +564,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(cn!=null) cn.Dispose();
 				LogService.Write("FindAccounts()");
 				LogService.Write(ex.Message);
 				return null;
@@ -563,10 +573,11 @@ namespace RaldeFen.CRM
 		// 根据雇员编号获取对象权限编号
 		public string GetSecurityIDByEmplID(string EmplID)
 		{
+			SqlConnection sqlConnection = null;
 			try
 			{
 				string SecurityID = "";
-				SqlConnection sqlConnection = new SqlConnection( connstr );
+				sqlConnection = new SqlConnection( connstr );
 				sqlConnection.Open();
 				string proc = "CRM_GetSecurityIDByEmplID";
 				SqlCommand cmd = new SqlCommand(proc, sqlConnection);				
@@ -588,6 +599,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(sqlConnection!=null) sqlConnection.Dispose();
 				LogService.Write("GetSecurityIDByEmplID(string EmplID)");
 				LogService.Write(ex.Message);
 				return "";
@@ -596,10 +608,11 @@ namespace RaldeFen.CRM
 	
 		public ArrayList FindAccounts(string AccountName)
 		{
+			SqlConnection cn = null;
 			try
 			{
 				ArrayList myList=new ArrayList();
-				SqlConnection cn = new SqlConnection( connstr );
+				cn = new SqlConnection( connstr );
 				cn.Open();
 				string sql;
 				sql = "select * from Accounts where AccountName like @AccountName order by AccountName";
@@ -622,6 +635,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(cn!=null) cn.Dispose();
 				LogService.Write("FindAccounts(string AccountName)");
 				LogService.Write(ex.Message);
 				return null;
@@ -630,13 +644,14 @@ namespace RaldeFen.CRM
 		// 增加安全策略，当登陆雇员对客户账户相应的CRM对象权限为只没有 直属或子属关系的权限时也不能查询到
 		public ArrayList FindAccounts(string AccountName , string EmplID)
 		{
+			SqlConnection cn = null;
 			try
 			{
 				ArrayList myList=new ArrayList();
 				string SecurityID = "";
 				SecurityID = GetSecurityIDByEmplID(EmplID);
 				
-				SqlConnection cn = new SqlConnection( connstr );
+				cn = new SqlConnection( connstr );
 				cn.Open();
 				string sql = "select * from Accounts where AccountID in (select distinct AccountID from Accounts where (accountid in  (select accountid from accounts where objectid in (select objectid from permissions where  securityid in ('" + SecurityID + "') and UserRight>0 )) or accountid in (select accountid from CRM_GroupAccounts where groupid in (select groupid from crm_group where objectid in (select objectid from permissions where  securityid in ('" + SecurityID + "') and UserRight>0)))) and (AccountName like @AccountName)) order by AccountName";
 				SqlCommand myCommand = new SqlCommand(sql, cn);
@@ -657,6 +672,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception ex)
 			{
+				if(cn!=null) cn.Dispose();
 				LogService.Write("FindAccounts(string AccountName)");
 				LogService.Write(ex.Message);
 				return null;

@@ -14,13 +14,14 @@ namespace RaldeFen.CRM
 
 		public bool HaveChildActivity(int ActivityID)
 		{
+			SqlConnection con = null;
 			try
 			{
 
 				bool IsHave = false; 
 
 
-				SqlConnection con = new SqlConnection(connstr);
+				con = new SqlConnection(connstr);
 
 				con.Open();
 
@@ -45,6 +46,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if(con!=null) con.Dispose();
 				LogService.Write("HaveChildActivity(int ActivityID)");
 				LogService.Write(e.Message);
 				return true;
@@ -54,13 +56,14 @@ namespace RaldeFen.CRM
 
 		public bool HaveChildOpportunities(int OpportunityID)
 		{
+			SqlConnection con = null;
 			try
 			{
 
 				bool IsHave = false; 
 
 
-				SqlConnection con = new SqlConnection(connstr);
+				con = new SqlConnection(connstr);
 
 				con.Open();
 
@@ -98,6 +101,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if(con!=null) con.Dispose();
 				LogService.Write("HaveChildOpportunities(int OpportunityID)");
 				LogService.Write(e.Message);
 				return true;
@@ -106,13 +110,14 @@ namespace RaldeFen.CRM
 	
 		public bool HaveChildProduct(int OrderID)
 		{
+			SqlConnection con = null;
 			try
 			{
 
 				bool IsHave = false; 
 
 
-				SqlConnection con = new SqlConnection(connstr);
+				con = new SqlConnection(connstr);
 
 				con.Open();
 
@@ -137,6 +142,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if(con!=null) con.Dispose();
 				LogService.Write("HaveChildProduct(int OrderID)");
 				LogService.Write(e.Message);
 				return true;
@@ -146,13 +152,14 @@ namespace RaldeFen.CRM
 
 		public bool IsTypeUsed(string TableName ,string FieldName ,int TypeID)
 		{
+			SqlConnection con = null;
 			try
 			{
 
 				bool IsUsed = false; 
 
 
-				SqlConnection con = new SqlConnection(connstr);
+				con = new SqlConnection(connstr);
 
 				con.Open();
 
@@ -177,6 +184,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if(con!=null) con.Dispose();
 				LogService.Write("IsTypeUsed (string TableName,string FieldName,int TypeID)");
 				LogService.Write(e.Message);
 				return true;
@@ -187,6 +195,7 @@ namespace RaldeFen.CRM
 
 		public int GetPermission(string Type,int theID,string SecurityID)
 		{
+			SqlConnection con = null;
 			try
 			{
 
@@ -196,7 +205,7 @@ namespace RaldeFen.CRM
 				if(Type =="Contacts")
 				{
 
-					SqlConnection con = new SqlConnection(connstr);
+					con = new SqlConnection(connstr);
 
 					con.Open();
 
@@ -232,7 +241,7 @@ namespace RaldeFen.CRM
 				if(Type =="Activities")
 				{
 
-					SqlConnection con = new SqlConnection(connstr);
+					con = new SqlConnection(connstr);
 
 					con.Open();
 
@@ -285,6 +294,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if(con!=null) con.Dispose();
 				LogService.WriteLog("GetPermission(string Type,string theID,string SecurityID)");
 				LogService.WriteLog(e.Message);
 				return -1;
@@ -296,13 +306,14 @@ namespace RaldeFen.CRM
 
 		public string GetAccountIDStr(int GroupID)
 		{
+			SqlConnection con = null;
 			try
 			{
 
 
 				string theResult="";
 
-					SqlConnection con = new SqlConnection(connstr);
+					con = new SqlConnection(connstr);
 
 					con.Open();
 
@@ -336,6 +347,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if(con!=null) con.Dispose();
 				LogService.WriteLog("GetAccountIDStr()");
 				LogService.WriteLog(e.Message);
 				return "";

@@ -9,12 +9,13 @@ namespace RaldeFen.CRM
 		public bool AddCRM_GroupShare(CRM_GroupShare theCRM_GroupShare )
 
 		{
+			BECommand theCommand=null;
 			try
 			{
 
 				string strSql="insert into CRM_GroupShare (GroupID, Creator, ShareEmplID) values (@GroupID, @Creator, @ShareEmplID)";
 
-				BECommand theCommand=new BECommand(strSql ,"" ,"");
+				theCommand=new BECommand(strSql ,"" ,"");
 
 				theCommand.SetParameters("@GroupID"  ,theCRM_GroupShare.GroupID );
 				theCommand.SetParameters("@Creator"  ,theCRM_GroupShare.Creator );
@@ -30,6 +31,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if(theCommand!=null) theCommand.Close();
 				LogService.Write("AddCRM_GroupShare(CRM_GroupShare theCRM_GroupShare)");
 				LogService.Write(e.Message);
 
@@ -40,12 +42,13 @@ namespace RaldeFen.CRM
 
 		public bool UpdateCRM_GroupShare(CRM_GroupShare theCRM_GroupShare )
 		{
+			BECommand theCommand=null;
 			try
 			{
 
 				string strSql="update CRM_GroupShare set GroupID=@GroupID, Creator=@Creator, ShareEmplID=@ShareEmplID where ShareID=@ShareID";
 
-				BECommand theCommand=new BECommand(strSql ,"" ,"");
+				theCommand=new BECommand(strSql ,"" ,"");
 
 				theCommand.SetParameters("@ShareID"  ,theCRM_GroupShare.ShareID );
 				theCommand.SetParameters("@GroupID"  ,theCRM_GroupShare.GroupID );
@@ -62,6 +65,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if(theCommand!=null) theCommand.Close();
 				LogService.Write("UpdateCRM_GroupShare(CRM_GroupShare theCRM_GroupShare)");
 				LogService.Write(e.Message);
 
@@ -73,12 +77,13 @@ namespace RaldeFen.CRM
 
 		public bool DelCRM_GroupShare(int ShareID)
 		{
+			BECommand theCommand=null;
 			try
 			{
 
 				string strSql="delete from CRM_GroupShare where ShareID=@ShareID";
 
-				BECommand theCommand=new BECommand(strSql ,"" ,"");
+				theCommand=new BECommand(strSql ,"" ,"");
 				theCommand.SetParameters("@ShareID"  ,ShareID  );
 				theCommand.ExecuteNonQuery();
 				theCommand.Close();
@@ -88,6 +93,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if(theCommand!=null) theCommand.Close();
 				LogService.Write("DelCRM_GroupShare(int ShareID)");
 				LogService.Write(e.Message);
 
@@ -132,12 +138,13 @@ namespace RaldeFen.CRM
 
 		public CRM_GroupShare GetCRM_GroupShare(int ShareID)
 		{
+			BECommand theBECommand=null;
 			try
 			{
 				CRM_GroupShare theCRM_GroupShare=null;
 
 				string sql="select * from CRM_GroupShare where ShareID=@ShareID";
-				BECommand theBECommand =new BECommand (sql  , ""  , "");
+				theBECommand =new BECommand (sql  , ""  , "");
 
 				theBECommand.SetParameters ("@ShareID", ShareID );
 				BEDataReader dr=new BEDataReader();
@@ -155,6 +162,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if(theBECommand!=null) theBECommand.Close();
 				LogService.Write("GetCRM_GroupShare(int ShareID)");
 				LogService.Write(e.Message);
 				return null ;
@@ -164,12 +172,13 @@ namespace RaldeFen.CRM
 
 		public System.Collections.ArrayList FindCRM_GroupShare(int ShareID, int GroupID, string Creator, string ShareEmplID)
 		{
+			BECommand theBECommand=null;
 			try
 			{
 				System.Collections.ArrayList theResult=new System.Collections.ArrayList();
 
 				string sql="select * from CRM_GroupShare where ShareID=@ShareID and GroupID=@GroupID and Creator=@Creator and ShareEmplID=@ShareEmplID";
-				BECommand theBECommand =new BECommand (sql  , ""  , "");
+				theBECommand =new BECommand (sql  , ""  , "");
 
 				theBECommand.SetParameters ("@ShareID", ShareID );
 				theBECommand.SetParameters ("@GroupID", GroupID );
@@ -192,6 +201,7 @@ namespace RaldeFen.CRM
 			}
 			catch(Exception e)
 			{
+				if(theBECommand!=null) theBECommand.Close();
 				LogService.Write("FindCRM_GroupShare(int ShareID, int GroupID, string Creator, string ShareEmplID)");
 				LogService.Write(e.Message);
 				return null ;

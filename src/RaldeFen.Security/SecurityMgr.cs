@@ -15,11 +15,12 @@ namespace RaldeFen.Security
 		/// </summary>
 		public int GetPermission(string ObjectID,string SecurityID)
 		{
+			BECommand theCommand=null;
 			try
 			{
 				int theUserRight=0;
 				string strSql="select UserRight from Permissions where ObjectID=@ObjectID and SecurityID=@SecurityID";
-				BECommand theCommand=new BECommand(strSql,"","");
+				theCommand=new BECommand(strSql,"","");
 				theCommand.SetParameters("@ObjectID",ObjectID);
 				theCommand.SetParameters("@SecurityID",SecurityID);
 
@@ -39,6 +40,7 @@ namespace RaldeFen.Security
 			}
 			catch(Exception ex)
 			{
+				if(theCommand!=null) theCommand.Close();
 				LogService.Write("GetPermission(string ObjectID,string SecurityID)");
 				LogService.Write(ex.Message);
 				return 0;
@@ -49,6 +51,7 @@ namespace RaldeFen.Security
 		/// </summary>
 		public bool SetPermission(string ObjectID,string SecurityID,int UserRight)
 		{
+			BECommand theCommand=null;
 			try
 			{
 				foreach(string theSecurityID in SecurityID.Split(','))
@@ -58,7 +61,7 @@ namespace RaldeFen.Security
 						continue;
 					}
 					string strSql="update Permissions set UserRight=@UserRight where ObjectID=@ObjectID and SecurityID=@SecurityID";
-					BECommand theCommand=new BECommand(strSql,"","");
+					theCommand=new BECommand(strSql,"","");
 					theCommand.SetParameters("@ObjectID",ObjectID);
 					theCommand.SetParameters("@SecurityID",theSecurityID);
 					theCommand.SetParameters("@UserRight",UserRight);
@@ -76,6 +79,7 @@ namespace RaldeFen.Security
 			}
 			catch(Exception ex)
 			{
+				if(theCommand!=null) theCommand.Close();
 				LogService.Write("SetPermission(string ObjectID,string SecurityID,int UserRight)");
 				LogService.Write(ex.Message);
 				return false;
@@ -86,11 +90,12 @@ namespace RaldeFen.Security
 		/// </summary>
 		public ArrayList FindPermissions(string ObjectID)
 		{
+			BECommand theCommand=null;
 			try
 			{
 				ArrayList thePermissions=new ArrayList();
 				string strSql="select SecurityID, UserRight from Permissions where ObjectID=@ObjectID";
-				BECommand theCommand=new BECommand(strSql,"","");
+				theCommand=new BECommand(strSql,"","");
 				theCommand.SetParameters("@ObjectID",ObjectID);
 
 				BEDataReader dr=new BEDataReader();
@@ -115,6 +120,7 @@ namespace RaldeFen.Security
 			}
 			catch(Exception ex)
 			{
+				if(theCommand!=null) theCommand.Close();
 				LogService.Write("FindPermissions(string ObjectID)");
 				LogService.Write(ex.Message);
 				return null;
